@@ -1,0 +1,8 @@
+namespace Diamond.Common
+{
+    public struct VoidLine
+    {
+        public int SolidNumber;
+        public int SurfaceNumber;
+    }
+}
