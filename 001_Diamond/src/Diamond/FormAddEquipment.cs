@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using System.Xml.Serialization;
 using System.Windows.Threading;
 using Diamond.Common;
-using Diamond.Common.Database;
 using System.Windows.Interop;
 
 namespace Diamond

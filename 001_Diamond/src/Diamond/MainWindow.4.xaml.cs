@@ -4,9 +4,6 @@ using Diamond.Common;
 
 namespace Diamond {
     using Microsoft.Win32;
-    using Model3DGroupWithResults = Core.Model3DGroupWithResults;
-    using Model3DGroupWithResultsManager = Core.Model3DGroupWithResultsManager;
-    using Model3DGroupWOResults = Core.Model3DGroupWOResults;
     using OxyPlot;
 
     using System.Windows;
@@ -14,15 +11,11 @@ namespace Diamond {
     using Library;
 
     using System.Windows.Controls;
-    using Header.Dialog;
 
     using System.Windows.Media.Media3D;
     using HelixToolkit.Wpf;
-    using PlaneSymmetry.Core;
     using Quaternion = System.Windows.Media.Media3D.Quaternion;
     using Point = System.Windows.Point;
-    using COLORTYPES = Core.COLORTYPES;
-    using Header.Main;
 
     public partial class MainWindow {
         /// <summary>

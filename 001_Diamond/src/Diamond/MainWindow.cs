@@ -32,36 +32,6 @@ namespace Diamond
 	public partial class MainWindow : Window
 
 	{
-		public System.Windows.Media.Media3D.RotateTransform3D Rot;
-		public System.Windows.Media.Media3D.ScaleTransform3D Scale;
-		public System.Windows.Media.Media3D.OrthographicCamera Camera;
-		public myVp curView;
-
-		public System.Drawing.Font PlotFont;
-		public System.Windows.Media.Color DistributedLoadColor;
-		public System.Windows.Media.Color PointLoadColor;
-		public System.Windows.Media.Color PointMLoadColor;
-
-		public decimal LabelsOffset;
-
-		public int NDim; //Nb dimension. etait a 0 au debut
-		public int NbNodes;
-		public int NbBeams;
-		public bool HaveBeamDistributedLoads;
-		public bool HaveShellDistributedLoads;
-
-		public List<System.Windows.Media.Media3D.Point3D> ListNodes;
-		public Diamond.Common.Beam[] Beams;
-
-		public Dictionary<string, Dictionary<int, List<double>>> LoadVectorsDistrbeam;
-		public Dictionary<int, List<double>> BeamLoads;
-		public Dictionary<int, List<double>> NodeLoads;
-
-		public Dictionary<int, bool> LabelsActivatedInBeams;
-		public Dictionary<int, bool> LabelsActivatedInNodes;
-		public forcesOptions ForcesOptions;
-		public List<bool> NodesVisible;
-		string _curDistrFunction;
 
 
 		//generation des chargement nodaux

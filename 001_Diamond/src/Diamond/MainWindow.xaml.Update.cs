@@ -4,12 +4,8 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Media3D;
-using Diamond.Common.DatFile.Settings;
-using Diamond.Common.Enums;
-using Diamond.Common.Interfaces;
 using Diamond.Common.Models;
 using Diamond.Library;
-using Expression = Diamond.Library.Expression;
 
 namespace Diamond
 {

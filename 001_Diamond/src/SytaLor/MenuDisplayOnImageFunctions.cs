@@ -14,9 +14,6 @@ using Diamond.Library;
 //
 //---------------------------------------------------------
 
-using Paths = System.Collections.Generic.List<System.Collections.Generic.List<Diamond.Common.IntPoint>>;
-using static Diamond.Common.ClipperSupportFunctions;
-using static Diamond.Common.SupportGeometryFunctions;
 
 namespace Diamond
 {

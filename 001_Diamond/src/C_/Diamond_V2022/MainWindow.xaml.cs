@@ -1,6 +1,5 @@
 using Diamond.Common;
 using Diamond.Common.Entities;
-using Diamond.Common.States;
 using Diamond.Library;
 using HelixToolkit.Wpf;
 using Microsoft.Win32;

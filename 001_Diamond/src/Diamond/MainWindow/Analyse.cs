@@ -10,7 +10,6 @@ using Xceed.Wpf.Toolkit;
 using Diamond.Common;
 using Diamond.Common.Models;
 using Diamond.Common.Entities;
-using Diamond.Common.Parameters;
 using Diamond.Library;
 
 namespace Diamond

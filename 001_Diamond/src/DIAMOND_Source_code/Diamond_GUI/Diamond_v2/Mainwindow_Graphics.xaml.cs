@@ -21,7 +21,6 @@ using System.Xml.Serialization;
 using SharpAvi;
 using SharpAvi.Output;
 using System.Security.Policy;
-using System.Windows.Media.Composition;
 using System.Windows.Controls.Primitives;
 using System.Windows.Markup;
 using System.Xml.Schema;
@@ -38,12 +37,6 @@ namespace Diamond
     /// </summary>
     public partial class MainWindow : Window
     {
-        public RotateTransform3D Rot;
-        public Transform3DGroup Transformations;
-        public OrthographicCamera Camera;
-        public Rect3D BoundTotal;
-
-        public bool ShowWait;
 
         private void CheckExistanceOfThermalFiles(string fileName, WaitManager waitingReadFile)
         {
@@ -541,61 +534,5 @@ namespace Diamond
             }
             ShowWait = NbNodes > 50000;
         }
-        public string fileName = "";        // Full file name
-        public string codeVersion = "";
-
-        public List<List<Point3D>> BeamSectionContours;
-        public List<string> BeamSectionNames;
-        public List<string> BeamSingleSectionNames;
-        public List<Point> BeamSectionNodeline;
-        int NbSectionContours;
-        public List<List<double>> BeamSectionTempMin;
-        public List<List<double>> BeamSectionTempMax;
-        public List<List<double>> BeamSectionTempMean;
-        public Dictionary<int, List<double>> BeamMSectionTempMin;
-        public Dictionary<int, List<double>> BeamMSectionTempMax;
-        public Dictionary<int, List<double>> BeamMSectionTempMean;
-        public Dictionary<int, int> BeamMSectionTempMeanNb;
-
-        public List<double> AllSectionsMinTempMin;
-        public List<double> AllSectionsMinTempMax;
-        public List<double> AllSectionsMeanTempMin;
-        public List<double> AllSectionsMeanTempMax;
-        public List<double> AllSectionsMaxTempMin;
-        public List<double> AllSectionsMaxTempMax;
-
-        public List<(double, double)> ShellSectionZBounds;
-        public List<string> ShellSectionNames;
-        public List<string> ShellSingleSectionNames;
-        int NbSSectionContours;
-        public List<List<double>> ShellSectionTempMin;
-        public List<List<double>> ShellSectionTempMax;
-        public List<List<double>> ShellSectionTempMean;
-        public Dictionary<int, List<double>> ShellMSectionTempMin;
-        public Dictionary<int, List<double>> ShellMSectionTempMax;
-        public Dictionary<int, List<double>> ShellMSectionTempMean;
-        public Dictionary<int, int> ShellMSectionTempMeanNb;
-        public int NDim;                                // Geometric dimension (2 or 3) 
-        public int NbNodes;
-        public List<Point3D> ListNodes;
-        public List<string> BeamSectionTypeNames;
-        public List<string> ShellSectionTypeNames;
-        public List<Face> Faces;
-        public Scenario TypeScenario;
-        public bool HasElemTemp;
-        public List<StepDisp> StepsDisp;
-        public List<StepTempOld> StepsTempOld;
-        public List<StepTemp> StepsTemp;
-        public List<SectionTemps> SecsTemp;
-        public NumberSections NumberSections;
-
-
-        public int curViewIdx;							// Current view index
-        public myVp curView;
-        public int TotNbViews;						// Total number of views
-        public double BBYmin;                       // Min of ShellSectionCoord
-        public double BBYmax;                       // Max of ShellSectionCoord
-
-        public Point Nodeline;
     }
 }

@@ -11,9 +11,7 @@ using Diamond.Common;
 using Diamond.Common.Models;
 using HelixToolkit.Wpf;
 using Xceed.Wpf.Toolkit;
-using DAC = Diamond.Common.DataAccessClasses;
 using HTK = HelixToolkit.Wpf;
-using MI = Diamond.Common.Models.ModelInfo;
 
 namespace Diamond
 {
