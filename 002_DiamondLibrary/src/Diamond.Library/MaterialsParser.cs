@@ -43,7 +43,7 @@ namespace Diamond.Common.Parser
         {
             string nameToAdd = name.Trim();
 
-            var marEND = materials.Where(o => o.Contains(nameToAdd + " #"));
+            var marEND = materials.Where(o => o.StartsWith(nameToAdd + " #"));
             List<int> list = new List<int>();
             list.Add(0);
 

@@ -92,13 +92,13 @@ namespace Diamond.Common
         public override int GetHashCode()
         {
             int hash = 17;
-            hash = hash * 23 + Dof1.GetHashCode();
-            hash = hash * 23 + Dof2.GetHashCode();
-            hash = hash * 23 + Dof3.GetHashCode();
-            hash = hash * 23 + Dof4.GetHashCode();
-            hash = hash * 23 + Dof5.GetHashCode();
-            hash = hash * 23 + Dof6.GetHashCode();
-            hash = hash * 23 + Dof7.GetHashCode();
+            hash = hash * 23 + Dof1.value.GetHashCode();
+            hash = hash * 23 + Dof2.value.GetHashCode();
+            hash = hash * 23 + Dof3.value.GetHashCode();
+            hash = hash * 23 + Dof4.value.GetHashCode();
+            hash = hash * 23 + Dof5.value.GetHashCode();
+            hash = hash * 23 + Dof6.value.GetHashCode();
+            hash = hash * 23 + Dof7.value.GetHashCode();
             return hash;
         }
 
