@@ -287,10 +287,10 @@ namespace Diamond
         /// <summary>
         /// Switch node positions for deformed configuration
         /// </summary>
-        /// <param name="doSwitching">true then yes, false then we set them back to their original positions</param>
-        private void SwitchNodes(bool doSwitching)
+        /// <param name="isChecked">true then yes, false then we set them back to their original positions</param>
+        private void SwitchNodes(bool isChecked)
         {
-            if (doSwitching)
+            if (isChecked)
             {
                 StepDisp oneTStep = StepsDisp[Times.SelectedIndex];
                 double scale = UadScale.Value ?? 1;

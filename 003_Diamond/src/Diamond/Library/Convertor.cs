@@ -31,9 +31,11 @@ namespace Diamond.Library
         /// <param name="oneColor">Boolean that indicates wether the number of known colors is one or more.</param>
         /// <param name="col">The label number.</param>
         /// <param name="nIsoColors">The number of isocolors for coloring.</param>
+        /// <param name="isNormalPalette">False for the inverted palette (the labels are counted from the top).</param>
         /// <returns>The color that corresponds to the given isocolor label.</returns>
-        public static System.Windows.Media.Color GenerateColor(bool oneColor, int col, int nIsoColors)
+        public static System.Windows.Media.Color GenerateColor(bool oneColor, int col, int nIsoColors, bool isNormalPalette = true)
         {
+            if (!isNormalPalette) col = nIsoColors + 1 - col;
             if (oneColor)
             {
                 if (col == 0) return System.Windows.Media.Colors.Black;

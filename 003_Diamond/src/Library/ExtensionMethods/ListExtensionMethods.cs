@@ -15,7 +15,7 @@ namespace Diamond.Library.ExtensionMethods
             list.Insert(0, item);
         }
 
-        public static void AddToListt<T>(this List<T> list, T[] items)
+        public static void AddToListt<T>(this List<T> list, params T[] items)
         {
             for (int i = 0; i < items.Length; i++)
             {
