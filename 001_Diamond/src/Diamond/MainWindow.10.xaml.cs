@@ -121,7 +121,7 @@ namespace Diamond
                     string coordinates = "";
                     if (NDim == 2)
                     {
-                        if (TypeScenario == Scenario.Thermic || TypeScenario == Scenario.ThermicOld || TypeScenario == Scenario.Modal)
+                        if (TypeScenario == Scenario.Temperature || TypeScenario == Scenario.OldTemperat || TypeScenario == Scenario.Torsion)
                         {
                             coordinates = this.ListNodes[i].X.ToString() + "  " + this.ListNodes[i].Y.ToString() + "  " + this.ListNodes[i].Z.ToString();
                         }
@@ -286,15 +286,15 @@ namespace Diamond
 
                     if (TemperatureButton.IsChecked.HasValue && TemperatureButton.IsChecked.Value)
                     {
-                        if (TypeScenario == Scenario.ThermicOld)
+                        if (TypeScenario == Scenario.OldTemperat)
                         {
                             TextBlock txtSpTemp = new TextBlock();
                             txtSpTemp.Text = "Temperature node " + (i + 1).ToString() + " : " + StepsTempOld[Times.SelectedIndex].Temperatures[i].ToString() + "°C";
                             SpRes.Children.Add(txtSpTemp);
                         }
-                        else if (TypeScenario == Scenario.Thermic)
+                        else if (TypeScenario == Scenario.Temperature)
                         {
-                            if (NumberSections == NumberSections.One)
+                            if (NumberSections == NumberSections.Single)
                             {
                                 TextBlock txtSpTemp = new TextBlock();
                                 txtSpTemp.Text = "Temperature node " + (i + 1).ToString() + " : " + StepsTemp[Times.SelectedIndex].Temperatures[i].ToString() + "°C";
@@ -346,7 +346,7 @@ namespace Diamond
                     string coordinates = "";
                     if (NDim == 2)
                     {
-                        if (TypeScenario == Scenario.Thermic || TypeScenario == Scenario.ThermicOld || TypeScenario == Scenario.Modal)
+                        if (TypeScenario == Scenario.Temperature || TypeScenario == Scenario.OldTemperat || TypeScenario == Scenario.Torsion)
                         {
                             coordinates = this.ListNodes[i].X.ToString() + "  " + this.ListNodes[i].Y.ToString() + "  " + this.ListNodes[i].Z.ToString();
                         }

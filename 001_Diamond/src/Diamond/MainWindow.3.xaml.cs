@@ -22,14 +22,14 @@ namespace Diamond
 
         public void PassStressesToTemperatureFile(List<StepDisp> StepsDispToPass, int secType)
         {
-            if (TypeScenario != Scenario.TemperatureFile && TypeScenario != Scenario.SsdResults)
+            if (TypeScenario != Scenario.Temperature && TypeScenario != Scenario.OldTemperat)
                 return;
             StepsDisp.Clear();
             SecsTemp.Clear();
             StepsTempOld.Clear();
             StepsTemp.Clear();
             StepsValuesInFibers.Clear();
-            TypeScenario = Scenario.SsDispFiles;
+            TypeScenario = Scenario.StressesStrainsOrModulusInFibers;
             sectionType = secType;
             HaveStressesInBeam = false;
             HaveStrainsInBeam = false;
@@ -542,7 +542,7 @@ namespace Diamond
                 curView.Vp.Children.Remove(curView.VisualNodesPointDisplacements);
             curView.VisualNodesPoint?.Children.Clear();
             curView.VisualNodesPointDisplacements?.Children.Clear();
-            if (NDim == 2 && (TypeScenario == Scenario.TemperatureFile || TypeScenario == Scenario.SsdResults))
+            if (NDim == 2 && (TypeScenario == Scenario.Temperature || TypeScenario == Scenario.OldTemperat))
             {
                 if (curView.Vp.Children.Contains(curView.VisualNodeline))
                     curView.Vp.Children.Remove(curView.VisualNodeline);
@@ -568,7 +568,7 @@ namespace Diamond
                         curView.VisualNodesPointDisplacements = GenNodes(true);
                         curView.Vp.Children.Add(curView.VisualNodesPointDisplacements);
                     }
-                    if (NDim == 2 && (TypeScenario == Scenario.TemperatureFile || TypeScenario == Scenario.SsdResults))
+                    if (NDim == 2 && (TypeScenario == Scenario.Temperature || TypeScenario == Scenario.OldTemperat))
                     {
                         GenNdLineShCentre(out curView.VisualNodeline, out curView.VisualShearCentre);
                         curView.Vp.Children.Add(curView.VisualNodeline);

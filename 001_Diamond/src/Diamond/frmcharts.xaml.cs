@@ -9,7 +9,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using OxyPlot.Xps;
 using Microsoft.Win32;
 using System.IO;
 using SharpAvi.Output;
@@ -50,7 +49,7 @@ namespace Diamond
             switch (diamond.TypeScenario)
             {       
                 //static scenario
-                case Scenario.ISOStatic:
+                case Scenario.Mechanical:
                     chart.Model = new PlotModel();
 
                     datas.Items.Add("Displacement");
@@ -125,7 +124,7 @@ namespace Diamond
                     }
 
                     break;
-                case Scenario.ISODynamic:
+                case Scenario.OldTemperat:
                     dofGroupBox.Visibility = surfaceGroupBox.Visibility = Visibility.Collapsed;
                     
                     datas.Items.Add("Temperature");
@@ -135,7 +134,7 @@ namespace Diamond
                     yAxisTitle = "Temperature [°C]";
                     break;
 
-                case Scenario.ISOTransientThermal:
+                case Scenario.Temperature:
                     dofGroupBox.Visibility = surfaceGroupBox.Visibility = Visibility.Collapsed;
                     datas.Items.Add("Temperature");
 
@@ -144,10 +143,7 @@ namespace Diamond
                     yAxisTitle = "Temperature [°C]";
                     break;
 
-                case Scenario.ISODynamicFrame:
-                    Close();
-                    break;
-                case Scenario.ISOStaticFrame:
+                case Scenario.None:
                     Close();
                     break;
                     
@@ -156,6 +152,7 @@ namespace Diamond
                     break;
             }
 
+            chart.Model?.Legends.Add(new OxyPlot.Legends.Legend()); //OxyPlot 2.1+ shows the series titles through a Legend
             chartsActive = true;
             datas.SelectedIndex = 0;
 
@@ -194,20 +191,20 @@ namespace Diamond
                     
                     //only populate with nodes
                     //sections combo boxes will be populated with data if the temps are transient and not static
-                    if (diamond.NumberSections == NumberSections.ManyOld)
+                    if (diamond.NumberSections == NumberSections.Multiple)
                     {
                         elementsSectionGroupBox.Visibility = pointsSectionGroupBox.Visibility = Visibility.Visible;
                     }
                     else
                         elementsSectionGroupBox.Visibility = pointsSectionGroupBox.Visibility = Visibility.Collapsed;
 
-                    if (diamond.NumberSections == NumberSections.ManyOld)
+                    if (diamond.NumberSections == NumberSections.Multiple)
                     {
                         chartsActive = false;
                         elements.Items.Clear();
                         points.Items.Clear();
 
-                        if(diamond.TypeScenario == Scenario.ISOTransientThermal)
+                        if(diamond.TypeScenario == Scenario.Temperature)
                         {
                             foreach (SectionTemps st in diamond.SecsTemp)
                             {
@@ -217,7 +214,7 @@ namespace Diamond
                                     points.Items.Add(st.PointSection);
                             }
                         }
-                        else if(diamond.TypeScenario == Scenario.ISODynamic)
+                        else if(diamond.TypeScenario == Scenario.OldTemperat)
                         {
                             foreach(StepTempOld st in diamond.StepsTempOld)
                             {
@@ -1210,17 +1207,17 @@ namespace Diamond
                         {
                             Title = "Node " + elemId,
                             MarkerType = MarkerType.Circle,
-                            Smooth = false,
+                            InterpolationAlgorithm = null,
                             CanTrackerInterpolatePoints = false,
                             TrackerFormatString = "{0}\n" + xAxisTitle + " : {2:G5}\n" + yAxisTitle + " : {4:G5}"
                         };
 
                         line = serieTemp;
-                        if (diamond.TypeScenario == Scenario.ISODynamic)
+                        if (diamond.TypeScenario == Scenario.OldTemperat)
                         {
                             for (int i = 0; i < diamond.StepsTempOld.Count; i++)
                             {
-                                if (diamond.NumberSections == NumberSections.OnePerAnalysis)
+                                if (diamond.NumberSections == NumberSections.Single)
                                 {
                                     line.Points.Add(new DataPoint(diamond.StepsTempOld[i].Time, diamond.StepsTempOld[i].Temperatures[elemId - 1]));
                                 }
@@ -1233,9 +1230,9 @@ namespace Diamond
                                 }
                             }
                         }
-                        else if (diamond.TypeScenario == Scenario.ISOTransientThermal)
+                        else if (diamond.TypeScenario == Scenario.Temperature)
                         {
-                            if (diamond.NumberSections == NumberSections.OnePerAnalysis)
+                            if (diamond.NumberSections == NumberSections.Single)
                             {
                                 foreach (StepTemp step in diamond.StepsTemp)
                                 {
@@ -1270,7 +1267,7 @@ namespace Diamond
                         {
                             Title = "Node " + elemId,
                             MarkerType = MarkerType.Circle,
-                            Smooth = false,
+                            InterpolationAlgorithm = null,
                             CanTrackerInterpolatePoints = false,
                             TrackerFormatString = "{0}\n" + xAxisTitle + " : {2:G5}\n" + yAxisTitle + " : {4:G5}"
                         };
@@ -1326,7 +1323,7 @@ namespace Diamond
                         {
                             Title = "Beam " + etiquette,
                             MarkerType = MarkerType.Circle,
-                            Smooth = false,
+                            InterpolationAlgorithm = null,
                             CanTrackerInterpolatePoints = false,
                             TrackerFormatString = "{0}\n" + xAxisTitle + " : {2:G5}\n" + yAxisTitle + " : {4:G5}"
                         };
@@ -1354,7 +1351,7 @@ namespace Diamond
                         {
                             Title = "Beam " + etiquette,
                             MarkerType = MarkerType.Circle,
-                            Smooth = false,
+                            InterpolationAlgorithm = null,
                             CanTrackerInterpolatePoints = false,
                             TrackerFormatString = "{0}\n" + xAxisTitle + " : {2:G5}\n" + yAxisTitle + " : {4:G5}"
                         };
@@ -1381,7 +1378,7 @@ namespace Diamond
                         {
                             Title = "Beam " + etiquette,
                             MarkerType = MarkerType.Circle,
-                            Smooth = false,
+                            InterpolationAlgorithm = null,
                             CanTrackerInterpolatePoints = false,
                             TrackerFormatString = "{0}\n" + xAxisTitle + " : {2:G5}\n" + yAxisTitle + " : {4:G5}"
                         };
@@ -1408,7 +1405,7 @@ namespace Diamond
                         {
                             Title = "Beam " + etiquette,
                             MarkerType = MarkerType.Circle,
-                            Smooth = false,
+                            InterpolationAlgorithm = null,
                             CanTrackerInterpolatePoints = false,
                             TrackerFormatString = "{0}\n" + xAxisTitle + " : {2:G5}\n" + yAxisTitle + " : {4:G5}"
                         };
@@ -1435,7 +1432,7 @@ namespace Diamond
                         {
                             Title = "Beam " + etiquette,
                             MarkerType = MarkerType.Circle,
-                            Smooth = false,
+                            InterpolationAlgorithm = null,
                             CanTrackerInterpolatePoints = false,
                             TrackerFormatString = "{0}\n" + xAxisTitle + " : {2:G5}\n" + yAxisTitle + " : {4:G5}"
                         };
@@ -1462,7 +1459,7 @@ namespace Diamond
                         {
                             Title = "Beam " + etiquette,
                             MarkerType = MarkerType.Circle,
-                            Smooth = false,
+                            InterpolationAlgorithm = null,
                             CanTrackerInterpolatePoints = false,
                             TrackerFormatString = "{0}\n" + xAxisTitle + "" + " : {2:G5}\n" + yAxisTitle + " : {4:G5}"
                         };
@@ -1489,7 +1486,7 @@ namespace Diamond
                         {
                             Title = "Beam " + etiquette,
                             MarkerType = MarkerType.Circle,
-                            Smooth = false,
+                            InterpolationAlgorithm = null,
                             CanTrackerInterpolatePoints = false,
                             TrackerFormatString = "{0}\n" + xAxisTitle + " : {2:G5}\n" + yAxisTitle + " : {4:G5}"
                         };
@@ -1516,7 +1513,7 @@ namespace Diamond
                         {
                             Title = "Truss " + etiquette,
                             MarkerType = MarkerType.Circle,
-                            Smooth = false,
+                            InterpolationAlgorithm = null,
                             CanTrackerInterpolatePoints = false,
                             TrackerFormatString = "{0}\n" + xAxisTitle + " : {2:G5}\n" + yAxisTitle + " : {4:G5}"
                         };
@@ -1542,7 +1539,7 @@ namespace Diamond
                         {
                             Title = "Spring " + etiquette,
                             MarkerType = MarkerType.Circle,
-                            Smooth = false,
+                            InterpolationAlgorithm = null,
                             CanTrackerInterpolatePoints = false,
                             TrackerFormatString = "{0}\n" + xAxisTitle + " : {2:G5}\n" + yAxisTitle + " : {4:G5}"
                         };
@@ -1568,7 +1565,7 @@ namespace Diamond
                         {
                             Title = "Spring " + etiquette,
                             MarkerType = MarkerType.Circle,
-                            Smooth = false,
+                            InterpolationAlgorithm = null,
                             CanTrackerInterpolatePoints = false,
                             TrackerFormatString = "{0}\n" + xAxisTitle + " : {2:G5}\n" + yAxisTitle + " : {4:G5}"
                         };
@@ -1595,7 +1592,7 @@ namespace Diamond
                         {
                             Title = "Shell " + etiquette,
                             MarkerType = MarkerType.Circle,
-                            Smooth = false,
+                            InterpolationAlgorithm = null,
                             CanTrackerInterpolatePoints = false,
                             TrackerFormatString = "{0}\n" + xAxisTitle + " : {2:G5}\n" + yAxisTitle + " : {4:G5}"
                         };
@@ -1621,7 +1618,7 @@ namespace Diamond
                         {
                             Title = "Shell " + etiquette,
                             MarkerType = MarkerType.Circle,
-                            Smooth = false,
+                            InterpolationAlgorithm = null,
                             CanTrackerInterpolatePoints = false,
                             TrackerFormatString = "{0}\n" + xAxisTitle + " : {2:G5}\n" + yAxisTitle + " : {4:G5}"
                         };
@@ -1648,7 +1645,7 @@ namespace Diamond
                         {
                             Title = "Shell " + etiquette,
                             MarkerType = MarkerType.Circle,
-                            Smooth = false,
+                            InterpolationAlgorithm = null,
                             CanTrackerInterpolatePoints = false,
                             TrackerFormatString = "{0}\n" + xAxisTitle + " : {2:G5}\n" + yAxisTitle + " : {4:G5}"
                         };
@@ -1675,7 +1672,7 @@ namespace Diamond
                         {
                             Title = "Shell " + etiquette,
                             MarkerType = MarkerType.Circle,
-                            Smooth = false,
+                            InterpolationAlgorithm = null,
                             CanTrackerInterpolatePoints = false,
                             TrackerFormatString = "{0}\n" + xAxisTitle + " : {2:G5}\n" + yAxisTitle + " : {4:G5}"
                         };
@@ -1701,7 +1698,7 @@ namespace Diamond
                         {
                             Title = "Shell " + etiquette,
                             MarkerType = MarkerType.Circle,
-                            Smooth = false,
+                            InterpolationAlgorithm = null,
                             CanTrackerInterpolatePoints = false,
                             TrackerFormatString = "{0}\n" + xAxisTitle + " : {2:G5}\n" + yAxisTitle + " : {4:G5}"
                         };
@@ -1727,7 +1724,7 @@ namespace Diamond
                         {
                             Title = "Shell " + etiquette,
                             MarkerType = MarkerType.Circle,
-                            Smooth = false,
+                            InterpolationAlgorithm = null,
                             CanTrackerInterpolatePoints = false,
                             TrackerFormatString = "{0}\n" + xAxisTitle + " : {2:G5}\n" + yAxisTitle + " : {4:G5}"
                         };
@@ -1753,7 +1750,7 @@ namespace Diamond
                         {
                             Title = "Shell " + etiquette,
                             MarkerType = MarkerType.Circle,
-                            Smooth = false,
+                            InterpolationAlgorithm = null,
                             CanTrackerInterpolatePoints = false,
                             TrackerFormatString = "{0}\n" + xAxisTitle + " : {2:G5}\n" + yAxisTitle + " : {4:G5}"
                         };
@@ -1780,7 +1777,7 @@ namespace Diamond
                         {
                             Title = "Shell " + etiquette,
                             MarkerType = MarkerType.Circle,
-                            Smooth = false,
+                            InterpolationAlgorithm = null,
                             CanTrackerInterpolatePoints = false,
                             TrackerFormatString = "{0}\n" + xAxisTitle + " : {2:G5}\n" + yAxisTitle + " : {4:G5}"
                         };
@@ -1806,7 +1803,7 @@ namespace Diamond
                         {
                             Title = "Shell " + etiquette,
                             MarkerType = MarkerType.Circle,
-                            Smooth = false,
+                            InterpolationAlgorithm = null,
                             CanTrackerInterpolatePoints = false,
                             TrackerFormatString = "{0}\n" + xAxisTitle + " : {2:G5}\n" + yAxisTitle + " : {4:G5}"
                         };
@@ -1832,7 +1829,7 @@ namespace Diamond
                         {
                             Title = "Shell " + etiquette,
                             MarkerType = MarkerType.Circle,
-                            Smooth = false,
+                            InterpolationAlgorithm = null,
                             CanTrackerInterpolatePoints = false,
                             TrackerFormatString = "{0}\n" + xAxisTitle + " : {2:G5}\n" + yAxisTitle + " : {4:G5}"
                         };
@@ -1856,7 +1853,7 @@ namespace Diamond
                         {
                             Title = "Node " + elemId,
                             MarkerType = MarkerType.Circle,
-                            Smooth = false,
+                            InterpolationAlgorithm = null,
                             CanTrackerInterpolatePoints = false,
                             TrackerFormatString = "{0}\n" + xAxisTitle + " : {2:G5}\n" + yAxisTitle + " : {4:G5}"
                         };
@@ -1891,7 +1888,7 @@ namespace Diamond
                         {
                             Title = "Beam " + etiquette,
                             MarkerType = MarkerType.Circle,
-                            Smooth = false,
+                            InterpolationAlgorithm = null,
                             CanTrackerInterpolatePoints = false,
                             TrackerFormatString = "{0}\n" + xAxisTitle + " : {2:G5}\n" + yAxisTitle + " : {4:G5}"
                         };
@@ -1938,7 +1935,7 @@ namespace Diamond
                         {
                             Title = "Beam " + etiquette,
                             MarkerType = MarkerType.Circle,
-                            Smooth = false,
+                            InterpolationAlgorithm = null,
                             CanTrackerInterpolatePoints = false,
                             TrackerFormatString = "{0}\n" + xAxisTitle + " : {2:G5}\n" + yAxisTitle + " : {4:G5}"
                         };
@@ -1985,7 +1982,7 @@ namespace Diamond
                         {
                             Title = "Beam " + etiquette,
                             MarkerType = MarkerType.Circle,
-                            Smooth = false,
+                            InterpolationAlgorithm = null,
                             CanTrackerInterpolatePoints = false,
                             TrackerFormatString = "{0}\n" + xAxisTitle + " : {2:G5}\n" + yAxisTitle + " : {4:G5}"
                         };

@@ -13,7 +13,7 @@ namespace Diamond
     {
         private void BendingStiffnessButtonMenu_Checked(object sender, RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.OpenCrossSection)
+            if (!formActive || TypeScenario == Scenario.None)
                 return;
             if (RbDiagsNMV.IsChecked==false)
             {
@@ -31,7 +31,7 @@ namespace Diamond
 
         private void BendingStiffnessButtonMenu_Unchecked(object sender, RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.OpenCrossSection)
+            if (!formActive || TypeScenario == Scenario.None)
                 return;
             UpdateBeamStressesAndStiffness(_legendBendingStiffness, "Generating Visual for Beam Bending Stiffness",
                 BendingStiffnessButtonMenu.IsChecked, TypeOfStress.BendingStiffness);
@@ -39,7 +39,7 @@ namespace Diamond
 
         private void BendingStiffnessYButtonMenu_Checked(object sender, RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.OpenCrossSection)
+            if (!formActive || TypeScenario == Scenario.None)
                 return;
             if (RbDiagsNMV.IsChecked == false)
             {
@@ -57,7 +57,7 @@ namespace Diamond
 
         private void BendingStiffnessYButtonMenu_Unchecked(object sender, RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.OpenCrossSection)
+            if (!formActive || TypeScenario == Scenario.None)
                 return;
 
             UpdateBeamStressesAndStiffness(_legendBendingStiffnessY, "Generating Visual for Beam Bending Stiffness Y",
@@ -66,7 +66,7 @@ namespace Diamond
 
         private void BendingStiffnessZButtonMenu_Checked(object sender, RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.OpenCrossSection)
+            if (!formActive || TypeScenario == Scenario.None)
                 return;
             UnCheckAllBeamStressesExcept(sender);
             UnCheckTrussStresses();
@@ -77,7 +77,7 @@ namespace Diamond
 
         private void BendingStiffnessZButtonMenu_Unchecked(object sender, RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.OpenCrossSection)
+            if (!formActive || TypeScenario == Scenario.None)
                 return;
             UpdateBeamStressesAndStiffness(_legendBendingStiffnessZ, "Generating Visual for Beam Bending Stiffness Z",
            BendingStiffnessZButtonMenu.IsChecked, TypeOfStress.BendingStiffnessZ);
@@ -85,7 +85,7 @@ namespace Diamond
 
         private void AxialForceNxButtonMenu_Checked(object sender, RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.OpenCrossSection)
+            if (!formActive || TypeScenario == Scenario.None)
                 return;
             if (RbDiagsNMV.IsChecked == false)
             {
@@ -97,20 +97,20 @@ namespace Diamond
             UnCheckAllBeamStressesExcept(sender);
             StoreStringBeamStress("Generating Visual for Beam Axial Force Nx");
             UpdateBeamStressesAndStiffness(_legendAxialForceNx, "Generating Visual for Beam Axial Force Nx",
-                AxialForceNxButtonMenu.IsChecked, TypeOfStress.AxialForceNx);
+                AxialForceNxButtonMenu.IsChecked, TypeOfStress.AxialForce);
         }
 
         private void AxialForceNxButtonMenu_Unchecked(object sender, RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.OpenCrossSection)
+            if (!formActive || TypeScenario == Scenario.None)
                 return;
             UpdateBeamStressesAndStiffness(_legendAxialForceNx, "Generating Visual for Beam Axial Force Nx",
-                AxialForceNxButtonMenu.IsChecked, TypeOfStress.AxialForceNx);
+                AxialForceNxButtonMenu.IsChecked, TypeOfStress.AxialForce);
         }
 
         private void BendingMomentMwButtonMenu_Checked(object sender, RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.OpenCrossSection)
+            if (!formActive || TypeScenario == Scenario.None)
                 return;
             if (RbDiagsNMV.IsChecked == false)
             {
@@ -123,20 +123,20 @@ namespace Diamond
             UnCheckTrussStresses();
             StoreStringBeamStress("Generating Visual for Beam Bending Moment Mw");
             UpdateBeamStressesAndStiffness(_legendBendingMomentMw, "Generating Visual for Beam Bending Moment Mw",
-           BendingMomentMwButtonMenu.IsChecked, TypeOfStress.BendingMomentMw);
+           BendingMomentMwButtonMenu.IsChecked, TypeOfStress.BendingMw);
         }
 
         private void BendingMomentMwButtonMenu_Unchecked(object sender, RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.OpenCrossSection)
+            if (!formActive || TypeScenario == Scenario.None)
                 return;
             UpdateBeamStressesAndStiffness(_legendBendingMomentMw, "Generating Visual for Beam Bending Moment Mw",
-           BendingMomentMwButtonMenu.IsChecked, TypeOfStress.BendingMomentMw);
+           BendingMomentMwButtonMenu.IsChecked, TypeOfStress.BendingMw);
         }
 
         private void BendingMomentMyButtonMenu_Checked(object sender, RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.OpenCrossSection)
+            if (!formActive || TypeScenario == Scenario.None)
                 return;
             if (RbDiagsNMV.IsChecked == false)
             {
@@ -149,20 +149,20 @@ namespace Diamond
             UnCheckTrussStresses();
             StoreStringBeamStress("Generating Visual for Beam Bending Moment My");
             UpdateBeamStressesAndStiffness(_legendBendingMomentMy, "Generating Visual for Beam Bending Moment My",
-               BendingMomentMyButtonMenu.IsChecked, TypeOfStress.BendingMomentMy);
+               BendingMomentMyButtonMenu.IsChecked, TypeOfStress.BendingMy);
         }
 
         private void BendingMomentMyButtonMenu_Unchecked(object sender, RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.OpenCrossSection)
+            if (!formActive || TypeScenario == Scenario.None)
                 return;
             UpdateBeamStressesAndStiffness(_legendBendingMomentMy, "Generating Visual for Beam Bending Moment My",
-               BendingMomentMyButtonMenu.IsChecked, TypeOfStress.BendingMomentMy);
+               BendingMomentMyButtonMenu.IsChecked, TypeOfStress.BendingMy);
         }
 
         private void BendingMomentMzButtonMenu_Checked(object sender, RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.OpenCrossSection)
+            if (!formActive || TypeScenario == Scenario.None)
                 return;
             if (RbDiagsNMV.IsChecked == false)
             {
@@ -175,20 +175,20 @@ namespace Diamond
             UnCheckTrussStresses();
             StoreStringBeamStress("Generating Visual for Beam Bending Moment Mz");
             UpdateBeamStressesAndStiffness(_legendBendingMomentMz, "Generating Visual for Beam Bending Moment Mz",
-               BendingMomentMzButtonMenu.IsChecked, TypeOfStress.BendingMomentMz);
+               BendingMomentMzButtonMenu.IsChecked, TypeOfStress.BendingMz);
         }
 
         private void BendingMomentMzButtonMenu_Unchecked(object sender, RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.OpenCrossSection)
+            if (!formActive || TypeScenario == Scenario.None)
                 return;
             UpdateBeamStressesAndStiffness(_legendBendingMomentMz, "Generating Visual for Beam Bending Moment Mz",
-               BendingMomentMzButtonMenu.IsChecked, TypeOfStress.BendingMomentMz);
+               BendingMomentMzButtonMenu.IsChecked, TypeOfStress.BendingMz);
         }
 
         private void ShearForceVyButtonMenu_Checked(object sender, RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.OpenCrossSection)
+            if (!formActive || TypeScenario == Scenario.None)
                 return;
             if (RbDiagsNMV.IsChecked == false)
             {
@@ -201,20 +201,20 @@ namespace Diamond
             UnCheckTrussStresses();
             StoreStringBeamStress("Generating Visual for Beam Shear Force Vy");
             UpdateBeamStressesAndStiffness(_legendShearForceVy, "Generating Visual for Beam Shear Force Vy",
-               ShearForceVyButtonMenu.IsChecked, TypeOfStress.ShearForceVy);
+               ShearForceVyButtonMenu.IsChecked, TypeOfStress.ShearVy);
         }
 
         private void ShearForceVyButtonMenu_Unchecked(object sender, RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.OpenCrossSection)
+            if (!formActive || TypeScenario == Scenario.None)
                 return;
             UpdateBeamStressesAndStiffness(_legendShearForceVy, "Generating Visual for Beam Shear Force Vy",
-               ShearForceVyButtonMenu.IsChecked, TypeOfStress.ShearForceVy);
+               ShearForceVyButtonMenu.IsChecked, TypeOfStress.ShearVy);
         }
 
         private void ShearForceVzButtonMenu_Checked(object sender, RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.OpenCrossSection)
+            if (!formActive || TypeScenario == Scenario.None)
                 return;
             if (RbDiagsNMV.IsChecked == false)
             {
@@ -227,20 +227,20 @@ namespace Diamond
             UnCheckTrussStresses();
             StoreStringBeamStress("Generating Visual for Beam Shear Force Vz");
             UpdateBeamStressesAndStiffness(_legendShearForceVz, "Generating Visual for Beam Shear Force Vz",
-               ShearForceVzButtonMenu.IsChecked, TypeOfStress.ShearForceVz);
+               ShearForceVzButtonMenu.IsChecked, TypeOfStress.ShearVz);
         }
 
         private void ShearForceVzButtonMenu_Unchecked(object sender, RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.OpenCrossSection)
+            if (!formActive || TypeScenario == Scenario.None)
                 return;
             UpdateBeamStressesAndStiffness(_legendShearForceVz, "Generating Visual for Beam Shear Force Vz",
-               ShearForceVzButtonMenu.IsChecked, TypeOfStress.ShearForceVz);
+               ShearForceVzButtonMenu.IsChecked, TypeOfStress.ShearVz);
         }
 
         private void SpringAxialForceNxButtonMenu_Checked(object sender, RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.OpenCrossSection)
+            if (!formActive || TypeScenario == Scenario.None)
                 return;
             if (RbDiagsNMV.IsChecked == false)
             {
@@ -257,14 +257,14 @@ namespace Diamond
 
         private void SpringAxialForceNxButtonMenu_Unchecked(object sender, RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.OpenCrossSection)
+            if (!formActive || TypeScenario == Scenario.None)
                 return;
             UpdateSpringAxialForceNx();
         }
 
         private void SpringPressureNxButtonMenu_Checked(object sender, RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.OpenCrossSection)
+            if (!formActive || TypeScenario == Scenario.None)
                 return;
             if (RbDiagsNMV.IsChecked == false)
             {
@@ -280,14 +280,14 @@ namespace Diamond
 
         private void SpringPressureNxButtonMenu_Unchecked(object sender, RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.OpenCrossSection)
+            if (!formActive || TypeScenario == Scenario.None)
                 return;
             UpdateSpringPressureNx();
         }
 
         private void TrussAxialForceNxButtonMenu_Checked(object sender, RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.OpenCrossSection)
+            if (!formActive || TypeScenario == Scenario.None)
                 return;
             if (RbDiagsNMV.IsChecked == false)
             {
@@ -302,266 +302,266 @@ namespace Diamond
 
         private void TrussAxialForceNxButtonMenu_Unchecked(object sender, RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.OpenCrossSection)
+            if (!formActive || TypeScenario == Scenario.None)
                 return;
             UpdateTrussAxialForceNx();
         }
 
         private void MembraneForceNxButtonMenu_Checked(object sender, RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.OpenCrossSection)
+            if (!formActive || TypeScenario == Scenario.None)
                 return;
             PlottingPaintableResults = true;
             UncheckAllPaintablesExcept(sender);
-            TypeStress = TypeOfStress.ShellMembraneForceNx;
+            TypeStress = TypeOfStress.StressNx;
             StoreStringShellFM("Generating Visual for Shell Membrane Force Nx");
             UpdateShellForcesAndMoments(_legendMembraneForceNx, "Generating Visual for Shell Membrane Force Nx",
-               MembraneForceNxButtonMenu.IsChecked, TypeOfStress.ShellMembraneForceNx);
+               MembraneForceNxButtonMenu.IsChecked, TypeOfStress.StressNx);
         }
 
         private void MembraneForceNxButtonMenu_Unchecked(object sender, RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.OpenCrossSection)
+            if (!formActive || TypeScenario == Scenario.None)
                 return;
             TypeStress = TypeOfStress.None;
             UpdateShellForcesAndMoments(_legendMembraneForceNx, "Generating Visual for Shell Membrane Force Nx",
-               MembraneForceNxButtonMenu.IsChecked, TypeOfStress.ShellMembraneForceNx);
+               MembraneForceNxButtonMenu.IsChecked, TypeOfStress.StressNx);
         }
 
         private void MembraneForceNyButtonMenu_Checked(object sender, RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.OpenCrossSection)
+            if (!formActive || TypeScenario == Scenario.None)
                 return;
             PlottingPaintableResults = true;
             UncheckAllPaintablesExcept(sender);
-            TypeStress = TypeOfStress.ShellMembraneForceNy;
+            TypeStress = TypeOfStress.StressNy;
             StoreStringShellFM("Generating Visual for Shell Membrane Force Ny");
             UpdateShellForcesAndMoments(_legendMembraneForceNy, "Generating Visual for Shell Membrane Force Ny",
-               MembraneForceNyButtonMenu.IsChecked, TypeOfStress.ShellMembraneForceNy);
+               MembraneForceNyButtonMenu.IsChecked, TypeOfStress.StressNy);
         }
 
         private void MembraneForceNyButtonMenu_Unchecked(object sender, RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.OpenCrossSection)
+            if (!formActive || TypeScenario == Scenario.None)
                 return;
             TypeStress = TypeOfStress.None;
             UpdateShellForcesAndMoments(_legendMembraneForceNy, "Generating Visual for Shell Membrane Force Ny",
-               MembraneForceNyButtonMenu.IsChecked, TypeOfStress.ShellMembraneForceNy);
+               MembraneForceNyButtonMenu.IsChecked, TypeOfStress.StressNy);
         }
 
         private void MembraneForceNxyButtonMenu_Checked(object sender, RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.OpenCrossSection)
+            if (!formActive || TypeScenario == Scenario.None)
                 return;
             PlottingPaintableResults = true;
             UncheckAllPaintablesExcept(sender);
-            TypeStress = TypeOfStress.ShellMembraneForceNxy;
+            TypeStress = TypeOfStress.StressNxy;
             StoreStringShellFM("Generating Visual for Shell Membrane Force Nxy");
             UpdateShellForcesAndMoments(_legendMembraneForceNxy, "Generating Visual for Shell Membrane Force Nxy",
-               MembraneForceNxyButtonMenu.IsChecked, TypeOfStress.ShellMembraneForceNxy);
+               MembraneForceNxyButtonMenu.IsChecked, TypeOfStress.StressNxy);
         }
 
         private void MembraneForceNxyButtonMenu_Unchecked(object sender, RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.OpenCrossSection)
+            if (!formActive || TypeScenario == Scenario.None)
                 return;
             TypeStress = TypeOfStress.None;
             UpdateShellForcesAndMoments(_legendMembraneForceNxy, "Generating Visual for Shell Membrane Force Nxy",
-               MembraneForceNxyButtonMenu.IsChecked, TypeOfStress.ShellMembraneForceNxy);
+               MembraneForceNxyButtonMenu.IsChecked, TypeOfStress.StressNxy);
         }
 
         private void MembraneForceN1ButtonMenu_Checked(object sender, RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.OpenCrossSection)
+            if (!formActive || TypeScenario == Scenario.None)
                 return;
             PlottingPaintableResults = true;
             UncheckAllPaintablesExcept(sender);
-            TypeStress = TypeOfStress.ShellMembraneForceN1;
+            TypeStress = TypeOfStress.StressN1;
             StoreStringShellFM("Generating Visual for Shell Membrane Force N1");
             UpdateShellForcesAndMoments(_legendMembraneForceN1, "Generating Visual for Shell Membrane Force N1",
-               MembraneForceN1ButtonMenu.IsChecked, TypeOfStress.ShellMembraneForceN1);
+               MembraneForceN1ButtonMenu.IsChecked, TypeOfStress.StressN1);
         }
 
         private void MembraneForceN1ButtonMenu_Unchecked(object sender, RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.OpenCrossSection)
+            if (!formActive || TypeScenario == Scenario.None)
                 return;
             TypeStress = TypeOfStress.None;
             UpdateShellForcesAndMoments(_legendMembraneForceN1, "Generating Visual for Shell Membrane Force N1",
-               MembraneForceN1ButtonMenu.IsChecked, TypeOfStress.ShellMembraneForceN1);
+               MembraneForceN1ButtonMenu.IsChecked, TypeOfStress.StressN1);
         }
 
         private void MembraneForceN2ButtonMenu_Checked(object sender, RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.OpenCrossSection)
+            if (!formActive || TypeScenario == Scenario.None)
                 return;
             PlottingPaintableResults = true;
             UncheckAllPaintablesExcept(sender);
-            TypeStress = TypeOfStress.ShellMembraneForceN2;
+            TypeStress = TypeOfStress.StressN2;
             StoreStringShellFM("Generating Visual for Shell Membrane Force N2");
             UpdateShellForcesAndMoments(_legendMembraneForceN2, "Generating Visual for Shell Membrane Force N2",
-               MembraneForceN2ButtonMenu.IsChecked, TypeOfStress.ShellMembraneForceN2);
+               MembraneForceN2ButtonMenu.IsChecked, TypeOfStress.StressN2);
         }
 
         private void MembraneForceN2ButtonMenu_Unchecked(object sender, RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.OpenCrossSection)
+            if (!formActive || TypeScenario == Scenario.None)
                 return;
             TypeStress = TypeOfStress.None;
             UpdateShellForcesAndMoments(_legendMembraneForceN2, "Generating Visual for Shell Membrane Force N2",
-               MembraneForceN2ButtonMenu.IsChecked, TypeOfStress.ShellMembraneForceN2);
+               MembraneForceN2ButtonMenu.IsChecked, TypeOfStress.StressN2);
         }
 
         private void MembraneForceN1N2ButtonMenu_Checked(object sender, RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.OpenCrossSection)
+            if (!formActive || TypeScenario == Scenario.None)
                 return;
             PlottingPaintableResults = true;
             UncheckAllPaintablesExcept(sender);
-            TypeStress = TypeOfStress.ShellMembraneForceN1N2;
+            TypeStress = TypeOfStress.StressN1N2;
             StoreStringShellFM("Generating Visual for Shell Membrane Force N1N2");
             UpdateShellForcesAndMoments(_legendMembraneForceN1N2, "Generating Visual for Shell Membrane Force N1N2",
-               MembraneForceN1N2ButtonMenu.IsChecked, TypeOfStress.ShellMembraneForceN1N2);
+               MembraneForceN1N2ButtonMenu.IsChecked, TypeOfStress.StressN1N2);
         }
 
         private void MembraneForceN1N2ButtonMenu_Unchecked(object sender, RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.OpenCrossSection)
+            if (!formActive || TypeScenario == Scenario.None)
                 return;
             TypeStress = TypeOfStress.None;
             UpdateShellForcesAndMoments(_legendMembraneForceN1N2, "Generating Visual for Shell Membrane Force N1N2",
-               MembraneForceN1N2ButtonMenu.IsChecked, TypeOfStress.ShellMembraneForceN1N2);
+               MembraneForceN1N2ButtonMenu.IsChecked, TypeOfStress.StressN1N2);
         }
 
         private void BendingForceMxButtonMenu_Checked(object sender, RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.OpenCrossSection)
+            if (!formActive || TypeScenario == Scenario.None)
                 return;
             PlottingPaintableResults = true;
             UncheckAllPaintablesExcept(sender);
-            TypeStress = TypeOfStress.ShellbendingMomentMx;
+            TypeStress = TypeOfStress.StressMx;
             StoreStringShellFM("Generating Visual for Shell Bending Force Mx");
             UpdateShellForcesAndMoments(_legendBendingForceMx, "Generating Visual for Shell Bending Force Mx",
-               BendingForceMxButtonMenu.IsChecked, TypeOfStress.ShellbendingMomentMx);
+               BendingForceMxButtonMenu.IsChecked, TypeOfStress.StressMx);
         }
 
         private void BendingForceMxButtonMenu_Unchecked(object sender, RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.OpenCrossSection)
+            if (!formActive || TypeScenario == Scenario.None)
                 return;
             TypeStress = TypeOfStress.None;
             UpdateShellForcesAndMoments(_legendBendingForceMx, "Generating Visual for Shell Bending Force Mx",
-               BendingForceMxButtonMenu.IsChecked, TypeOfStress.ShellbendingMomentMx);
+               BendingForceMxButtonMenu.IsChecked, TypeOfStress.StressMx);
         }
 
         private void BendingForceMyButtonMenu_Checked(object sender, RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.OpenCrossSection)
+            if (!formActive || TypeScenario == Scenario.None)
                 return;
             PlottingPaintableResults = true;
             UncheckAllPaintablesExcept(sender);
-            TypeStress = TypeOfStress.ShellbendingMomentMy;
+            TypeStress = TypeOfStress.StressMy;
             StoreStringShellFM("Generating Visual for Shell Bending Force My");
             UpdateShellForcesAndMoments(_legendBendingForceMy, "Generating Visual for Shell Bending Force My",
-               BendingForceMyButtonMenu.IsChecked, TypeOfStress.ShellbendingMomentMy);
+               BendingForceMyButtonMenu.IsChecked, TypeOfStress.StressMy);
         }
 
         private void BendingForceMyButtonMenu_Unchecked(object sender, RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.OpenCrossSection)
+            if (!formActive || TypeScenario == Scenario.None)
                 return;
             TypeStress = TypeOfStress.None;
             UpdateShellForcesAndMoments(_legendBendingForceMy, "Generating Visual for Shell Bending Force My",
-               BendingForceMyButtonMenu.IsChecked, TypeOfStress.ShellbendingMomentMy);
+               BendingForceMyButtonMenu.IsChecked, TypeOfStress.StressMy);
         }
 
         private void BendingForceMxyButtonMenu_Checked(object sender, RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.OpenCrossSection)
+            if (!formActive || TypeScenario == Scenario.None)
                 return;
             PlottingPaintableResults = true;
             UncheckAllPaintablesExcept(sender);
-            TypeStress = TypeOfStress.ShellbendingMomentMxy;
+            TypeStress = TypeOfStress.StressMxy;
             StoreStringShellFM("Generating Visual for Shell Bending Force Mxy");
             UpdateShellForcesAndMoments(_legendBendingForceMxy, "Generating Visual for Shell Bending Force Mxy",
-               BendingForceMxyButtonMenu.IsChecked, TypeOfStress.ShellbendingMomentMxy);
+               BendingForceMxyButtonMenu.IsChecked, TypeOfStress.StressMxy);
         }
 
         private void BendingForceMxyButtonMenu_Unchecked(object sender, RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.OpenCrossSection)
+            if (!formActive || TypeScenario == Scenario.None)
                 return;
             TypeStress = TypeOfStress.None;
             UpdateShellForcesAndMoments(_legendBendingForceMxy, "Generating Visual for Shell Bending Force Mxy",
-               BendingForceMxyButtonMenu.IsChecked, TypeOfStress.ShellbendingMomentMxy);
+               BendingForceMxyButtonMenu.IsChecked, TypeOfStress.StressMxy);
         }
 
         private void BendingForceM1ButtonMenu_Checked(object sender, RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.OpenCrossSection)
+            if (!formActive || TypeScenario == Scenario.None)
                 return;
             PlottingPaintableResults = true;
             UncheckAllPaintablesExcept(sender);
-            TypeStress = TypeOfStress.ShellpMomentM1;
+            TypeStress = TypeOfStress.StressM1;
             StoreStringShellFM("Generating Visual for Shell Bending Force M1");
             UpdateShellForcesAndMoments(_legendBendingForceM1, "Generating Visual for Shell Bending Force M1",
-               BendingForceM1ButtonMenu.IsChecked, TypeOfStress.ShellpMomentM1);
+               BendingForceM1ButtonMenu.IsChecked, TypeOfStress.StressM1);
         }
 
         private void BendingForceM1ButtonMenu_Unchecked(object sender, RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.OpenCrossSection)
+            if (!formActive || TypeScenario == Scenario.None)
                 return;
             TypeStress = TypeOfStress.None;
             UpdateShellForcesAndMoments(_legendBendingForceM1, "Generating Visual for Shell Bending Force M1",
-               BendingForceM1ButtonMenu.IsChecked, TypeOfStress.ShellpMomentM1);
+               BendingForceM1ButtonMenu.IsChecked, TypeOfStress.StressM1);
         }
 
         private void BendingForceM2ButtonMenu_Checked(object sender, RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.OpenCrossSection)
+            if (!formActive || TypeScenario == Scenario.None)
                 return;
             PlottingPaintableResults = true;
             UncheckAllPaintablesExcept(sender);
-            TypeStress = TypeOfStress.ShellpMomentM2;
+            TypeStress = TypeOfStress.StressM2;
             StoreStringShellFM("Generating Visual for Shell Bending Force M2");
             UpdateShellForcesAndMoments(_legendBendingForceM2, "Generating Visual for Shell Bending Force M2",
-               BendingForceM2ButtonMenu.IsChecked, TypeOfStress.ShellpMomentM2);
+               BendingForceM2ButtonMenu.IsChecked, TypeOfStress.StressM2);
         }
 
         private void BendingForceM2ButtonMenu_Unchecked(object sender, RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.OpenCrossSection)
+            if (!formActive || TypeScenario == Scenario.None)
                 return;
             TypeStress = TypeOfStress.None;
             UpdateShellForcesAndMoments(_legendBendingForceM2, "Generating Visual for Shell Bending Force M2",
-               BendingForceM2ButtonMenu.IsChecked, TypeOfStress.ShellpMomentM2);
+               BendingForceM2ButtonMenu.IsChecked, TypeOfStress.StressM2);
         }
 
         private void BendingForceM1M2ButtonMenu_Checked(object sender, RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.OpenCrossSection)
+            if (!formActive || TypeScenario == Scenario.None)
                 return;
             PlottingPaintableResults = true;
             UncheckAllPaintablesExcept(sender);
-            TypeStress = TypeOfStress.ShellpMomentM1M2;
+            TypeStress = TypeOfStress.StressM1M2;
             StoreStringShellFM("Generating Visual for Shell Bending Force M1M2");
             UpdateShellForcesAndMoments(_legendBendingForceM1M2, "Generating Visual for Shell Bending Force M1M2",
-               BendingForceM1M2ButtonMenu.IsChecked, TypeOfStress.ShellpMomentM1M2);
+               BendingForceM1M2ButtonMenu.IsChecked, TypeOfStress.StressM1M2);
         }
 
         private void BendingForceM1M2ButtonMenu_Unchecked(object sender, RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.OpenCrossSection)
+            if (!formActive || TypeScenario == Scenario.None)
                 return;
             TypeStress = TypeOfStress.None;
             UpdateShellForcesAndMoments(_legendBendingForceM1M2, "Generating Visual for Shell Bending Force M1M2",
-               BendingForceM1M2ButtonMenu.IsChecked, TypeOfStress.ShellpMomentM1M2);
+               BendingForceM1M2ButtonMenu.IsChecked, TypeOfStress.StressM1M2);
         }
 
         private void NGSSDEpsXMeanButtonMenu_Checked(object sender, RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.OpenCrossSection)
+            if (!formActive || TypeScenario == Scenario.None)
                 return;
             PlottingPaintableResults = true;
             UncheckAllPaintablesExcept(sender);
@@ -573,7 +573,7 @@ namespace Diamond
 
         private void NGSSDEpsXMeanButtonMenu_Unchecked(object sender, RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.OpenCrossSection)
+            if (!formActive || TypeScenario == Scenario.None)
                 return;
             TypeNGSSD = TypeOfNGSSD.None;
             StoreStringShellNGSSD("Generating Visual for Mean Strains X");
@@ -583,7 +583,7 @@ namespace Diamond
 
         private void NGSSDEpsXMaxButtonMenu_Checked(object sender, RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.OpenCrossSection)
+            if (!formActive || TypeScenario == Scenario.None)
                 return;
             PlottingPaintableResults = true;
             UncheckAllPaintablesExcept(sender);
@@ -595,7 +595,7 @@ namespace Diamond
 
         private void NGSSDEpsXMaxButtonMenu_Unchecked(object sender, RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.OpenCrossSection)
+            if (!formActive || TypeScenario == Scenario.None)
                 return;
             TypeNGSSD = TypeOfNGSSD.None;
             StoreStringShellNGSSD("Generating Visual for Max Tension Strains X");
@@ -605,7 +605,7 @@ namespace Diamond
 
         private void NGSSDEpsXMinButtonMenu_Checked(object sender, RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.OpenCrossSection)
+            if (!formActive || TypeScenario == Scenario.None)
                 return;
             PlottingPaintableResults = true;
             UncheckAllPaintablesExcept(sender);
@@ -617,7 +617,7 @@ namespace Diamond
 
         private void NGSSDEpsXMinButtonMenu_Unchecked(object sender, RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.OpenCrossSection)
+            if (!formActive || TypeScenario == Scenario.None)
                 return;
             TypeNGSSD = TypeOfNGSSD.None;
             StoreStringShellNGSSD("Generating Visual for Max Compression Strains X");
@@ -627,7 +627,7 @@ namespace Diamond
 
         private void NGSSDEpsYMeanButtonMenu_Checked(object sender, RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.OpenCrossSection)
+            if (!formActive || TypeScenario == Scenario.None)
                 return;
             PlottingPaintableResults = true;
             UncheckAllPaintablesExcept(sender);

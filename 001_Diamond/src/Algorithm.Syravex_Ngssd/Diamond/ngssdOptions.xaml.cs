@@ -38,7 +38,7 @@ namespace Diamond
         {
             InitializeComponent();
             steps = _steps;
-            setMinMaxFromStepAndStressType(0, TypeOfNGSSD.EPS_X);
+            setMinMaxFromStepAndStressType(0, TypeOfNGSSD.EpsXMean);
             this.auto.IsEnabled = this.user.IsEnabled = this.dudMin.IsEnabled = this.dudMax.IsEnabled = true;
             units = "";
         }
@@ -55,114 +55,114 @@ namespace Diamond
             double _maxDefaultValue = 0, _minDefaultValue = 0;
             switch (ngssdType)
             {
-                case TypeOfNGSSD.EPS_X:
+                case TypeOfNGSSD.EpsXMean:
                     _minDefaultValue = stepD.MinEpsX;
                     _maxDefaultValue = stepD.MaxEpsX;
                     break;
-                case TypeOfNGSSD.EPS_X_TRACT:
+                case TypeOfNGSSD.EpsXMax:
                     _minDefaultValue = Math.Max(stepD.MinEpsX, 0);
                     _maxDefaultValue = Math.Max(stepD.MaxEpsX, 0);
                     break;
-                case TypeOfNGSSD.EPS_X_COMP:
+                case TypeOfNGSSD.EpsXMin:
                     _minDefaultValue = Math.Min(stepD.MinEpsX, 0);
                     _maxDefaultValue = Math.Min(stepD.MaxEpsX, 0);
                     break;
-                case TypeOfNGSSD.EPS_Y:
+                case TypeOfNGSSD.EpsYMean:
                     _minDefaultValue = stepD.MinEpsY;
                     _maxDefaultValue = stepD.MaxEpsY;
                     break;
-                case TypeOfNGSSD.EPS_Y_TRACT:
+                case TypeOfNGSSD.EpsYMax:
                     _minDefaultValue = Math.Max(stepD.MinEpsY, 0);
                     _maxDefaultValue = Math.Max(stepD.MaxEpsY, 0);
                     break;
-                case TypeOfNGSSD.EPS_Y_COMP:
+                case TypeOfNGSSD.EpsYMin:
                     _minDefaultValue = Math.Min(stepD.MinEpsY, 0);
                     _maxDefaultValue = Math.Min(stepD.MaxEpsY, 0);
                     break;
-                case TypeOfNGSSD.EPS_XY:
+                case TypeOfNGSSD.EpsXYMean:
                     _minDefaultValue = stepD.MinEpsXY;
                     _maxDefaultValue = stepD.MaxEpsXY;
                     break;
-                case TypeOfNGSSD.EPS_XY_TRACT:
+                case TypeOfNGSSD.EpsXYMax:
                     _minDefaultValue = Math.Max(stepD.MinEpsXY, 0);
                     _maxDefaultValue = Math.Max(stepD.MaxEpsXY, 0);
                     break;
-                case TypeOfNGSSD.EPS_XY_COMP:
+                case TypeOfNGSSD.EpsXYMin:
                     _minDefaultValue = Math.Min(stepD.MinEpsXY, 0);
                     _maxDefaultValue = Math.Min(stepD.MaxEpsXY, 0);
                     break;
-                case TypeOfNGSSD.EPS_XYU:
+                case TypeOfNGSSD.RebarsSAMean:
                     _minDefaultValue = stepD.MinRebarsSA;
                     _maxDefaultValue = stepD.MaxRebarsSA;
                     break;
-                case TypeOfNGSSD.EPS_XYU_TRACT:
+                case TypeOfNGSSD.RebarsSAMax:
                     _minDefaultValue = Math.Max(stepD.MinRebarsSA,0);
                     _maxDefaultValue = Math.Max(stepD.MaxRebarsSA, 0);
                     break;
-                case TypeOfNGSSD.EPS_XYU_COMP:
+                case TypeOfNGSSD.RebarsSAMin:
                     _minDefaultValue = Math.Min(stepD.MinRebarsSA, 0);
                     _maxDefaultValue = Math.Min(stepD.MaxRebarsSA, 0);
                     break;
-                case TypeOfNGSSD.SIGMA_X:
+                case TypeOfNGSSD.SigmaXMean:
                     _minDefaultValue = stepD.MinSigmaX;
                     _maxDefaultValue = stepD.MaxSigmaX;
                     break;
-                case TypeOfNGSSD.SIGMA_X_TRACT:
+                case TypeOfNGSSD.SigmaXMax:
                     _minDefaultValue = Math.Max(stepD.MinSigmaX, 0);
                     _maxDefaultValue = Math.Max(stepD.MaxSigmaX, 0);
                     break;
-                case TypeOfNGSSD.SIGMA_X_COMP:
+                case TypeOfNGSSD.SigmaXMin:
                     _minDefaultValue = Math.Min(stepD.MinSigmaX, 0);
                     _maxDefaultValue = Math.Min(stepD.MaxSigmaX, 0);
                     break;
-                case TypeOfNGSSD.SIGMA_Y:
+                case TypeOfNGSSD.SigmaYMean:
                     _minDefaultValue = stepD.MinSigmaY;
                     _maxDefaultValue = stepD.MaxSigmaY;
                     break;
-                case TypeOfNGSSD.SIGMA_Y_TRACT:
+                case TypeOfNGSSD.SigmaYMax:
                     _minDefaultValue = Math.Max(stepD.MinSigmaY, 0);
                     _maxDefaultValue = Math.Max(stepD.MaxSigmaY, 0);
                     break;
-                case TypeOfNGSSD.SIGMA_Y_COMP:
+                case TypeOfNGSSD.SigmaYMin:
                     _minDefaultValue = Math.Min(stepD.MinSigmaY, 0);
                     _maxDefaultValue = Math.Min(stepD.MaxSigmaY, 0);
                     break;
-                case TypeOfNGSSD.SIGMA_XY:
+                case TypeOfNGSSD.SigmaXYMean:
                     _minDefaultValue = stepD.MinSigmaXY;
                     _maxDefaultValue = stepD.MaxSigmaXY;
                     break;
-                case TypeOfNGSSD.SIGMA_XY_TRACT:
+                case TypeOfNGSSD.SigmaXYMax:
                     _minDefaultValue = Math.Max(stepD.MinSigmaXY, 0);
                     _maxDefaultValue = Math.Max(stepD.MaxSigmaXY, 0);
                     break;
-                case TypeOfNGSSD.SIGMA_XY_COMP:
+                case TypeOfNGSSD.SigmaXYMin:
                     _minDefaultValue = Math.Min(stepD.MinSigmaXY, 0);
                     _maxDefaultValue = Math.Min(stepD.MaxSigmaXY, 0);
                     break;
-                case TypeOfNGSSD.SIGMA_XYU:
+                case TypeOfNGSSD.RebarsSEMean:
                     _minDefaultValue = stepD.MinRebarsSE;
                     _maxDefaultValue = stepD.MaxRebarsSE;
                     break;
-                case TypeOfNGSSD.SIGMA_XYU_TRACT:
+                case TypeOfNGSSD.RebarsSEMax:
                     _minDefaultValue = Math.Max(stepD.MinRebarsSE,0);
                     _maxDefaultValue = Math.Max(stepD.MaxRebarsSE, 0);
                     break;
-                case TypeOfNGSSD.SIGMA_XYU_COMP:
+                case TypeOfNGSSD.RebarsSEMin:
                     _minDefaultValue = Math.Min(stepD.MinRebarsSE, 0);
                     _maxDefaultValue =Math.Min(stepD.MaxRebarsSE, 0);
                     break;
-                case TypeOfNGSSD.DISTO_T_X:
-                case TypeOfNGSSD.DISTO_T_Y:
+                case TypeOfNGSSD.TractDMean:
+                case TypeOfNGSSD.TractDMax:
                     _minDefaultValue = stepD.MinTractD;
                     _maxDefaultValue = stepD.MaxTractD;
                     break;
-                case TypeOfNGSSD.DISTO_C_X:
-                case TypeOfNGSSD.DISTO_C_Y:
+                case TypeOfNGSSD.CompDMean:
+                case TypeOfNGSSD.CompDMax:
                     _minDefaultValue = stepD.MinCompD;
                     _maxDefaultValue = stepD.MaxCompD;
                     break;
-                case TypeOfNGSSD.CONN_T_X:
-                case TypeOfNGSSD.CONN_T_Y:
+                case TypeOfNGSSD.APSMean:
+                case TypeOfNGSSD.APSMax:
                     _minDefaultValue = stepD.MinApSA;
                     _maxDefaultValue = stepD.MaxApSA;
                     break;
@@ -285,7 +285,7 @@ namespace Diamond
                 for (int i = nbColors.Value.GetValueOrDefault() - 1; i >= 0; i--)
                 {
                     panel = new WrapPanel();
-                    panel.Children.Add(new Rectangle() { Width = 80, Height = 20, Fill = new SolidColorBrush(Convertor.GenerateColor(paintType == TypeOfPaint.binary, i + 1, nbCurves + 1, isnormalpalette_shells)), Stroke = System.Windows.Media.Brushes.Black });
+                    panel.Children.Add(new Rectangle() { Width = 80, Height = 20, Fill = new SolidColorBrush(Convertor.GenerateColor(paintType == TypeOfPaint.Gray, i + 1, nbCurves + 1, isnormalpalette_shells)), Stroke = System.Windows.Media.Brushes.Black });
                     curTextBlock = new TextBlock();
                     curTextBlock.Text = " " + (minSelectedValue + i * stepValue).ToString("G4") + units + " to " + (minSelectedValue + (i + 1) * stepValue).ToString("G4") + units;
                     panel.Children.Add(curTextBlock);
@@ -300,21 +300,21 @@ namespace Diamond
                     if (i == nbRows - 2) //limite di sopra
                     {
                         panel = new WrapPanel();
-                        panel.Children.Add(new Rectangle() { Width = 80, Height = 20, Fill = new SolidColorBrush(Convertor.GenerateColor(paintType == TypeOfPaint.binary, i + 1, nbCurves - 1, isnormalpalette_shells)), Stroke = System.Windows.Media.Brushes.Black });
+                        panel.Children.Add(new Rectangle() { Width = 80, Height = 20, Fill = new SolidColorBrush(Convertor.GenerateColor(paintType == TypeOfPaint.Gray, i + 1, nbCurves - 1, isnormalpalette_shells)), Stroke = System.Windows.Media.Brushes.Black });
                         panel.Children.Add(new TextBlock() { Text = " > " + maxSelectedValue.ToString("G4") + units });
                         stackPanel.Children.Add(panel);
                     }
                     else if (i == -1) //limite di sotto
                     {
                         panel = new WrapPanel();
-                        panel.Children.Add(new Rectangle() { Width = 80, Height = 20, Fill = new SolidColorBrush(Convertor.GenerateColor(paintType == TypeOfPaint.binary, i + 1, nbCurves - 1, isnormalpalette_shells)), Stroke = System.Windows.Media.Brushes.Black });
+                        panel.Children.Add(new Rectangle() { Width = 80, Height = 20, Fill = new SolidColorBrush(Convertor.GenerateColor(paintType == TypeOfPaint.Gray, i + 1, nbCurves - 1, isnormalpalette_shells)), Stroke = System.Windows.Media.Brushes.Black });
                         panel.Children.Add(new TextBlock() { Text = " < " + minSelectedValue.ToString("G4") + units });
                         stackPanel.Children.Add(panel);
                     }
                     else
                     {
                         panel = new WrapPanel();
-                        panel.Children.Add(new Rectangle() { Width = 80, Height = 20, Fill = new SolidColorBrush(Convertor.GenerateColor(paintType == TypeOfPaint.binary, i + 1, nbCurves - 1, isnormalpalette_shells)), Stroke = System.Windows.Media.Brushes.Black });
+                        panel.Children.Add(new Rectangle() { Width = 80, Height = 20, Fill = new SolidColorBrush(Convertor.GenerateColor(paintType == TypeOfPaint.Gray, i + 1, nbCurves - 1, isnormalpalette_shells)), Stroke = System.Windows.Media.Brushes.Black });
                         curTextBlock = new TextBlock();
                         curTextBlock.Text = " " + (minSelectedValue + i * stepValue).ToString("G4") + units + " to " + (minSelectedValue + (i + 1) * stepValue).ToString("G4") + units;
                         panel.Children.Add(curTextBlock);

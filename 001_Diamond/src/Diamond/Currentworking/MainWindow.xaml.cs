@@ -24,6 +24,7 @@ using Path = System.IO.Path;
 using Point = System.Windows.Point;
 using Rectangle = System.Windows.Shapes.Rectangle;
 using SearchOption = System.IO.SearchOption;
+using FontWeights = System.Windows.FontWeights;
 
 namespace Diamond
 {
@@ -44,55 +45,55 @@ namespace Diamond
             bool autom = automatic;
             switch (stressCase)
             {
-                case TypeOfNGSSD.EpsilonXMean:
+                case TypeOfNGSSD.EpsXMean:
                     stress[0] = step.NGSSDInShells[element, 0].EpsXMean;
                     stress[1] = step.NGSSDInShells[element, 1].EpsXMean;
                     stress[2] = step.NGSSDInShells[element, 2].EpsXMean;
                     stress[3] = step.NGSSDInShells[element, 3].EpsXMean;
                     break;
-                case TypeOfNGSSD.EpsilonXMax:
+                case TypeOfNGSSD.EpsXMax:
                     stress[0] = step.NGSSDInShells[element, 0].EpsXMax;
                     stress[1] = step.NGSSDInShells[element, 1].EpsXMax;
                     stress[2] = step.NGSSDInShells[element, 2].EpsXMax;
                     stress[3] = step.NGSSDInShells[element, 3].EpsXMax;
                     break;
-                case TypeOfNGSSD.EpsilonXMin:                  
+                case TypeOfNGSSD.EpsXMin:                  
                     stress[0] = step.NGSSDInShells[element, 0].EpsXMin;
                     stress[1] = step.NGSSDInShells[element, 1].EpsXMin;
                     stress[2] = step.NGSSDInShells[element, 2].EpsXMin;
                     stress[3] = step.NGSSDInShells[element, 3].EpsXMin;
                     break;
-                case TypeOfNGSSD.EpsilonYMean:                 
+                case TypeOfNGSSD.EpsYMean:                 
                     stress[0] = step.NGSSDInShells[element, 0].EpsYMean;
                     stress[1] = step.NGSSDInShells[element, 1].EpsYMean;
                     stress[2] = step.NGSSDInShells[element, 2].EpsYMean;
                     stress[3] = step.NGSSDInShells[element, 3].EpsYMean;
                     break;
-                case TypeOfNGSSD.EpsilonYMax:                     
+                case TypeOfNGSSD.EpsYMax:                     
                     stress[0] = step.NGSSDInShells[element, 0].EpsYMax;
                     stress[1] = step.NGSSDInShells[element, 1].EpsYMax;
                     stress[2] = step.NGSSDInShells[element, 2].EpsYMax;
                     stress[3] = step.NGSSDInShells[element, 3].EpsYMax;
                     break;
-                case TypeOfNGSSD.EpsilonYMin:                     
+                case TypeOfNGSSD.EpsYMin:                     
                     stress[0] = step.NGSSDInShells[element, 0].EpsYMin;
                     stress[1] = step.NGSSDInShells[element, 1].EpsYMin;
                     stress[2] = step.NGSSDInShells[element, 2].EpsYMin;
                     stress[3] = step.NGSSDInShells[element, 3].EpsYMin;
                     break;
-                case TypeOfNGSSD.EpsilonXYMean:                 
+                case TypeOfNGSSD.EpsXYMean:                 
                     stress[0] = step.NGSSDInShells[element, 0].EpsXYMean;
                     stress[1] = step.NGSSDInShells[element, 1].EpsXYMean;
                     stress[2] = step.NGSSDInShells[element, 2].EpsXYMean;
                     stress[3] = step.NGSSDInShells[element, 3].EpsXYMean;
                     break;
-                case TypeOfNGSSD.EpsilonXYMax:                   
+                case TypeOfNGSSD.EpsXYMax:                   
                     stress[0] = step.NGSSDInShells[element, 0].EpsXYMax;
                     stress[1] = step.NGSSDInShells[element, 1].EpsXYMax;
                     stress[2] = step.NGSSDInShells[element, 2].EpsXYMax;
                     stress[3] = step.NGSSDInShells[element, 3].EpsXYMax;
                     break;
-                case TypeOfNGSSD.EpsilonXYMin:                   
+                case TypeOfNGSSD.EpsXYMin:                   
                     stress[0] = step.NGSSDInShells[element, 0].EpsXYMin;
                     stress[1] = step.NGSSDInShells[element, 1].EpsXYMin;
                     stress[2] = step.NGSSDInShells[element, 2].EpsXYMin;
@@ -152,73 +153,73 @@ namespace Diamond
                     stress[2] = step.NGSSDInShells[element, 2].SigmaXYMin;
                     stress[3] = step.NGSSDInShells[element, 3].SigmaXYMin;
                     break;
-                case TypeOfNGSSD.UnitaryTractionDirectionMean:                 
+                case TypeOfNGSSD.TractDMean:                 
                     stress[0] = step.NGSSDInShells[element, 0].TractDMean;
                     stress[1] = step.NGSSDInShells[element, 1].TractDMean;
                     stress[2] = step.NGSSDInShells[element, 2].TractDMean;
                     stress[3] = step.NGSSDInShells[element, 3].TractDMean;
                     break;
-                case TypeOfNGSSD.UnitaryTractionDirectionMax:                  
+                case TypeOfNGSSD.TractDMax:                  
                     stress[0] = step.NGSSDInShells[element, 0].TractDMax;
                     stress[1] = step.NGSSDInShells[element, 1].TractDMax;
                     stress[2] = step.NGSSDInShells[element, 2].TractDMax;
                     stress[3] = step.NGSSDInShells[element, 3].TractDMax;
                     break;
-                case TypeOfNGSSD.UnitaryCompressionDirectionMean:                  
+                case TypeOfNGSSD.CompDMean:                  
                     stress[0] = step.NGSSDInShells[element, 0].CompDMean;
                     stress[1] = step.NGSSDInShells[element, 1].CompDMean;
                     stress[2] = step.NGSSDInShells[element, 2].CompDMean;
                     stress[3] = step.NGSSDInShells[element, 3].CompDMean;
                     break;
-                case TypeOfNGSSD.UnitaryCompressionDirectionMax:                   
+                case TypeOfNGSSD.CompDMax:                   
                     stress[0] = step.NGSSDInShells[element, 0].CompDMax;
                     stress[1] = step.NGSSDInShells[element, 1].CompDMax;
                     stress[2] = step.NGSSDInShells[element, 2].CompDMax;
                     stress[3] = step.NGSSDInShells[element, 3].CompDMax;
                     break;
-                case TypeOfNGSSD.AngleBetweenPSMean:                  
+                case TypeOfNGSSD.APSMean:                  
                     stress[0] = step.NGSSDInShells[element, 0].APSMean;
                     stress[1] = step.NGSSDInShells[element, 1].APSMean;
                     stress[2] = step.NGSSDInShells[element, 2].APSMean;
                     stress[3] = step.NGSSDInShells[element, 3].APSMean;
                     break;
-                case TypeOfNGSSD.AngleBetweenPSMax:                  
+                case TypeOfNGSSD.APSMax:                  
                     stress[0] = step.NGSSDInShells[element, 0].APSMax;
                     stress[1] = step.NGSSDInShells[element, 1].APSMax;
                     stress[2] = step.NGSSDInShells[element, 2].APSMax;
                     stress[3] = step.NGSSDInShells[element, 3].APSMax;
                     break;
-                case TypeOfNGSSD.BarsSectionAreaPerUnitOfLengthMean:                  
+                case TypeOfNGSSD.RebarsSAMean:                  
                     stress[0] = step.NGSSDInShells[element, 0].RebarsSAMean;
                     stress[1] = step.NGSSDInShells[element, 1].RebarsSAMean;
                     stress[2] = step.NGSSDInShells[element, 2].RebarsSAMean;
                     stress[3] = step.NGSSDInShells[element, 3].RebarsSAMean;
                     break;
-                case TypeOfNGSSD.BarsSectionAreaPerUnitOfLengthMax:                  
+                case TypeOfNGSSD.RebarsSAMax:                  
                     stress[0] = step.NGSSDInShells[element, 0].RebarsSAMax;
                     stress[1] = step.NGSSDInShells[element, 1].RebarsSAMax;
                     stress[2] = step.NGSSDInShells[element, 2].RebarsSAMax;
                     stress[3] = step.NGSSDInShells[element, 3].RebarsSAMax;
                     break;
-                case TypeOfNGSSD.BarsSectionAreaPerUnitOfLengthMin:                  
+                case TypeOfNGSSD.RebarsSAMin:                  
                     stress[0] = step.NGSSDInShells[element, 0].RebarsSAMin;
                     stress[1] = step.NGSSDInShells[element, 1].RebarsSAMin;
                     stress[2] = step.NGSSDInShells[element, 2].RebarsSAMin;
                     stress[3] = step.NGSSDInShells[element, 3].RebarsSAMin;
                     break;
-                case TypeOfNGSSD.BarsSectionEffectiveDepthMean:                   
+                case TypeOfNGSSD.RebarsSEMean:                   
                     stress[0] = step.NGSSDInShells[element, 0].RebarsSEMean;
                     stress[1] = step.NGSSDInShells[element, 1].RebarsSEMean;
                     stress[2] = step.NGSSDInShells[element, 2].RebarsSEMean;
                     stress[3] = step.NGSSDInShells[element, 3].RebarsSEMean;
                     break;
-                case TypeOfNGSSD.BarsSectionEffectiveDepthMax:                 
+                case TypeOfNGSSD.RebarsSEMax:                 
                     stress[0] = step.NGSSDInShells[element, 0].RebarsSEMax;
                     stress[1] = step.NGSSDInShells[element, 1].RebarsSEMax;
                     stress[2] = step.NGSSDInShells[element, 2].RebarsSEMax;
                     stress[3] = step.NGSSDInShells[element, 3].RebarsSEMax;
                     break;
-                case TypeOfNGSSD.BarsSectionEffectiveDepthMin:                   
+                case TypeOfNGSSD.RebarsSEMin:                   
                     stress[0] = step.NGSSDInShells[element, 0].RebarsSEMin;
                     stress[1] = step.NGSSDInShells[element, 1].RebarsSEMin;
                     stress[2] = step.NGSSDInShells[element, 2].RebarsSEMin;
@@ -360,10 +361,10 @@ namespace Diamond
         {
             BendOrMembforce = new ModelVisual3D();
 
-            if (!(stressType == TypeOfStress.membrane_xx || stressType == TypeOfStress.membrane_yy || stressType == TypeOfStress.membrane_xy ||
-                stressType == TypeOfStress.bending_xx || stressType == TypeOfStress.bending_yy || stressType == TypeOfStress.bending_xy ||
-                stressType == TypeOfStress.efforts_mbs_xx || stressType == TypeOfStress.efforts_mbs_yy || stressType == TypeOfStress.efforts_mbs_xy ||
-                stressType == TypeOfStress.efforts_mbs_v_flexion || stressType == TypeOfStress.efforts_mbs_m_flexion || stressType == TypeOfStress.efforts_mbs_xy_flexion))
+            if (!(stressType == TypeOfStress.StressNx || stressType == TypeOfStress.StressNy || stressType == TypeOfStress.StressNxy ||
+                stressType == TypeOfStress.StressMx || stressType == TypeOfStress.StressMy || stressType == TypeOfStress.StressMxy ||
+                stressType == TypeOfStress.StressN1 || stressType == TypeOfStress.StressN2 || stressType == TypeOfStress.StressN1N2 ||
+                stressType == TypeOfStress.StressM1 || stressType == TypeOfStress.StressM2 || stressType == TypeOfStress.StressM1M2))
                 return;
 
             StressOptions.setMinMaxFromStepAndStressType(Times.SelectedIndex, stressType);
@@ -375,22 +376,22 @@ namespace Diamond
             _spStressesInShells.Children.Clear();
             switch (stressType)
             {
-                case TypeOfStress.membrane_xx:
-                case TypeOfStress.membrane_yy:
-                case TypeOfStress.membrane_xy:
+                case TypeOfStress.StressNx:
+                case TypeOfStress.StressNy:
+                case TypeOfStress.StressNxy:
 
                     _spStressesInShells.Children.Add(new TextBlock() { Text = "MEMBRANE FORCES :", FontWeight = FontWeights.Bold });
                     legend = true;
                     break;
-                case TypeOfStress.bending_xx:
-                case TypeOfStress.bending_yy:
-                case TypeOfStress.bending_xy:
+                case TypeOfStress.StressMx:
+                case TypeOfStress.StressMy:
+                case TypeOfStress.StressMxy:
                     _spStressesInShells.Children.Add(new TextBlock() { Text = "BENDING FORCES :", FontWeight = FontWeights.Bold });
                     legend = true;
                     break;
-                case TypeOfStress.efforts_mbs_xx:
-                case TypeOfStress.efforts_mbs_yy:
-                case TypeOfStress.efforts_mbs_xy:
+                case TypeOfStress.StressN1:
+                case TypeOfStress.StressN2:
+                case TypeOfStress.StressN1N2:
                     _spStressesInShells.Children.Add(new TextBlock() { Text = "MEMBRANE FORCES :", FontWeight = FontWeights.Bold });
                     legend = false;
                     _spStressesInShells.Children.Add(_panMembraneForce);            
@@ -399,9 +400,9 @@ namespace Diamond
                     col2 = NegativeMembraneForceColor;
 
                     break;
-                case TypeOfStress.efforts_mbs_v_flexion:
-                case TypeOfStress.efforts_mbs_m_flexion:
-                case TypeOfStress.efforts_mbs_xy_flexion:
+                case TypeOfStress.StressM1:
+                case TypeOfStress.StressM2:
+                case TypeOfStress.StressM1M2:
                     _spStressesInShells.Children.Add(new TextBlock() { Text = "BENDING FORCES :", FontWeight = FontWeights.Bold });
                     legend = false;
                     _spStressesInShells.Children.Add(_panBendingForce);
@@ -438,7 +439,7 @@ namespace Diamond
                 Geometry[f] = new Point3DCollection((int)NbShells * 16);
                 Materials[f] =
                     new DiffuseMaterial(
-                        new SolidColorBrush(Convertor.GenerateColor(typepaint == TypeOfPaint.rb ? true : false,
+                        new SolidColorBrush(Convertor.GenerateColor(typepaint == TypeOfPaint.Gray ? true : false,
                            (automatic) ? f + 1 : f, (automatic) ? nbFaces + 1 : nbFaces - 1, true)));
                 Materials[f].Freeze();
             }

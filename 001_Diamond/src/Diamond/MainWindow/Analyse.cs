@@ -44,16 +44,16 @@ namespace Diamond
             Point3D pt_c3 = new Point3D();
             Vector3D u = new Vector3D();
 
-            if (stressType != TypeOfStress.AXIAL_STIFFNESS &&
-                stressType != TypeOfStress.BENDING_STIFFNESS &&
-                stressType != TypeOfStress.BENDING_STIFFNESSY &&
-                stressType != TypeOfStress.BENDING_STIFFNESSZ &&
-                stressType != TypeOfStress.AXIAL_FORCE &&
-                stressType != TypeOfStress.SHEAR_FORCE_VY &&
-                stressType != TypeOfStress.BENDING_MOMENT_MY &&
-                stressType != TypeOfStress.SHEAR_FORCE_VZ &&
-                stressType != TypeOfStress.BENDING_MOMENT_MZ &&
-                stressType != TypeOfStress.BENDING_MOMENT_MW
+            if (stressType != TypeOfStress.AxialStiffness &&
+                stressType != TypeOfStress.BendingStiffness &&
+                stressType != TypeOfStress.BendingStiffnessY &&
+                stressType != TypeOfStress.BendingStiffnessZ &&
+                stressType != TypeOfStress.AxialForce &&
+                stressType != TypeOfStress.ShearVy &&
+                stressType != TypeOfStress.BendingMy &&
+                stressType != TypeOfStress.ShearVz &&
+                stressType != TypeOfStress.BendingMz &&
+                stressType != TypeOfStress.BendingMw
                 )
             {
                 mnvColors = null;
@@ -66,43 +66,43 @@ namespace Diamond
             _spForcesInBeams.Children.Clear();
             switch (stressType)
             {
-                case TypeOfStress.AXIAL_STIFFNESS:
+                case TypeOfStress.AxialStiffness:
                     _spForcesInBeams.Children.Add(new TextBlock { Text = "AXIAL STIFFNESS :", FontWeight = FontWeights.Bold });
                     flagToAddTextBlock = true;
                     break;
-                case TypeOfStress.BENDING_STIFFNESS:
+                case TypeOfStress.BendingStiffness:
                     _spForcesInBeams.Children.Add(new TextBlock { Text = "BENDING STIFFNESS :", FontWeight = FontWeights.Bold });
                     flagToAddTextBlock = true;
                     break;
-                case TypeOfStress.BENDING_STIFFNESSY:
+                case TypeOfStress.BendingStiffnessY:
                     _spForcesInBeams.Children.Add(new TextBlock { Text = "BENDING STIFFNESS Y :", FontWeight = FontWeights.Bold });
                     flagToAddTextBlock = true;
                     break;
-                case TypeOfStress.BENDING_STIFFNESSZ:
+                case TypeOfStress.BendingStiffnessZ:
                     _spForcesInBeams.Children.Add(new TextBlock { Text = "BENDING STIFFNESS Z :", FontWeight = FontWeights.Bold });
                     flagToAddTextBlock = true;
                     break;
-                case TypeOfStress.AXIAL_FORCE:
+                case TypeOfStress.AxialForce:
                     _spForcesInBeams.Children.Add(new TextBlock { Text = "AXIAL FORCES :", FontWeight = FontWeights.Bold });
                     flagToAddTextBlock = true;
                     break;
-                case TypeOfStress.BENDING_MOMENT_MY:
+                case TypeOfStress.BendingMy:
                     _spForcesInBeams.Children.Add(new TextBlock { Text = "BENDING MOMENTS MY:", FontWeight = FontWeights.Bold });
                     flagToAddTextBlock = true;
                     break;
-                case TypeOfStress.BENDING_MOMENT_MZ:
+                case TypeOfStress.BendingMz:
                     _spForcesInBeams.Children.Add(new TextBlock { Text = "BENDING MOMENTS MZ :", FontWeight = FontWeights.Bold });
                     flagToAddTextBlock = true;
                     break;
-                case TypeOfStress.BENDING_MOMENT_MW:
+                case TypeOfStress.BendingMw:
                     _spForcesInBeams.Children.Add(new TextBlock { Text = "BENDING MOMENTS MW :", FontWeight = FontWeights.Bold });
                     flagToAddTextBlock = true;
                     break;
-                case TypeOfStress.SHEAR_FORCE_VY:
+                case TypeOfStress.ShearVy:
                     _spForcesInBeams.Children.Add(new TextBlock { Text = "SHEAR FORCES VY :", FontWeight = FontWeights.Bold });
                     flagToAddTextBlock = true;
                     break;
-                case TypeOfStress.SHEAR_FORCE_VZ:
+                case TypeOfStress.ShearVz:
                     _spForcesInBeams.Children.Add(new TextBlock { Text = "SHEAR FORCES VZ :", FontWeight = FontWeights.Bold });
                     flagToAddTextBlock = true;
                     break;
@@ -137,7 +137,7 @@ namespace Diamond
 
                     switch (stressType)
                     {
-                        case TypeOfStress.AXIAL_STIFFNESS:
+                        case TypeOfStress.AxialStiffness:
                             value1 = stepDisp.EIinBeams[i, 0].AxialStiffness;
 
                             if (NIntegrationPoints == 2 || NIntegrationPoints == 3)
@@ -150,7 +150,7 @@ namespace Diamond
                             }
                             break;
 
-                        case TypeOfStress.BENDING_STIFFNESS:
+                        case TypeOfStress.BendingStiffness:
                             value1 = stepDisp.EIinBeams[i, 0].BendingStiffness;
 
                             if (NIntegrationPoints == 2 || NIntegrationPoints == 3)
@@ -163,7 +163,7 @@ namespace Diamond
                             }
                             break;
 
-                        case TypeOfStress.BENDING_STIFFNESSY:
+                        case TypeOfStress.BendingStiffnessY:
                             value1 = stepDisp.EIinBeams[i, 0].BendingStiffnessY;
 
                             if (NIntegrationPoints == 2 || NIntegrationPoints == 3)
@@ -176,7 +176,7 @@ namespace Diamond
                             }
                             break;
 
-                        case TypeOfStress.BENDING_STIFFNESSZ:
+                        case TypeOfStress.BendingStiffnessZ:
                             value1 = stepDisp.EIinBeams[i, 0].BendingStiffnessZ;
 
                             if (NIntegrationPoints == 2 || NIntegrationPoints == 3)
@@ -189,7 +189,7 @@ namespace Diamond
                             }
                             break;
 
-                        case TypeOfStress.AXIAL_FORCE:
+                        case TypeOfStress.AxialForce:
                             value1 = stepDisp.MNVForcesInBeams[i, 0].AxialForce;
 
                             if (NIntegrationPoints == 2 || NIntegrationPoints == 3)
@@ -202,7 +202,7 @@ namespace Diamond
                             }
                             break;
 
-                        case TypeOfStress.SHEAR_FORCE_VY:
+                        case TypeOfStress.ShearVy:
                             value1 = stepDisp.MNVForcesInBeams[i, 0].ShearForceVy;
 
                             if (NIntegrationPoints == 2 || NIntegrationPoints == 3)
@@ -215,7 +215,7 @@ namespace Diamond
                             }
                             break;
 
-                        case TypeOfStress.BENDING_MOMENT_MY:
+                        case TypeOfStress.BendingMy:
                             value1 = stepDisp.MNVForcesInBeams[i, 0].BendingMomentMy;
 
                             if (NIntegrationPoints == 2 || NIntegrationPoints == 3)
@@ -228,7 +228,7 @@ namespace Diamond
                             }
                             break;
 
-                        case TypeOfStress.SHEAR_FORCE_VZ:
+                        case TypeOfStress.ShearVz:
                             value1 = stepDisp.MNVForcesInBeams[i, 0].ShearForceVz;
 
                             if (NIntegrationPoints == 2 || NIntegrationPoints == 3)
@@ -241,7 +241,7 @@ namespace Diamond
                             }
                             break;
 
-                        case TypeOfStress.BENDING_MOMENT_MZ:
+                        case TypeOfStress.BendingMz:
                             value1 = stepDisp.MNVForcesInBeams[i, 0].BendingMomentMz;
 
                             if (NIntegrationPoints == 2 || NIntegrationPoints == 3)
@@ -254,7 +254,7 @@ namespace Diamond
                             }
                             break;
 
-                        case TypeOfStress.BENDING_MOMENT_MW:
+                        case TypeOfStress.BendingMw:
                             value1 = stepDisp.MNVForcesInBeams[i, 0].WarpingMomentMw;
                             value2 = stepDisp.MNVForcesInBeams[i, 1].WarpingMomentMw;
                             if (NIntegrationPoints == 3)
@@ -268,7 +268,7 @@ namespace Diamond
                     if (NIntegrationPoints == 2)
                         value3 = (value1 + value2) * 0.5;
 
-                    MathLib.ExtremityForce(NIntegrationPoints, value1, value2, value3, ref scaleForce, ref scaleMoment);
+                    MathLib.ExtremityForce(NIntegrationPoints, value1, value2, value3, out scaleForce, out scaleMoment);
                     switch (NIntegrationPoints)
                     {
                         case 2:
@@ -303,20 +303,20 @@ namespace Diamond
                     lp.Add(lpColor[i][2 * j]);
                     lp.Add(lpColor[i][(2 * j) + 1]);
                 }
-                if (stressType == TypeOfStress.AXIAL_STIFFNESS ||
-                                stressType == TypeOfStress.BENDING_STIFFNESS ||
-                                stressType == TypeOfStress.BENDING_STIFFNESSY ||
-                                stressType == TypeOfStress.BENDING_STIFFNESSZ)
+                if (stressType == TypeOfStress.AxialStiffness ||
+                                stressType == TypeOfStress.BendingStiffness ||
+                                stressType == TypeOfStress.BendingStiffnessY ||
+                                stressType == TypeOfStress.BendingStiffnessZ)
                 {
-                    Color col = Convertor.GenerateColor(typePaint == TypeOfPaint.AUTO_STEP_01 ? true : false, automatic ? i + 1 : i, automatic ? nbCurveColors + 1 : nbCurveColors - 1, this.isnormalpalette);
+                    Color col = Convertor.GenerateColor(typePaint == TypeOfPaint.Gray ? true : false, automatic ? i + 1 : i, automatic ? nbCurveColors + 1 : nbCurveColors - 1, this.isnormalpalette);
                     col.A = (byte)((Convert.ToDouble(this.BeamLineOpacity) / 100) * 255);
-                    mnvColors.Children.Add(new LineGroupVisual3D(lp, col, thick, 1 / Math.Sqrt(this.curView.Vp.ActualWidth * this.curView.Vp.ActualWidth + this.curView.Vp.ActualHeight * this.curView.Vp.ActualHeight), this.Scale, this.Rot, Camera.LookDirection, null, TypeOfElement.BAR));
+                    mnvColors.Children.Add(new LineGroupVisual3D(lp, col, thick, 1 / Math.Sqrt(this.curView.Vp.ActualWidth * this.curView.Vp.ActualWidth + this.curView.Vp.ActualHeight * this.curView.Vp.ActualHeight), this.Scale, this.Rot, Camera.LookDirection, null, TypeOfElement.Beam));
                 }
                 else
                 {
-                    Color col = Convertor.GenerateColor(typePaint == TypeOfPaint.AUTO_STEP_01 ? true : false, automatic ? i + 1 : i, automatic ? nbCurveColors + 1 : nbCurveColors - 1, true);
+                    Color col = Convertor.GenerateColor(typePaint == TypeOfPaint.Gray ? true : false, automatic ? i + 1 : i, automatic ? nbCurveColors + 1 : nbCurveColors - 1, true);
                     col.A = (byte)((Convert.ToDouble(this.BeamLineOpacity) / 100) * 255);
-                    mnvColors.Children.Add(new LineGroupVisual3D(lp, col, thick, 1 / Math.Sqrt(this.curView.Vp.ActualWidth * this.curView.Vp.ActualWidth + this.curView.Vp.ActualHeight * this.curView.Vp.ActualHeight), this.Scale, this.Rot, Camera.LookDirection, null, TypeOfElement.BAR));
+                    mnvColors.Children.Add(new LineGroupVisual3D(lp, col, thick, 1 / Math.Sqrt(this.curView.Vp.ActualWidth * this.curView.Vp.ActualWidth + this.curView.Vp.ActualHeight * this.curView.Vp.ActualHeight), this.Scale, this.Rot, Camera.LookDirection, null, TypeOfElement.Beam));
                 }
             }
         }
@@ -330,36 +330,36 @@ namespace Diamond
         {
             NGSSDforce = new ModelVisual3D();
 
-            if (stressType != TypeOfNGSSD.Shell_and_rebars_strain_at_Mid_xx &&
-                stressType != TypeOfNGSSD.Shell_and_rebars_strain_at_Mid_yy &&
-                stressType != TypeOfNGSSD.Shell_and_rebars_strain_at_Mid_xy &&
-                stressType != TypeOfNGSSD.Shell_and_rebars_strain_at_Mid_Tresca &&
-                stressType != TypeOfNGSSD.Shell_and_rebars_strain_at_Mid_Mises &&
-                stressType != TypeOfNGSSD.Shell_and_rebars_strain_at_Mid_Rankine_1 &&
-                stressType != TypeOfNGSSD.Shell_and_rebars_strain_at_Mid_Rankine_2 &&
-                stressType != TypeOfNGSSD.Shell_and_rebars_strain_at_Mid_Rankine_3 &&
-                stressType != TypeOfNGSSD.Shell_and_rebars_strain_at_Mid_of_max_of_modulus_of_principal_directions &&
-                stressType != TypeOfNGSSD.Shell_and_rebars_strain_at_Top_xx &&
-                stressType != TypeOfNGSSD.Shell_and_rebars_strain_at_Top_yy &&
-                stressType != TypeOfNGSSD.Shell_and_rebars_strain_at_Top_xy &&
-                stressType != TypeOfNGSSD.Shell_and_rebars_stress_f11_at_Mid_xx &&
-                stressType != TypeOfNGSSD.Shell_stress_f11_at_Mid_yy &&
-                stressType != TypeOfNGSSD.Shell_stress_f11_at_Mid_xy &&
-                stressType != TypeOfNGSSD.Shell_stress_f11_at_Mid_Tresca &&
-                stressType != TypeOfNGSSD.Shell_stress_f11_at_Mid_Mises &&
-                stressType != TypeOfNGSSD.Shell_stress_f11_at_Mid_Rankine_1 &&
-                stressType != TypeOfNGSSD.Shell_stress_f11_at_Mid_Rankine_2 &&
-                stressType != TypeOfNGSSD.Shell_stress_f11_at_Mid_Rankine_3 &&
-                stressType != TypeOfNGSSD.Shell_stress_f11_at_Mid_of_max_of_modulus_of_principal_directions &&
-                stressType != TypeOfNGSSD.Shell_and_rebars_stress_f11_at_Top_xx &&
-                stressType != TypeOfNGSSD.Shell_stress_f11_at_Top_yy &&
-                stressType != TypeOfNGSSD.Shell_stress_f11_at_Top_xy &&
-                stressType != TypeOfNGSSD.Shell_damages_fd1AtMid &&
-                stressType != TypeOfNGSSD.Shell_damages_fd2AtMid &&
-                stressType != TypeOfNGSSD.Shell_damages_fd3AtMid &&
-                stressType != TypeOfNGSSD.Shell_damages_fd4AtMid &&
-                stressType != TypeOfNGSSD.Shell_damages_fd5AtMid &&
-                stressType != TypeOfNGSSD.Shell_damages_fd6AtMid
+            if (stressType != TypeOfNGSSD.EpsXMean &&
+                stressType != TypeOfNGSSD.EpsXMax &&
+                stressType != TypeOfNGSSD.EpsXMin &&
+                stressType != TypeOfNGSSD.EpsYMean &&
+                stressType != TypeOfNGSSD.EpsYMax &&
+                stressType != TypeOfNGSSD.EpsYMin &&
+                stressType != TypeOfNGSSD.EpsXYMean &&
+                stressType != TypeOfNGSSD.EpsXYMax &&
+                stressType != TypeOfNGSSD.EpsXYMin &&
+                stressType != TypeOfNGSSD.RebarsSAMean &&
+                stressType != TypeOfNGSSD.RebarsSAMax &&
+                stressType != TypeOfNGSSD.RebarsSAMin &&
+                stressType != TypeOfNGSSD.SigmaXMean &&
+                stressType != TypeOfNGSSD.SigmaXMax &&
+                stressType != TypeOfNGSSD.SigmaXMin &&
+                stressType != TypeOfNGSSD.SigmaYMean &&
+                stressType != TypeOfNGSSD.SigmaYMax &&
+                stressType != TypeOfNGSSD.SigmaYMin &&
+                stressType != TypeOfNGSSD.SigmaXYMean &&
+                stressType != TypeOfNGSSD.SigmaXYMax &&
+                stressType != TypeOfNGSSD.SigmaXYMin &&
+                stressType != TypeOfNGSSD.RebarsSEMean &&
+                stressType != TypeOfNGSSD.RebarsSEMax &&
+                stressType != TypeOfNGSSD.RebarsSEMin &&
+                stressType != TypeOfNGSSD.TractDMean &&
+                stressType != TypeOfNGSSD.TractDMax &&
+                stressType != TypeOfNGSSD.CompDMean &&
+                stressType != TypeOfNGSSD.CompDMax &&
+                stressType != TypeOfNGSSD.APSMean &&
+                stressType != TypeOfNGSSD.APSMax
                 )
             {
                 return;
@@ -374,123 +374,123 @@ namespace Diamond
             Color cMeshColor = new Color();
             switch (stressType)
             {
-                case TypeOfNGSSD.Shell_and_rebars_strain_at_Mid_xx:
+                case TypeOfNGSSD.EpsXMean:
                     nc_adjusted = true;
                     NGSSDOptions.isnormalpalette_shells = true;
                     break;
-                case TypeOfNGSSD.Shell_and_rebars_strain_at_Mid_yy:
+                case TypeOfNGSSD.EpsXMax:
                     nc_adjusted = true;
                     NGSSDOptions.isnormalpalette_shells = true;
                     break;
-                case TypeOfNGSSD.Shell_and_rebars_strain_at_Mid_xy:
+                case TypeOfNGSSD.EpsXMin:
                     nc_adjusted = false;
                     NGSSDOptions.isnormalpalette_shells = false;
                     break;
-                case TypeOfNGSSD.Shell_and_rebars_strain_at_Mid_Tresca:
+                case TypeOfNGSSD.EpsYMean:
                     nc_adjusted = true;
                     NGSSDOptions.isnormalpalette_shells = true;
                     break;
-                case TypeOfNGSSD.Shell_and_rebars_strain_at_Mid_Mises:
+                case TypeOfNGSSD.EpsYMax:
                     nc_adjusted = true;
                     NGSSDOptions.isnormalpalette_shells = true;
                     break;
-                case TypeOfNGSSD.Shell_and_rebars_strain_at_Mid_Rankine_1:
+                case TypeOfNGSSD.EpsYMin:
                     nc_adjusted = false;
                     NGSSDOptions.isnormalpalette_shells = false;
                     break;
-                case TypeOfNGSSD.Shell_and_rebars_strain_at_Mid_Rankine_2:
+                case TypeOfNGSSD.EpsXYMean:
                     nc_adjusted = true;
                     NGSSDOptions.isnormalpalette_shells = true;
                     break;
-                case TypeOfNGSSD.Shell_and_rebars_strain_at_Mid_Rankine_3:
+                case TypeOfNGSSD.EpsXYMax:
                     nc_adjusted = true;
                     NGSSDOptions.isnormalpalette_shells = true;
                     break;
-                case TypeOfNGSSD.Shell_and_rebars_strain_at_Mid_of_max_of_modulus_of_principal_directions:
+                case TypeOfNGSSD.EpsXYMin:
                     nc_adjusted = false;
                     NGSSDOptions.isnormalpalette_shells = false;
                     break;
-                case TypeOfNGSSD.Shell_and_rebars_strain_at_Top_xx:
+                case TypeOfNGSSD.RebarsSAMean:
                     nc_adjusted = true;
                     NGSSDOptions.isnormalpalette_shells = true;
                     break;
-                case TypeOfNGSSD.Shell_and_rebars_strain_at_Top_yy:
+                case TypeOfNGSSD.RebarsSAMax:
                     nc_adjusted = true;
                     NGSSDOptions.isnormalpalette_shells = true;
                     break;
-                case TypeOfNGSSD.Shell_and_rebars_strain_at_Top_xy:
+                case TypeOfNGSSD.RebarsSAMin:
                     nc_adjusted = false;
                     NGSSDOptions.isnormalpalette_shells = false;
                     break;
-                case TypeOfNGSSD.Shell_and_rebars_stress_f11_at_Mid_xx:
+                case TypeOfNGSSD.SigmaXMean:
                     nc_adjusted = true;
                     NGSSDOptions.isnormalpalette_shells = true;
                     break;
-                case TypeOfNGSSD.Shell_stress_f11_at_Mid_yy:
+                case TypeOfNGSSD.SigmaXMax:
                     nc_adjusted = true;
                     NGSSDOptions.isnormalpalette_shells = true;
                     break;
-                case TypeOfNGSSD.Shell_stress_f11_at_Mid_xy:
+                case TypeOfNGSSD.SigmaXMin:
                     nc_adjusted = false;
                     NGSSDOptions.isnormalpalette_shells = false;
                     break;
-                case TypeOfNGSSD.Shell_stress_f11_at_Mid_Tresca:
+                case TypeOfNGSSD.SigmaYMean:
                     nc_adjusted = true;
                     NGSSDOptions.isnormalpalette_shells = true;
                     break;
-                case TypeOfNGSSD.Shell_stress_f11_at_Mid_Mises:
+                case TypeOfNGSSD.SigmaYMax:
                     nc_adjusted = true;
                     NGSSDOptions.isnormalpalette_shells = true;
                     break;
-                case TypeOfNGSSD.Shell_stress_f11_at_Mid_Rankine_1:
+                case TypeOfNGSSD.SigmaYMin:
                     nc_adjusted = false;
                     NGSSDOptions.isnormalpalette_shells = false;
                     break;
-                case TypeOfNGSSD.Shell_stress_f11_at_Mid_Rankine_2:
+                case TypeOfNGSSD.SigmaXYMean:
                     nc_adjusted = true;
                     NGSSDOptions.isnormalpalette_shells = true;
                     break;
-                case TypeOfNGSSD.Shell_stress_f11_at_Mid_Rankine_3:
+                case TypeOfNGSSD.SigmaXYMax:
                     nc_adjusted = true;
                     NGSSDOptions.isnormalpalette_shells = true;
                     break;
-                case TypeOfNGSSD.Shell_stress_f11_at_Mid_of_max_of_modulus_of_principal_directions:
+                case TypeOfNGSSD.SigmaXYMin:
                     nc_adjusted = false;
                     NGSSDOptions.isnormalpalette_shells = false;
                     break;
-                case TypeOfNGSSD.Shell_and_rebars_stress_f11_at_Top_xx:
+                case TypeOfNGSSD.RebarsSEMean:
                     nc_adjusted = true;
                     NGSSDOptions.isnormalpalette_shells = true;
                     break;
-                case TypeOfNGSSD.Shell_stress_f11_at_Top_yy:
+                case TypeOfNGSSD.RebarsSEMax:
                     nc_adjusted = true;
                     NGSSDOptions.isnormalpalette_shells = true;
                     break;
-                case TypeOfNGSSD.Shell_stress_f11_at_Top_xy:
+                case TypeOfNGSSD.RebarsSEMin:
                     nc_adjusted = false;
                     NGSSDOptions.isnormalpalette_shells = false;
                     break;
-                case TypeOfNGSSD.Shell_damages_fd1AtMid:
+                case TypeOfNGSSD.TractDMean:
                     nc_adjusted = true;
                     NGSSDOptions.isnormalpalette_shells = true;
                     break;
-                case TypeOfNGSSD.Shell_damages_fd2AtMid:
+                case TypeOfNGSSD.TractDMax:
                     nc_adjusted = true;
                     NGSSDOptions.isnormalpalette_shells = true;
                     break;
-                case TypeOfNGSSD.Shell_damages_fd3AtMid:
+                case TypeOfNGSSD.CompDMean:
                     nc_adjusted = true;
                     NGSSDOptions.isnormalpalette_shells = true;
                     break;
-                case TypeOfNGSSD.Shell_damages_fd4AtMid:
+                case TypeOfNGSSD.CompDMax:
                     nc_adjusted = true;
                     NGSSDOptions.isnormalpalette_shells = true;
                     break;
-                case TypeOfNGSSD.Shell_damages_fd5AtMid:
+                case TypeOfNGSSD.APSMean:
                     nc_adjusted = true;
                     NGSSDOptions.isnormalpalette_shells = true;
                     break;
-                case TypeOfNGSSD.Shell_damages_fd6AtMid:
+                case TypeOfNGSSD.APSMax:
                     nc_adjusted = true;
                     NGSSDOptions.isnormalpalette_shells = true;
                     break;
@@ -500,44 +500,44 @@ namespace Diamond
 
             switch (stressType)
             {
-                case TypeOfNGSSD.Shell_and_rebars_strain_at_Mid_xx:
-                case TypeOfNGSSD.Shell_and_rebars_strain_at_Mid_yy:
-                case TypeOfNGSSD.Shell_and_rebars_strain_at_Mid_xy:
-                case TypeOfNGSSD.Shell_and_rebars_strain_at_Mid_Tresca:
-                case TypeOfNGSSD.Shell_and_rebars_strain_at_Mid_Mises:
-                case TypeOfNGSSD.Shell_and_rebars_strain_at_Mid_Rankine_1:
-                case TypeOfNGSSD.Shell_and_rebars_strain_at_Mid_Rankine_2:
-                case TypeOfNGSSD.Shell_and_rebars_strain_at_Mid_Rankine_3:
-                case TypeOfNGSSD.Shell_and_rebars_strain_at_Mid_of_max_of_modulus_of_principal_directions:
-                case TypeOfNGSSD.Shell_and_rebars_strain_at_Top_xx:
-                case TypeOfNGSSD.Shell_and_rebars_strain_at_Top_yy:
-                case TypeOfNGSSD.Shell_and_rebars_strain_at_Top_xy:
+                case TypeOfNGSSD.EpsXMean:
+                case TypeOfNGSSD.EpsXMax:
+                case TypeOfNGSSD.EpsXMin:
+                case TypeOfNGSSD.EpsYMean:
+                case TypeOfNGSSD.EpsYMax:
+                case TypeOfNGSSD.EpsYMin:
+                case TypeOfNGSSD.EpsXYMean:
+                case TypeOfNGSSD.EpsXYMax:
+                case TypeOfNGSSD.EpsXYMin:
+                case TypeOfNGSSD.RebarsSAMean:
+                case TypeOfNGSSD.RebarsSAMax:
+                case TypeOfNGSSD.RebarsSAMin:
                     _spNGSSDInShells.Children.Add(new TextBlock { Text = "SHELL AND REBARS SHELL STRAINS :", FontWeight = FontWeights.Bold });
                     flagToAddTextBlock = true;
                     break;
 
-                case TypeOfNGSSD.Shell_and_rebars_stress_f11_at_Mid_xx:
-                case TypeOfNGSSD.Shell_stress_f11_at_Mid_yy:
-                case TypeOfNGSSD.Shell_stress_f11_at_Mid_xy:
-                case TypeOfNGSSD.Shell_stress_f11_at_Mid_Tresca:
-                case TypeOfNGSSD.Shell_stress_f11_at_Mid_Mises:
-                case TypeOfNGSSD.Shell_stress_f11_at_Mid_Rankine_1:
-                case TypeOfNGSSD.Shell_stress_f11_at_Mid_Rankine_2:
-                case TypeOfNGSSD.Shell_stress_f11_at_Mid_Rankine_3:
-                case TypeOfNGSSD.Shell_stress_f11_at_Mid_of_max_of_modulus_of_principal_directions:
-                case TypeOfNGSSD.Shell_and_rebars_stress_f11_at_Top_xx:
-                case TypeOfNGSSD.Shell_stress_f11_at_Top_yy:
-                case TypeOfNGSSD.Shell_stress_f11_at_Top_xy:
+                case TypeOfNGSSD.SigmaXMean:
+                case TypeOfNGSSD.SigmaXMax:
+                case TypeOfNGSSD.SigmaXMin:
+                case TypeOfNGSSD.SigmaYMean:
+                case TypeOfNGSSD.SigmaYMax:
+                case TypeOfNGSSD.SigmaYMin:
+                case TypeOfNGSSD.SigmaXYMean:
+                case TypeOfNGSSD.SigmaXYMax:
+                case TypeOfNGSSD.SigmaXYMin:
+                case TypeOfNGSSD.RebarsSEMean:
+                case TypeOfNGSSD.RebarsSEMax:
+                case TypeOfNGSSD.RebarsSEMin:
                     _spNGSSDInShells.Children.Add(new TextBlock { Text = "SHELL AND REBARS SHELL STRESSES :", FontWeight = FontWeights.Bold });
                     flagToAddTextBlock = true;
                     break;
 
-                case TypeOfNGSSD.Shell_damages_fd1AtMid:
-                case TypeOfNGSSD.Shell_damages_fd2AtMid:
-                case TypeOfNGSSD.Shell_damages_fd3AtMid:
-                case TypeOfNGSSD.Shell_damages_fd4AtMid:
-                case TypeOfNGSSD.Shell_damages_fd5AtMid:
-                case TypeOfNGSSD.Shell_damages_fd6AtMid:
+                case TypeOfNGSSD.TractDMean:
+                case TypeOfNGSSD.TractDMax:
+                case TypeOfNGSSD.CompDMean:
+                case TypeOfNGSSD.CompDMax:
+                case TypeOfNGSSD.APSMean:
+                case TypeOfNGSSD.APSMax:
                     _spNGSSDInShells.Children.Add(new TextBlock { Text = "SHELL DAMAGES :", FontWeight = FontWeights.Bold });
                     flagToAddTextBlock = true;
                     break;
@@ -567,7 +567,7 @@ namespace Diamond
             {
                 tabIndicesCurves[i] = new Int32Collection(NbShells * 16 / 4 * 6);
                 tabPositionsCurves[i] = new Point3DCollection(NbShells * 16);
-                Brush b = new SolidColorBrush(Convertor.GenerateColor(typePaint == TypeOfPaint.AUTO_STEP_01 ? true : false, automatic ? i + 1 : i, automatic ? nbCurveColors + 1 : nbCurveColors - 1, nc_adjusted));
+                Brush b = new SolidColorBrush(Convertor.GenerateColor(typePaint == TypeOfPaint.Gray ? true : false, automatic ? i + 1 : i, automatic ? nbCurveColors + 1 : nbCurveColors - 1, nc_adjusted));
                 tabMaterialCurves[i] = new DiffuseMaterial(b);
                 tabMaterialCurves[i].Freeze();
             }
@@ -637,9 +637,9 @@ namespace Diamond
                 }
 
                 if (positiveCurves.Count > 0)
-                    NGSSDforce.Children.Add(new LineGroupVisual3D(positiveCurves, cNoneColor, 1, 1 / Math.Sqrt(this.curView.Vp.ActualWidth * this.curView.Vp.ActualWidth + this.curView.Vp.ActualHeight * this.curView.Vp.ActualHeight), this.Scale, this.Rot, Camera.LookDirection, null, TypeOfElement.BAR));
+                    NGSSDforce.Children.Add(new LineGroupVisual3D(positiveCurves, cNoneColor, 1, 1 / Math.Sqrt(this.curView.Vp.ActualWidth * this.curView.Vp.ActualWidth + this.curView.Vp.ActualHeight * this.curView.Vp.ActualHeight), this.Scale, this.Rot, Camera.LookDirection, null, TypeOfElement.Beam));
                 if (negativeCurves.Count > 0)
-                    NGSSDforce.Children.Add(new LineGroupVisual3D(negativeCurves, cMeshColor, 1, 1 / Math.Sqrt(this.curView.Vp.ActualWidth * this.curView.Vp.ActualWidth + this.curView.Vp.ActualHeight * this.curView.Vp.ActualHeight), this.Scale, this.Rot, Camera.LookDirection, null, TypeOfElement.BAR));
+                    NGSSDforce.Children.Add(new LineGroupVisual3D(negativeCurves, cMeshColor, 1, 1 / Math.Sqrt(this.curView.Vp.ActualWidth * this.curView.Vp.ActualWidth + this.curView.Vp.ActualHeight * this.curView.Vp.ActualHeight), this.Scale, this.Rot, Camera.LookDirection, null, TypeOfElement.Beam));
 
                 NGSSDforce.Content = m3dg;
             }

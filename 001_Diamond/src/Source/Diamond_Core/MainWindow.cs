@@ -327,7 +327,7 @@ namespace Diamond
             var list1 = new List<Point3D[]>();
             var list2 = new List<Point3D[]>();
 
-            var plotDir = PlotDirection.Dir1;
+            var plotDir = PlotDirection.Yaxis;
 
             var offset = (double)LabelsOffset;
 
@@ -350,8 +350,8 @@ namespace Diamond
             var p0Id = Beams[element].Node4;
             switch (stressCase)
             {
-                case TypeOfStress.NormalForcesInBeams:
-                    plotDir = PlotDirection.Dir1;
+                case TypeOfStress.AxialForce:
+                    plotDir = PlotDirection.Yaxis;
                     factor = posFactor;
                     val1 = step.MNVForcesInBeams[element, 0].AxialForce;
                     if (NIntegrationPoints == 2 || NIntegrationPoints == 3)
@@ -364,8 +364,8 @@ namespace Diamond
                     }
 
                     break;
-                case TypeOfStress.Rigidity_EA:
-                    plotDir = PlotDirection.Dir1;
+                case TypeOfStress.AxialStiffness:
+                    plotDir = PlotDirection.Yaxis;
                     factor = rigiFactor;
                     val1 = step.EIinBeams[element, 0].AxialStiffness;
                     if (NIntegrationPoints == 2 || NIntegrationPoints == 3)
@@ -378,8 +378,8 @@ namespace Diamond
                     }
 
                     break;
-                case TypeOfStress.Rigidity_EIz:
-                    plotDir = PlotDirection.Dir1;
+                case TypeOfStress.BendingStiffness:
+                    plotDir = PlotDirection.Yaxis;
                     factor = rigmFactor;
                     val1 = step.EIinBeams[element, 0].BendingStiffness;
                     if (NIntegrationPoints == 2 || NIntegrationPoints == 3)
@@ -392,8 +392,8 @@ namespace Diamond
                     }
 
                     break;
-                case TypeOfStress.Rigidity_EIy:
-                    plotDir = PlotDirection.Dir1;
+                case TypeOfStress.BendingStiffnessY:
+                    plotDir = PlotDirection.Yaxis;
                     factor = rigmFactor;
                     val1 = step.EIinBeams[element, 0].BendingStiffnessY;
                     if (NIntegrationPoints == 2 || NIntegrationPoints == 3)
@@ -406,8 +406,8 @@ namespace Diamond
                     }
 
                     break;
-                case TypeOfStress.Rigidity_EIw:
-                    plotDir = PlotDirection.Dir1;
+                case TypeOfStress.BendingStiffnessZ:
+                    plotDir = PlotDirection.Yaxis;
                     factor = rigmFactor;
                     val1 = step.EIinBeams[element, 0].BendingStiffnessZ;
                     if (NIntegrationPoints == 2 || NIntegrationPoints == 3)
@@ -420,8 +420,8 @@ namespace Diamond
                     }
 
                     break;
-                case TypeOfStress.ShearForceInBeams_Vy:
-                    plotDir = PlotDirection.Dir2;
+                case TypeOfStress.ShearVy:
+                    plotDir = PlotDirection.Zaxis;
                     factor = posFactor;
                     val1 = step.MNVForcesInBeams[element, 0].ShearForceVy;
                     if (NIntegrationPoints == 2 || NIntegrationPoints == 3)
@@ -435,8 +435,8 @@ namespace Diamond
                     }
 
                     break;
-                case TypeOfStress.BendingMomentInBeams_My:
-                    plotDir = PlotDirection.Dir2;
+                case TypeOfStress.BendingMy:
+                    plotDir = PlotDirection.Zaxis;
                     factor = bmFactor;
                     val1 = step.MNVForcesInBeams[element, 0].BendingMomentMy;
                     if (NIntegrationPoints == 2 || NIntegrationPoints == 3)
@@ -450,8 +450,8 @@ namespace Diamond
                     }
 
                     break;
-                case TypeOfStress.ShearForceInBeams_Vz:
-                    plotDir = PlotDirection.Dir1;
+                case TypeOfStress.ShearVz:
+                    plotDir = PlotDirection.Yaxis;
                     factor = posFactor;
                     val1 = step.MNVForcesInBeams[element, 0].ShearForceVz;
                     if (NIntegrationPoints == 2 || NIntegrationPoints == 3)
@@ -465,8 +465,8 @@ namespace Diamond
                     }
 
                     break;
-                case TypeOfStress.BendingMomentInBeams_Mz:
-                    plotDir = PlotDirection.Dir1;
+                case TypeOfStress.BendingMz:
+                    plotDir = PlotDirection.Yaxis;
                     factor = bmFactor;
                     val1 = step.MNVForcesInBeams[element, 0].BendingMomentMz;
                     if (NIntegrationPoints == 2 || NIntegrationPoints == 3)
@@ -480,8 +480,8 @@ namespace Diamond
                     }
 
                     break;
-                case TypeOfStress.WarpingInBeams_Mw:
-                    plotDir = PlotDirection.Dir2;
+                case TypeOfStress.BendingMw:
+                    plotDir = PlotDirection.Zaxis;
                     factor = bmFactor;
                     val1 = step.MNVForcesInBeams[element, 0].WarpingMomentMw;
                     val2 = step.MNVForcesInBeams[element, 1].WarpingMomentMw;
@@ -489,37 +489,13 @@ namespace Diamond
                         val3 = step.MNVForcesInBeams[element, 2].WarpingMomentMw;
 
                     break;
-                case TypeOfStress.TorsionInBeams_Mt:
-                    break;
-                case TypeOfStress.StressByTorsionContinuousInBeams_Tt:
-                    break;
-                case TypeOfStress.StressByWarpingInBeams_Tw:
-                    break;
-                case TypeOfStress.BimomentInBeams_Bw:
-                    break;
-                case TypeOfStress.StressAlongXInBeams:
-                    break;
-                case TypeOfStress.StressAcrossInBeams_Y:
-                    break;
-                case TypeOfStress.StressAcrossInBeams_Z:
-                    break;
-                case TypeOfStress.InteractionInBeams:
-                    break;
-                case TypeOfStress.MaxStressInBeams:
-                    break;
-                case TypeOfStress.DisplacementInDomain:
-                    break;
-                case TypeOfStress.ForceInDomain:
-                    break;
-                case TypeOfStress.PressureInDomain:
-                    break;
-                case TypeOfStress.MaxStressInDomain:
+                case TypeOfStress.None:
                     break;
                 default:
                     throw new ArgumentOutOfRangeException(nameof(stressCase), stressCase, null);
             }
 
-            MathLib.ExtremityForce(NIntegrationPoints, val1, val2, val3, ref valMin, ref valMax);
+            MathLib.ExtremityForce(NIntegrationPoints, val1, val2, val3, out valMin, out valMax);
             switch (NIntegrationPoints)
             {
                 case 2:
@@ -550,10 +526,10 @@ namespace Diamond
             poly2[0] = p2;
             poly2[3] = p1;
 
-            var pt = plotDir == PlotDirection.Dir1 ? new Point3D(0, minVal, 0) : new Point3D(0, 0, minVal);
+            var pt = plotDir == PlotDirection.Yaxis ? new Point3D(0, minVal, 0) : new Point3D(0, 0, minVal);
             var axisValue = minVal > 0 ? 1 : -1;
             Point3D minOffset;
-            if (plotDir == PlotDirection.Dir1)
+            if (plotDir == PlotDirection.Yaxis)
                 minOffset = pt + new Vector3D(0, axisValue * offset, 0);
             else
                 minOffset = pt + new Vector3D(0, 0, axisValue * offset);
@@ -561,10 +537,10 @@ namespace Diamond
             MathLib.LocalToGlobal(NDim, ref pt, ref p2, ref p1, ref p0);
             poly2[1] = pt;
 
-            pt = plotDir == PlotDirection.Dir1 ? new Point3D(l, diffVal, 0) : new Point3D(l, 0, diffVal);
+            pt = plotDir == PlotDirection.Yaxis ? new Point3D(l, diffVal, 0) : new Point3D(l, 0, diffVal);
             axisValue = diffVal > 0 ? 1 : -1;
             Point3D diffOffset;
-            if (plotDir == PlotDirection.Dir1)
+            if (plotDir == PlotDirection.Yaxis)
                 diffOffset = pt + new Vector3D(0, axisValue * offset, 0);
             else
                 diffOffset = pt + new Vector3D(0, 0, axisValue * offset);
@@ -626,14 +602,14 @@ namespace Diamond
             poly2[4] = p2;
             poly2[7] = p1;
 
-            pt = plotDir == PlotDirection.Dir1 ? new Point3D(0, diffVal, 0) : new Point3D(0, 0, diffVal);
+            pt = plotDir == PlotDirection.Yaxis ? new Point3D(0, diffVal, 0) : new Point3D(0, 0, diffVal);
             MathLib.LocalToGlobal(NDim, ref pt, ref p2, ref p1, ref p0);
             poly2[5] = pt;
 
-            pt = plotDir == PlotDirection.Dir1 ? new Point3D(l, maxVal, 0) : new Point3D(l, 0, maxVal);
+            pt = plotDir == PlotDirection.Yaxis ? new Point3D(l, maxVal, 0) : new Point3D(l, 0, maxVal);
             axisValue = maxVal > 0 ? 1 : -1;
             Point3D maxOffset;
-            if (plotDir == PlotDirection.Dir1)
+            if (plotDir == PlotDirection.Yaxis)
                 maxOffset = pt + new Vector3D(0, axisValue * offset, 0);
             else
                 maxOffset = pt + new Vector3D(0, 0, axisValue * offset);

@@ -13,7 +13,7 @@ public partial class MainWindow
 
     private void supportsButton_Click(object sender, RoutedEventArgs e)
     {
-        if (TypeScenario == Scenario.Sos) return;
+        if (TypeScenario == Scenario.None) return;
         if (SupportsButton.IsChecked != null) Supports = SupportsButton.IsChecked.Value;
         UpdateSupports();
     }
@@ -157,7 +157,7 @@ public partial class MainWindow
 
     private void relaxButton_Click(object sender, RoutedEventArgs e)
     {
-        if (TypeScenario == Scenario.Sos) return;
+        if (TypeScenario == Scenario.None) return;
         if (RelaxButton.IsChecked != null) Relax = RelaxButton.IsChecked.Value;
         UpdateRelax();
         ApplyFontToLegend();
@@ -169,14 +169,14 @@ public partial class MainWindow
 
     private void btSpeedV_Click(object sender, RoutedEventArgs e)
     {
-        if (TypeScenario != Scenario.Structural) return;
+        if (TypeScenario != Scenario.Mechanical) return;
         DrawSpeedV = BtSpeedV.IsChecked.GetValueOrDefault();
         UpdateDefVects();
     }
 
     private void btAccV_Click(object sender, RoutedEventArgs e)
     {
-        if (TypeScenario != Scenario.Structural) return;
+        if (TypeScenario != Scenario.Mechanical) return;
         DrawAccV = BtAccV.IsChecked.GetValueOrDefault();
         UpdateDefVects();
     }
@@ -209,13 +209,13 @@ public partial class MainWindow
 
     private void btInitialConf_Click(object sender, RoutedEventArgs e)
     {
-        if (TypeScenario != Scenario.Structural) return;
+        if (TypeScenario != Scenario.Mechanical) return;
         DrawInit = BtInitialConf.IsChecked.GetValueOrDefault();
         if (LegendModelItemsPlotted.Children.Contains(_legendStructInitConf))
             LegendModelItemsPlotted.Children.Remove(_legendStructInitConf);
         if (DrawInit)
         {
-            if (TypeScenario == Scenario.Structural && !LegendModelItemsPlotted.Children.Contains(_legendStructInitConf))
+            if (TypeScenario == Scenario.Mechanical && !LegendModelItemsPlotted.Children.Contains(_legendStructInitConf))
                 LegendModelItemsPlotted.Children.Add(_legendStructInitConf);
         }
 
@@ -224,7 +224,7 @@ public partial class MainWindow
 
     private void btDispConf_Click(object sender, RoutedEventArgs e)
     {
-        if (TypeScenario != Scenario.Structural) return;
+        if (TypeScenario != Scenario.Mechanical) return;
         DrawDisp = BtDispConf.IsChecked.GetValueOrDefault();
         if (LegendModelItemsPlotted.Children.Contains(_legendStructDispConf))
             LegendModelItemsPlotted.Children.Remove(_legendStructDispConf);
@@ -303,7 +303,7 @@ public partial class MainWindow
 
         if (ThermOptions != null)
         {
-            if (TypeScenario == Scenario.Eurocode1)
+            if (TypeScenario == Scenario.OldTemperat)
             {
                 var minTempVal = StepsTempOld[Times.SelectedIndex].Temperatures.Min();
                 if (HasTVoids)
@@ -313,9 +313,9 @@ public partial class MainWindow
                     maxTempVal = Math.Max(maxTempVal, StepsTempOld[Times.SelectedIndex].TVoids.Max());
                 ThermOptions.setDefaultMinMax(minTempVal, maxTempVal);
             }
-            else if (TypeScenario == Scenario.Eurocode32)
+            else if (TypeScenario == Scenario.Temperature)
             {
-                if (NumberSections == NumberSections.All)
+                if (NumberSections == NumberSections.Single)
                 {
                     var minTempVal = StepsTemp[Times.SelectedIndex].Temperatures.Min();
                     if (HasTVoids)
@@ -325,7 +325,7 @@ public partial class MainWindow
                         maxTempVal = Math.Max(maxTempVal, StepsTemp[Times.SelectedIndex].TVoids.Max());
                     ThermOptions.setDefaultMinMax(minTempVal, maxTempVal);
                 }
-                else if (NumberSections == NumberSections.One)
+                else if (NumberSections == NumberSections.Multiple)
                 {
                     var selectedIndex = SectionsSelection.SelectedIndex;
                     var secTemp = SecsTemp[selectedIndex];
@@ -338,7 +338,7 @@ public partial class MainWindow
                     ThermOptions.setDefaultMinMax(minTempVal, maxTempVal);
                 }
             }
-            else if (TypeScenario == Scenario.Structural)
+            else if (TypeScenario == Scenario.Mechanical)
             {
                 var minTempVal = 0.0;
                 var maxTempVal = 0.0;
@@ -384,12 +384,12 @@ public partial class MainWindow
     private void sectionsSelection_SelectionChanged(object sender, SelectionChangedEventArgs e)
     {
         if (!formActive) return;
-        if (TypeScenario == Scenario.Eurocode32 && SecsTemp.Count > 0 && Times.SelectedIndex >= 0)
+        if (TypeScenario == Scenario.Temperature && SecsTemp.Count > 0 && Times.SelectedIndex >= 0)
         {
             times_SelectionChanged(null, null);
         }
 
-        if (TypeScenario == Scenario.Eurocode1 && StepsTempOld.Count > 0 && Times.SelectedIndex >= 0)
+        if (TypeScenario == Scenario.OldTemperat && StepsTempOld.Count > 0 && Times.SelectedIndex >= 0)
         {
             var currSel = StepsTempOld[Times.SelectedIndex];
             if (!SectionsSelection.SelectedItem.Equals(
@@ -413,7 +413,7 @@ public partial class MainWindow
 
     private void temperatureButton_Checked(object sender, RoutedEventArgs e)
     {
-        if (TypeScenario == Scenario.Sos || !formActive) return;
+        if (TypeScenario == Scenario.None || !formActive) return;
         Temperature = TemperatureButton.IsChecked.GetValueOrDefault();
         PlottingPaintableResults = true;
         UncheckAllPaintablesExcept(sender);
@@ -424,7 +424,7 @@ public partial class MainWindow
 
     private void tvoidButton_Checked(object sender, RoutedEventArgs e)
     {
-        if (TypeScenario == Scenario.Sos || !formActive) return;
+        if (TypeScenario == Scenario.None || !formActive) return;
         TVoid = TVoidButton.IsChecked.GetValueOrDefault();
         PlottingPaintableResults = true;
         UpdateTVoid();
@@ -432,7 +432,7 @@ public partial class MainWindow
 
     private void temperatureButton_Unchecked(object sender, RoutedEventArgs e)
     {
-        if (TypeScenario == Scenario.Sos || !formActive) return;
+        if (TypeScenario == Scenario.None || !formActive) return;
         Temperature = TemperatureButton.IsChecked.GetValueOrDefault();
         UpdateTemperature();
         UpdateTempValues();
@@ -441,14 +441,14 @@ public partial class MainWindow
 
     private void tvoidButton_Unchecked(object sender, RoutedEventArgs e)
     {
-        if (TypeScenario == Scenario.Sos || !formActive) return;
+        if (TypeScenario == Scenario.None || !formActive) return;
         TVoid = TVoidButton.IsChecked.GetValueOrDefault();
         UpdateTVoid();
     }
 
     private void warpingButton_Checked(object sender, RoutedEventArgs e)
     {
-        if (TypeScenario == Scenario.Sos || !formActive) return;
+        if (TypeScenario == Scenario.None || !formActive) return;
         Warping = WarpingButton.IsChecked.GetValueOrDefault();
         PlottingPaintableResults = true;
         UncheckAllPaintablesExcept(sender);
@@ -458,7 +458,7 @@ public partial class MainWindow
 
     private void warpingButton_Unchecked(object sender, RoutedEventArgs e)
     {
-        if (TypeScenario == Scenario.Sos || !formActive) return;
+        if (TypeScenario == Scenario.None || !formActive) return;
         Warping = WarpingButton.IsChecked.GetValueOrDefault();
         UpdateWarping();
         UpdateElementNumbering();
@@ -466,11 +466,11 @@ public partial class MainWindow
 
     private void fiberStressesButton_Checked(object sender, RoutedEventArgs e)
     {
-        if (!formActive || TypeScenario == Scenario.Sos) return;
+        if (!formActive || TypeScenario == Scenario.None) return;
         FiberStresses = true;
         PlottingPaintableResults = true;
         UncheckAllPaintablesExcept(sender);
-        var frmGaussPoints = new formFibers(StepsValuesInFibers[Times.SelectedIndex].StressesInBeamElems, ResultType.NGStress);
+        var frmGaussPoints = new formFibers(StepsValuesInFibers[Times.SelectedIndex].StressesInBeamElems, ResultType.FiberStresses);
         frmGaussPoints.ShowDialog();
         if (!frmGaussPoints.confirmation)
         {
@@ -488,7 +488,7 @@ public partial class MainWindow
 
     private void fiberStressesButton_Unchecked(object sender, RoutedEventArgs e)
     {
-        if (!formActive || TypeScenario == Scenario.Sos) return;
+        if (!formActive || TypeScenario == Scenario.None) return;
         FiberStresses = false;
         UpdateFiberStresses();
         UpdateElementNumbering();
@@ -496,11 +496,11 @@ public partial class MainWindow
 
     private void fiberStrainsButton_Checked(object sender, RoutedEventArgs e)
     {
-        if (!formActive || TypeScenario == Scenario.Sos) return;
+        if (!formActive || TypeScenario == Scenario.None) return;
         FiberStrains = true;
         PlottingPaintableResults = true;
         UncheckAllPaintablesExcept(sender);
-        var frmGaussPoints = new formFibers(StepsValuesInFibers[Times.SelectedIndex].StrainsInBeamElems, ResultType.Strains);
+        var frmGaussPoints = new formFibers(StepsValuesInFibers[Times.SelectedIndex].StrainsInBeamElems, ResultType.FiberStrains);
         frmGaussPoints.ShowDialog();
         if (!frmGaussPoints.confirmation)
         {
@@ -518,7 +518,7 @@ public partial class MainWindow
 
     private void fiberStrainsButton_Unchecked(object sender, RoutedEventArgs e)
     {
-        if (!formActive || TypeScenario == Scenario.Sos) return;
+        if (!formActive || TypeScenario == Scenario.None) return;
         FiberStrains = false;
         UpdateFiberStrains();
         UpdateElementNumbering();
@@ -526,11 +526,11 @@ public partial class MainWindow
 
     private void modulusStressesButton_Checked(object sender, RoutedEventArgs e)
     {
-        if (!formActive || TypeScenario == Scenario.Sos) return;
+        if (!formActive || TypeScenario == Scenario.None) return;
         FiberModulus = true;
         PlottingPaintableResults = true;
         UncheckAllPaintablesExcept(sender);
-        var frmGaussPoints = new formFibers(StepsValuesInFibers[Times.SelectedIndex].ModulusInBeamElems, ResultType.Modulus);
+        var frmGaussPoints = new formFibers(StepsValuesInFibers[Times.SelectedIndex].ModulusInBeamElems, ResultType.FiberModulus);
         frmGaussPoints.ShowDialog();
         if (!frmGaussPoints.confirmation)
         {
@@ -548,7 +548,7 @@ public partial class MainWindow
 
     private void modulusStressesButton_Unchecked(object sender, RoutedEventArgs e)
     {
-        if (!formActive || TypeScenario == Scenario.Sos) return;
+        if (!formActive || TypeScenario == Scenario.None) return;
         FiberModulus = false;
         UpdateFiberModulus();
         UpdateElementNumbering();
@@ -556,7 +556,7 @@ public partial class MainWindow
 
     private void displacementButton_Checked(object sender, RoutedEventArgs e)
     {
-        if (!formActive || TypeScenario == Scenario.Sos) return;
+        if (!formActive || TypeScenario == Scenario.None) return;
         UnCheckElements();
         Displacement = DisplacementButton.IsChecked.GetValueOrDefault();
         PlottingPaintableResults = true;
@@ -567,7 +567,7 @@ public partial class MainWindow
 
     private void displacementButton_Unchecked(object sender, RoutedEventArgs e)
     {
-        if (!formActive || TypeScenario == Scenario.Sos) return;
+        if (!formActive || TypeScenario == Scenario.None) return;
         Displacement = DisplacementButton.IsChecked.GetValueOrDefault();
         UpdateDisplacements();
         UpdateElementNumbering();
@@ -575,19 +575,19 @@ public partial class MainWindow
 
     private void NGStressButtonMenu_Click(object sender, RoutedEventArgs e)
     {
-        if (!formActive || TypeScenario == Scenario.Sos) return;
+        if (!formActive || TypeScenario == Scenario.None) return;
         NGStressButton.ContextMenu.IsOpen = true;
     }
 
     private void TemperaturesBSButtonMenu_Click(object sender, RoutedEventArgs e)
     {
-        if (!formActive || TypeScenario == Scenario.Sos) return;
+        if (!formActive || TypeScenario == Scenario.None) return;
         TemperaturesBSButton.ContextMenu.IsOpen = true;
     }
 
     private void MinTemperaturesBSButtonMenu_Checked(object sender, RoutedEventArgs e)
     {
-        if (!formActive || TypeScenario == Scenario.Sos) return;
+        if (!formActive || TypeScenario == Scenario.None) return;
         UnCheckElements();
         UnCheckDisplacements();
         UncheckAllTemperaturesBS(sender);
@@ -604,13 +604,13 @@ public partial class MainWindow
 
     private void MinTemperaturesBSButtonMenu_Unchecked(object sender, RoutedEventArgs e)
     {
-        if (!formActive || TypeScenario == Scenario.Sos) return;
+        if (!formActive || TypeScenario == Scenario.None) return;
         UpdateBSTemperatures("Generating Min Beam-Shell Temperatures", MinTemperaturesBSButtonMenu.IsChecked, "min");
     }
 
     private void MaxTemperaturesBSButtonMenu_Checked(object sender, RoutedEventArgs e)
     {
-        if (!formActive || TypeScenario == Scenario.Sos) return;
+        if (!formActive || TypeScenario == Scenario.None) return;
         UnCheckElements();
         UnCheckDisplacements();
         UncheckAllTemperaturesBS(sender);
@@ -627,13 +627,13 @@ public partial class MainWindow
 
     private void MaxTemperaturesBSButtonMenu_Unchecked(object sender, RoutedEventArgs e)
     {
-        if (!formActive || TypeScenario == Scenario.Sos) return;
+        if (!formActive || TypeScenario == Scenario.None) return;
         UpdateBSTemperatures("Generating Max Beam-Shell Temperatures", MaxTemperaturesBSButtonMenu.IsChecked, "max");
     }
 
     private void MeanTemperaturesBSButtonMenu_Checked(object sender, RoutedEventArgs e)
     {
-        if (!formActive || TypeScenario == Scenario.Sos) return;
+        if (!formActive || TypeScenario == Scenario.None) return;
         UncheckAllTemperaturesBS(sender);
         UnCheckElements();
         UnCheckDisplacements();
@@ -650,20 +650,20 @@ public partial class MainWindow
 
     private void MeanTemperaturesBSButtonMenu_Unchecked(object sender, RoutedEventArgs e)
     {
-        if (!formActive || TypeScenario == Scenario.Sos) return;
+        if (!formActive || TypeScenario == Scenario.None) return;
         UpdateBSTemperatures("Generating Mean Beam-Shell Temperatures", MeanTemperaturesBSButtonMenu.IsChecked,
             "mean");
     }
 
     private void StressButtonMenu_Click(object sender, RoutedEventArgs e)
     {
-        if (!formActive || TypeScenario == Scenario.Sos) return;
+        if (!formActive || TypeScenario == Scenario.None) return;
         StressButton.ContextMenu.IsOpen = true;
     }
 
     private void AxialStiffnessButtonMenu_Checked(object sender, RoutedEventArgs e)
     {
-        if (!formActive || TypeScenario == Scenario.Sos) return;
+        if (!formActive || TypeScenario == Scenario.None) return;
         if (RbDiagsNMV.IsChecked == false)
         {
             UnCheckElements();
@@ -675,14 +675,14 @@ public partial class MainWindow
         UnCheckTrussStresses();
         StoreStringBeamStress("Generating Visual for Beam Axial Stiffness");
         UpdateBeamStressesAndStiffness(_legendAxialStiffness, "Generating Visual for Beam Axial Stiffness",
-            AxialStiffnessButtonMenu.IsChecked, TypeOfStress.Stiffness);
+            AxialStiffnessButtonMenu.IsChecked, TypeOfStress.AxialStiffness);
     }
 
     private void AxialStiffnessButtonMenu_Unchecked(object sender, RoutedEventArgs e)
     {
-        if (!formActive || TypeScenario == Scenario.Sos) return;
+        if (!formActive || TypeScenario == Scenario.None) return;
         UpdateBeamStressesAndStiffness(_legendAxialStiffness, "Generating Visual for Beam Axial Stiffness",
-            AxialStiffnessButtonMenu.IsChecked, TypeOfStress.Stiffness);
+            AxialStiffnessButtonMenu.IsChecked, TypeOfStress.AxialStiffness);
     }
 
     #endregion
