@@ -380,34 +380,34 @@ namespace Diamond
         {
             if (!formActive) return;
 
-            SgUpdateBeamStressesAndStiffness(_legendAxialStiffness, "Generating Visual for Beam Axial Stiffness", AxialStiffnessButtonMenu.IsChecked, TypeOfStress.StiffnessA, idx);
-            SgUpdateBeamStressesAndStiffness(_legendBendingStiffness, "Generating Visual for Beam Bending Stiffness", BendingStiffnessButtonMenu.IsChecked, TypeOfStress.StiffnessB, idx);
-            SgUpdateBeamStressesAndStiffness(_legendBendingStiffnessY, "Generating Visual for Beam Bending Stiffness Y", BendingStiffnessYButtonMenu.IsChecked, TypeOfStress.StiffnessBY, idx);
-            SgUpdateBeamStressesAndStiffness(_legendBendingStiffnessZ, "Generating Visual for Beam Bending Stiffness Z", BendingStiffnessZButtonMenu.IsChecked, TypeOfStress.StiffnessBZ, idx);
+            SgUpdateBeamStressesAndStiffness(_legendAxialStiffness, "Generating Visual for Beam Axial Stiffness", AxialStiffnessButtonMenu.IsChecked, TypeOfStress.AxialStiffness, idx);
+            SgUpdateBeamStressesAndStiffness(_legendBendingStiffness, "Generating Visual for Beam Bending Stiffness", BendingStiffnessButtonMenu.IsChecked, TypeOfStress.BendingStiffness, idx);
+            SgUpdateBeamStressesAndStiffness(_legendBendingStiffnessY, "Generating Visual for Beam Bending Stiffness Y", BendingStiffnessYButtonMenu.IsChecked, TypeOfStress.BendingStiffnessY, idx);
+            SgUpdateBeamStressesAndStiffness(_legendBendingStiffnessZ, "Generating Visual for Beam Bending Stiffness Z", BendingStiffnessZButtonMenu.IsChecked, TypeOfStress.BendingStiffnessZ, idx);
 
-            SgUpdateBeamStressesAndStiffness(_legendAxialForceNx, "Generating Visual for Beam Axial Force Nx", AxialForceNxButtonMenu.IsChecked, TypeOfStress.Nx, idx);
-            SgUpdateBeamStressesAndStiffness(_legendBendingMomentMw, "Generating Visual for Beam Bending Moment Mw", BendingMomentMwButtonMenu.IsChecked, TypeOfStress.Mw, idx);
-            SgUpdateBeamStressesAndStiffness(_legendBendingMomentMy, "Generating Visual for Beam Bending Moment My", BendingMomentMyButtonMenu.IsChecked, TypeOfStress.My, idx);
-            SgUpdateBeamStressesAndStiffness(_legendBendingMomentMz, "Generating Visual for Beam Bending Moment Mz", BendingMomentMzButtonMenu.IsChecked, TypeOfStress.Mz, idx);
-            SgUpdateBeamStressesAndStiffness(_legendShearForceVy, "Generating Visual for Beam Shear Force Vy", ShearForceVyButtonMenu.IsChecked, TypeOfStress.Vy, idx);
-            SgUpdateBeamStressesAndStiffness(_legendShearForceVz, "Generating Visual for Beam Shear Force Vz", ShearForceVzButtonMenu.IsChecked, TypeOfStress.Vz, idx);
+            SgUpdateBeamStressesAndStiffness(_legendAxialForceNx, "Generating Visual for Beam Axial Force Nx", AxialForceNxButtonMenu.IsChecked, TypeOfStress.AxialForce, idx);
+            SgUpdateBeamStressesAndStiffness(_legendBendingMomentMw, "Generating Visual for Beam Bending Moment Mw", BendingMomentMwButtonMenu.IsChecked, TypeOfStress.BendingMw, idx);
+            SgUpdateBeamStressesAndStiffness(_legendBendingMomentMy, "Generating Visual for Beam Bending Moment My", BendingMomentMyButtonMenu.IsChecked, TypeOfStress.BendingMy, idx);
+            SgUpdateBeamStressesAndStiffness(_legendBendingMomentMz, "Generating Visual for Beam Bending Moment Mz", BendingMomentMzButtonMenu.IsChecked, TypeOfStress.BendingMz, idx);
+            SgUpdateBeamStressesAndStiffness(_legendShearForceVy, "Generating Visual for Beam Shear Force Vy", ShearForceVyButtonMenu.IsChecked, TypeOfStress.ShearVy, idx);
+            SgUpdateBeamStressesAndStiffness(_legendShearForceVz, "Generating Visual for Beam Shear Force Vz", ShearForceVzButtonMenu.IsChecked, TypeOfStress.ShearVz, idx);
             SgUpdateSpringAxialForceNx();
             SgUpdateSpringPressureNx();
             SgUpdateTrussAxialForceNx();
 
-            SgUpdateShellForcesAndMoments(_legendMembraneForceNx, "Generating Visual for Shell Membrane Force Nx", MembraneForceNxButtonMenu.IsChecked, TypeOfStress.MemNx, idx);
-            SgUpdateShellForcesAndMoments(_legendMembraneForceNy, "Generating Visual for Shell Membrane Force Ny", MembraneForceNyButtonMenu.IsChecked, TypeOfStress.MemNy, idx);
-            SgUpdateShellForcesAndMoments(_legendMembraneForceNxy, "Generating Visual for Shell Membrane Force Nxy", MembraneForceNxyButtonMenu.IsChecked, TypeOfStress.MemNxy, idx);
-            SgUpdateShellForcesAndMoments(_legendMembraneForceN1, "Generating Visual for Shell Membrane Force N1", MembraneForceN1ButtonMenu.IsChecked, TypeOfStress.MemN1, idx);
-            SgUpdateShellForcesAndMoments(_legendMembraneForceN2, "Generating Visual for Shell Membrane Force N2", MembraneForceN2ButtonMenu.IsChecked, TypeOfStress.MemN2, idx);
-            SgUpdateShellForcesAndMoments(_legendMembraneForceN1N2, "Generating Visual for Shell Membrane Force N1N2", MembraneForceN1N2ButtonMenu.IsChecked, TypeOfStress.MemN1N2, idx);
+            SgUpdateShellForcesAndMoments(_legendMembraneForceNx, "Generating Visual for Shell Membrane Force Nx", MembraneForceNxButtonMenu.IsChecked, TypeOfStress.StressNx, idx);
+            SgUpdateShellForcesAndMoments(_legendMembraneForceNy, "Generating Visual for Shell Membrane Force Ny", MembraneForceNyButtonMenu.IsChecked, TypeOfStress.StressNy, idx);
+            SgUpdateShellForcesAndMoments(_legendMembraneForceNxy, "Generating Visual for Shell Membrane Force Nxy", MembraneForceNxyButtonMenu.IsChecked, TypeOfStress.StressNxy, idx);
+            SgUpdateShellForcesAndMoments(_legendMembraneForceN1, "Generating Visual for Shell Membrane Force N1", MembraneForceN1ButtonMenu.IsChecked, TypeOfStress.StressN1, idx);
+            SgUpdateShellForcesAndMoments(_legendMembraneForceN2, "Generating Visual for Shell Membrane Force N2", MembraneForceN2ButtonMenu.IsChecked, TypeOfStress.StressN2, idx);
+            SgUpdateShellForcesAndMoments(_legendMembraneForceN1N2, "Generating Visual for Shell Membrane Force N1N2", MembraneForceN1N2ButtonMenu.IsChecked, TypeOfStress.StressN1N2, idx);
 
-            SgUpdateShellForcesAndMoments(_legendBendingForceMx, "Generating Visual for Shell Bending Force Mx", BendingForceMxButtonMenu.IsChecked, TypeOfStress.BendMx, idx);
-            SgUpdateShellForcesAndMoments(_legendBendingForceMy, "Generating Visual for Shell Bending Force My", BendingForceMyButtonMenu.IsChecked, TypeOfStress.BendMy, idx);
-            SgUpdateShellForcesAndMoments(_legendBendingForceMxy, "Generating Visual for Shell Bending Force Mxy", BendingForceMxyButtonMenu.IsChecked, TypeOfStress.BendMxy, idx);
-            SgUpdateShellForcesAndMoments(_legendBendingForceM1, "Generating Visual for Shell Bending Force M1", BendingForceM1ButtonMenu.IsChecked, TypeOfStress.BendM1, idx);
-            SgUpdateShellForcesAndMoments(_legendBendingForceM2, "Generating Visual for Shell Bending Force M2", BendingForceM2ButtonMenu.IsChecked, TypeOfStress.BendM2, idx);
-            SgUpdateShellForcesAndMoments(_legendBendingForceM1M2, "Generating Visual for Shell Bending Force M1M2", BendingForceM1M2ButtonMenu.IsChecked, TypeOfStress.BendM1M2, idx);
+            SgUpdateShellForcesAndMoments(_legendBendingForceMx, "Generating Visual for Shell Bending Force Mx", BendingForceMxButtonMenu.IsChecked, TypeOfStress.StressMx, idx);
+            SgUpdateShellForcesAndMoments(_legendBendingForceMy, "Generating Visual for Shell Bending Force My", BendingForceMyButtonMenu.IsChecked, TypeOfStress.StressMy, idx);
+            SgUpdateShellForcesAndMoments(_legendBendingForceMxy, "Generating Visual for Shell Bending Force Mxy", BendingForceMxyButtonMenu.IsChecked, TypeOfStress.StressMxy, idx);
+            SgUpdateShellForcesAndMoments(_legendBendingForceM1, "Generating Visual for Shell Bending Force M1", BendingForceM1ButtonMenu.IsChecked, TypeOfStress.StressM1, idx);
+            SgUpdateShellForcesAndMoments(_legendBendingForceM2, "Generating Visual for Shell Bending Force M2", BendingForceM2ButtonMenu.IsChecked, TypeOfStress.StressM2, idx);
+            SgUpdateShellForcesAndMoments(_legendBendingForceM1M2, "Generating Visual for Shell Bending Force M1M2", BendingForceM1M2ButtonMenu.IsChecked, TypeOfStress.StressM1M2, idx);
         }
 
 
@@ -438,41 +438,41 @@ namespace Diamond
         {
             if (!formActive) return;
 
-            SgUpdateShellNGSSD(_legendNGSA, "Generating Visual for Mean Strains X", NGSSDEpsXMeanButtonMenu.IsChecked, TypeOfNGSSD.NGSSDEpsXMean, idx);
-            SgUpdateShellNGSSD(_legendNGSA, "Generating Visual for Max Tension Strains X", NGSSDEpsXMaxButtonMenu.IsChecked, TypeOfNGSSD.NGSSDEpsXMax, idx);
-            SgUpdateShellNGSSD(_legendNGSA, "Generating Visual for Max Compression Strains X", NGSSDEpsXMinButtonMenu.IsChecked, TypeOfNGSSD.NGSSDEpsXMin, idx);
-            SgUpdateShellNGSSD(_legendNGSA, "Generating Visual for Mean Strains Y", NGSSDEpsYMeanButtonMenu.IsChecked, TypeOfNGSSD.NGSSDEpsYMean, idx);
-            SgUpdateShellNGSSD(_legendNGSA, "Generating Visual for Max Tension Strains Y", NGSSDEpsYMaxButtonMenu.IsChecked, TypeOfNGSSD.NGSSDEpsYMax, idx);
-            SgUpdateShellNGSSD(_legendNGSA, "Generating Visual for Max Compression Strains Y", NGSSDEpsYMinButtonMenu.IsChecked, TypeOfNGSSD.NGSSDEpsYMin, idx);
-            SgUpdateShellNGSSD(_legendNGSA, "Generating Visual for Mean Strains XY", NGSSDEpsXYMeanButtonMenu.IsChecked, TypeOfNGSSD.NGSSDEpsXYMean, idx);
-            SgUpdateShellNGSSD(_legendNGSA, "Generating Visual for Max Tension Strains XY", NGSSDEpsXYMaxButtonMenu.IsChecked, TypeOfNGSSD.NGSSDEpsXYMax, idx);
-            SgUpdateShellNGSSD(_legendNGSA, "Generating Visual for Max Compression Strains XY", NGSSDEpsXYMinButtonMenu.IsChecked, TypeOfNGSSD.NGSSDEpsXYMin, idx);
+            SgUpdateShellNGSSD(_legendNGSA, "Generating Visual for Mean Strains X", NGSSDEpsXMeanButtonMenu.IsChecked, TypeOfNGSSD.EpsXMean, idx);
+            SgUpdateShellNGSSD(_legendNGSA, "Generating Visual for Max Tension Strains X", NGSSDEpsXMaxButtonMenu.IsChecked, TypeOfNGSSD.EpsXMax, idx);
+            SgUpdateShellNGSSD(_legendNGSA, "Generating Visual for Max Compression Strains X", NGSSDEpsXMinButtonMenu.IsChecked, TypeOfNGSSD.EpsXMin, idx);
+            SgUpdateShellNGSSD(_legendNGSA, "Generating Visual for Mean Strains Y", NGSSDEpsYMeanButtonMenu.IsChecked, TypeOfNGSSD.EpsYMean, idx);
+            SgUpdateShellNGSSD(_legendNGSA, "Generating Visual for Max Tension Strains Y", NGSSDEpsYMaxButtonMenu.IsChecked, TypeOfNGSSD.EpsYMax, idx);
+            SgUpdateShellNGSSD(_legendNGSA, "Generating Visual for Max Compression Strains Y", NGSSDEpsYMinButtonMenu.IsChecked, TypeOfNGSSD.EpsYMin, idx);
+            SgUpdateShellNGSSD(_legendNGSA, "Generating Visual for Mean Strains XY", NGSSDEpsXYMeanButtonMenu.IsChecked, TypeOfNGSSD.EpsXYMean, idx);
+            SgUpdateShellNGSSD(_legendNGSA, "Generating Visual for Max Tension Strains XY", NGSSDEpsXYMaxButtonMenu.IsChecked, TypeOfNGSSD.EpsXYMax, idx);
+            SgUpdateShellNGSSD(_legendNGSA, "Generating Visual for Max Compression Strains XY", NGSSDEpsXYMinButtonMenu.IsChecked, TypeOfNGSSD.EpsXYMin, idx);
 
-            SgUpdateShellNGSSD(_legendNGSE, "Generating Visual for Mean Stresses X", NGSSDSigmaXMeanButtonMenu.IsChecked, TypeOfNGSSD.NGSSDSigmaXMean, idx);
-            SgUpdateShellNGSSD(_legendNGSE, "Generating Visual for Max Tension Stresses X", NGSSDSigmaXMaxButtonMenu.IsChecked, TypeOfNGSSD.NGSSDSigmaXMax, idx);
-            SgUpdateShellNGSSD(_legendNGSE, "Generating Visual for Max Compression Stresses X", NGSSDSigmaXMinButtonMenu.IsChecked, TypeOfNGSSD.NGSSDSigmaXMin, idx);
-            SgUpdateShellNGSSD(_legendNGSE, "Generating Visual for Mean Stresses Y", NGSSDSigmaYMeanButtonMenu.IsChecked, TypeOfNGSSD.NGSSDSigmaYMean, idx);
-            SgUpdateShellNGSSD(_legendNGSE, "Generating Visual for Max Tension Stresses Y", NGSSDSigmaYMaxButtonMenu.IsChecked, TypeOfNGSSD.NGSSDSigmaYMax, idx);
-            SgUpdateShellNGSSD(_legendNGSE, "Generating Visual for Max Compression Stresses Y", NGSSDSigmaYMinButtonMenu.IsChecked, TypeOfNGSSD.NGSSDSigmaYMin, idx);
-            SgUpdateShellNGSSD(_legendNGSE, "Generating Visual for Mean Stresses XY", NGSSDSigmaXYMeanButtonMenu.IsChecked, TypeOfNGSSD.NGSSDSigmaXYMean, idx);
-            SgUpdateShellNGSSD(_legendNGSE, "Generating Visual for Max Tension Stresses XY", NGSSDSigmaXYMaxButtonMenu.IsChecked, TypeOfNGSSD.NGSSDSigmaXYMax, idx);
-            SgUpdateShellNGSSD(_legendNGSE, "Generating Visual for Max Compression Stresses XY", NGSSDSigmaXYMinButtonMenu.IsChecked, TypeOfNGSSD.NGSSDSigmaXYMin, idx);
+            SgUpdateShellNGSSD(_legendNGSE, "Generating Visual for Mean Stresses X", NGSSDSigmaXMeanButtonMenu.IsChecked, TypeOfNGSSD.SigmaXMean, idx);
+            SgUpdateShellNGSSD(_legendNGSE, "Generating Visual for Max Tension Stresses X", NGSSDSigmaXMaxButtonMenu.IsChecked, TypeOfNGSSD.SigmaXMax, idx);
+            SgUpdateShellNGSSD(_legendNGSE, "Generating Visual for Max Compression Stresses X", NGSSDSigmaXMinButtonMenu.IsChecked, TypeOfNGSSD.SigmaXMin, idx);
+            SgUpdateShellNGSSD(_legendNGSE, "Generating Visual for Mean Stresses Y", NGSSDSigmaYMeanButtonMenu.IsChecked, TypeOfNGSSD.SigmaYMean, idx);
+            SgUpdateShellNGSSD(_legendNGSE, "Generating Visual for Max Tension Stresses Y", NGSSDSigmaYMaxButtonMenu.IsChecked, TypeOfNGSSD.SigmaYMax, idx);
+            SgUpdateShellNGSSD(_legendNGSE, "Generating Visual for Max Compression Stresses Y", NGSSDSigmaYMinButtonMenu.IsChecked, TypeOfNGSSD.SigmaYMin, idx);
+            SgUpdateShellNGSSD(_legendNGSE, "Generating Visual for Mean Stresses XY", NGSSDSigmaXYMeanButtonMenu.IsChecked, TypeOfNGSSD.SigmaXYMean, idx);
+            SgUpdateShellNGSSD(_legendNGSE, "Generating Visual for Max Tension Stresses XY", NGSSDSigmaXYMaxButtonMenu.IsChecked, TypeOfNGSSD.SigmaXYMax, idx);
+            SgUpdateShellNGSSD(_legendNGSE, "Generating Visual for Max Compression Stresses XY", NGSSDSigmaXYMinButtonMenu.IsChecked, TypeOfNGSSD.SigmaXYMin, idx);
 
-            SgUpdateShellNGSSD(_legendNGDA, "Generating Visual for Mean Tension Damage", NGSSDTractDMeanButtonMenu.IsChecked, TypeOfNGSSD.NGSSDTractDMean, idx);
-            SgUpdateShellNGSSD(_legendNGDA, "Generating Visual for Max Tension Damage", NGSSDTractDMaxButtonMenu.IsChecked, TypeOfNGSSD.NGSSDTractDMax, idx);
-            SgUpdateShellNGSSD(_legendNGDA, "Generating Visual for Mean Compression Damage", NGSSDCompDMeanButtonMenu.IsChecked, TypeOfNGSSD.NGSSDCompDMean, idx);
-            SgUpdateShellNGSSD(_legendNGDA, "Generating Visual for Max Compression Damage", NGSSDCompDMaxButtonMenu.IsChecked, TypeOfNGSSD.NGSSDCompDMax, idx);
+            SgUpdateShellNGSSD(_legendNGDA, "Generating Visual for Mean Tension Damage", NGSSDTractDMeanButtonMenu.IsChecked, TypeOfNGSSD.TractDMean, idx);
+            SgUpdateShellNGSSD(_legendNGDA, "Generating Visual for Max Tension Damage", NGSSDTractDMaxButtonMenu.IsChecked, TypeOfNGSSD.TractDMax, idx);
+            SgUpdateShellNGSSD(_legendNGDA, "Generating Visual for Mean Compression Damage", NGSSDCompDMeanButtonMenu.IsChecked, TypeOfNGSSD.CompDMean, idx);
+            SgUpdateShellNGSSD(_legendNGDA, "Generating Visual for Max Compression Damage", NGSSDCompDMaxButtonMenu.IsChecked, TypeOfNGSSD.CompDMax, idx);
 
-            SgUpdateShellNGSSD(_legendNGSA, "Generating Visual for Mean Accumulated Plastic Damage", NGSSDAPSMeanButtonMenu.IsChecked, TypeOfNGSSD.NGSSDAPSMean, idx);
+            SgUpdateShellNGSSD(_legendNGSA, "Generating Visual for Mean Accumulated Plastic Damage", NGSSDAPSMeanButtonMenu.IsChecked, TypeOfNGSSD.APSMean, idx);
 
-            SgUpdateShellNGSSD(_legendNGSA, "Generating Visual for Max Accumulated Plastic Damage", NGSSDAPSMaxButtonMenu.IsChecked, TypeOfNGSSD.NGSSDAPSMax, idx);
+            SgUpdateShellNGSSD(_legendNGSA, "Generating Visual for Max Accumulated Plastic Damage", NGSSDAPSMaxButtonMenu.IsChecked, TypeOfNGSSD.APSMax, idx);
 
-            SgUpdateShellNGSSD(_legendNGSA, "Generating Visual for Mean Shell Rebars Strains", NGSSDRebarsSAMeanButtonMenu.IsChecked, TypeOfNGSSD.NGSSDRebarsSAMean, idx);
-            SgUpdateShellNGSSD(_legendNGSA, "Generating Visual for Max Tension Shell Rebars Strains", NGSSDRebarsSAMaxButtonMenu.IsChecked, TypeOfNGSSD.NGSSDRebarsSAMax, idx);
-            SgUpdateShellNGSSD(_legendNGSA, "Generating Visual for Max Compression Shell Rebars Strains", NGSSDRebarsSAMinButtonMenu.IsChecked, TypeOfNGSSD.NGSSDRebarsSAMin, idx);
-            SgUpdateShellNGSSD(_legendNGSE, "Generating Visual for Mean Shell Rebars Stresses", NGSSDRebarsSEMeanButtonMenu.IsChecked, TypeOfNGSSD.NGSSDRebarsSEMean, idx);
-            SgUpdateShellNGSSD(_legendNGSE, "Generating Visual for Max Tension Shell Rebars Stresses", NGSSDRebarsSEMaxButtonMenu.IsChecked, TypeOfNGSSD.NGSSDRebarsSEMax, idx);
-            SgUpdateShellNGSSD(_legendNGSE, "Generating Visual for Max Compression Shell Rebars Stresses", NGSSDRebarsSEMinButtonMenu.IsChecked, TypeOfNGSSD.NGSSDRebarsSEMin, idx);
+            SgUpdateShellNGSSD(_legendNGSA, "Generating Visual for Mean Shell Rebars Strains", NGSSDRebarsSAMeanButtonMenu.IsChecked, TypeOfNGSSD.RebarsSAMean, idx);
+            SgUpdateShellNGSSD(_legendNGSA, "Generating Visual for Max Tension Shell Rebars Strains", NGSSDRebarsSAMaxButtonMenu.IsChecked, TypeOfNGSSD.RebarsSAMax, idx);
+            SgUpdateShellNGSSD(_legendNGSA, "Generating Visual for Max Compression Shell Rebars Strains", NGSSDRebarsSAMinButtonMenu.IsChecked, TypeOfNGSSD.RebarsSAMin, idx);
+            SgUpdateShellNGSSD(_legendNGSE, "Generating Visual for Mean Shell Rebars Stresses", NGSSDRebarsSEMeanButtonMenu.IsChecked, TypeOfNGSSD.RebarsSEMean, idx);
+            SgUpdateShellNGSSD(_legendNGSE, "Generating Visual for Max Tension Shell Rebars Stresses", NGSSDRebarsSEMaxButtonMenu.IsChecked, TypeOfNGSSD.RebarsSEMax, idx);
+            SgUpdateShellNGSSD(_legendNGSE, "Generating Visual for Max Compression Shell Rebars Stresses", NGSSDRebarsSEMinButtonMenu.IsChecked, TypeOfNGSSD.RebarsSEMin, idx);
 
         }
         private void StoreStringShellFM(string str0)

@@ -22,7 +22,7 @@ namespace Diamond
         // How results of the nonlinear geometry shell are displayed in the Menu
         private void NGSSDEpsYMeanButtonMenu_Unchecked(object sender, System.Windows.RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.SecantStiffness) return;
+            if (!formActive || TypeScenario == Scenario.None) return;
 
             TypeNGSSD = TypeOfNGSSD.None;
             StoreStringShellNGSSD("Generating Visual for Mean Strains Y");
@@ -30,48 +30,48 @@ namespace Diamond
         }
         private void NGSSDEpsYMaxButtonMenu_Checked(object sender, System.Windows.RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.SecantStiffness) return;
+            if (!formActive || TypeScenario == Scenario.None) return;
 
             PlottingPaintableResults = true;
 
             UncheckAllPaintablesExcept(sender);
 
-            TypeNGSSD = TypeOfNGSSD.EpsYMaxTrac;
+            TypeNGSSD = TypeOfNGSSD.EpsYMax;
             StoreStringShellNGSSD("Generating Visual for Max Tension Strains Y");
-            UpdateShellNGSSD(_legendNGSA, "Generating Visual for Max Tension Strains Y", NGSSDEpsYMaxButtonMenu.IsChecked, TypeOfNGSSD.EpsYMaxTrac);
+            UpdateShellNGSSD(_legendNGSA, "Generating Visual for Max Tension Strains Y", NGSSDEpsYMaxButtonMenu.IsChecked, TypeOfNGSSD.EpsYMax);
         }
         private void NGSSDEpsYMaxButtonMenu_Unchecked(object sender, System.Windows.RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.SecantStiffness) return;
+            if (!formActive || TypeScenario == Scenario.None) return;
 
             TypeNGSSD = TypeOfNGSSD.None;
             StoreStringShellNGSSD("Generating Visual for Max Tension Strains Y");
-            UpdateShellNGSSD(_legendNGSA, "Generating Visual for Max Tension Strains Y", NGSSDEpsYMaxButtonMenu.IsChecked, TypeOfNGSSD.EpsYMaxTrac);
+            UpdateShellNGSSD(_legendNGSA, "Generating Visual for Max Tension Strains Y", NGSSDEpsYMaxButtonMenu.IsChecked, TypeOfNGSSD.EpsYMax);
         }
         private void NGSSDEpsYMinButtonMenu_Checked(object sender, System.Windows.RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.SecantStiffness) return;
+            if (!formActive || TypeScenario == Scenario.None) return;
 
             PlottingPaintableResults = true;
 
             UncheckAllPaintablesExcept(sender);
 
-            TypeNGSSD = TypeOfNGSSD.EpsYMaxComp;
+            TypeNGSSD = TypeOfNGSSD.EpsYMin;
             StoreStringShellNGSSD("Generating Visual for Max Compression Strains Y");
-            UpdateShellNGSSD(_legendNGSA, "Generating Visual for Max Compression Strains Y", NGSSDEpsYMinButtonMenu.IsChecked, TypeOfNGSSD.EpsYMaxComp);
+            UpdateShellNGSSD(_legendNGSA, "Generating Visual for Max Compression Strains Y", NGSSDEpsYMinButtonMenu.IsChecked, TypeOfNGSSD.EpsYMin);
         }
         private void NGSSDEpsYMinButtonMenu_Unchecked(object sender, System.Windows.RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.SecantStiffness) return;
+            if (!formActive || TypeScenario == Scenario.None) return;
 
             TypeNGSSD = TypeOfNGSSD.None;
             StoreStringShellNGSSD("Generating Visual for Max Compression Strains Y");
-            UpdateShellNGSSD(_legendNGSA, "Generating Visual for Max Compression Strains Y", NGSSDEpsYMinButtonMenu.IsChecked, TypeOfNGSSD.EpsYMaxComp);
+            UpdateShellNGSSD(_legendNGSA, "Generating Visual for Max Compression Strains Y", NGSSDEpsYMinButtonMenu.IsChecked, TypeOfNGSSD.EpsYMin);
         }
 
         private void NGSSDEpsXYMeanButtonMenu_Checked(object sender, System.Windows.RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.SecantStiffness) return;
+            if (!formActive || TypeScenario == Scenario.None) return;
 
             PlottingPaintableResults = true;
 
@@ -83,7 +83,7 @@ namespace Diamond
         }
         private void NGSSDEpsXYMeanButtonMenu_Unchecked(object sender, System.Windows.RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.SecantStiffness) return;
+            if (!formActive || TypeScenario == Scenario.None) return;
 
             TypeNGSSD = TypeOfNGSSD.None;
             StoreStringShellNGSSD("Generating Visual for Mean Strains XY");
@@ -91,48 +91,48 @@ namespace Diamond
         }
         private void NGSSDEpsXYMaxButtonMenu_Checked(object sender, System.Windows.RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.SecantStiffness) return;
+            if (!formActive || TypeScenario == Scenario.None) return;
 
             PlottingPaintableResults = true;
 
             UncheckAllPaintablesExcept(sender);
 
-            TypeNGSSD = TypeOfNGSSD.EpsXYMaxTrac;
+            TypeNGSSD = TypeOfNGSSD.EpsXYMax;
             StoreStringShellNGSSD("Generating Visual for Max Tension Strains XY");
-            UpdateShellNGSSD(_legendNGSA, "Generating Visual for Max Tension Strains XY", NGSSDEpsXYMaxButtonMenu.IsChecked, TypeOfNGSSD.EpsXYMaxTrac);
+            UpdateShellNGSSD(_legendNGSA, "Generating Visual for Max Tension Strains XY", NGSSDEpsXYMaxButtonMenu.IsChecked, TypeOfNGSSD.EpsXYMax);
         }
         private void NGSSDEpsXYMaxButtonMenu_Unchecked(object sender, System.Windows.RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.SecantStiffness) return;
+            if (!formActive || TypeScenario == Scenario.None) return;
 
             TypeNGSSD = TypeOfNGSSD.None;
             StoreStringShellNGSSD("Generating Visual for Max Tension Strains XY");
-            UpdateShellNGSSD(_legendNGSA, "Generating Visual for Max Tension Strains XY", NGSSDEpsXYMaxButtonMenu.IsChecked, TypeOfNGSSD.EpsXYMaxTrac);
+            UpdateShellNGSSD(_legendNGSA, "Generating Visual for Max Tension Strains XY", NGSSDEpsXYMaxButtonMenu.IsChecked, TypeOfNGSSD.EpsXYMax);
         }
         private void NGSSDEpsXYMinButtonMenu_Checked(object sender, System.Windows.RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.SecantStiffness) return;
+            if (!formActive || TypeScenario == Scenario.None) return;
 
             PlottingPaintableResults = true;
 
             UncheckAllPaintablesExcept(sender);
 
-            TypeNGSSD = TypeOfNGSSD.EpsXYMaxComp;
+            TypeNGSSD = TypeOfNGSSD.EpsXYMin;
             StoreStringShellNGSSD("Generating Visual for Max Compression Strains XY");
-            UpdateShellNGSSD(_legendNGSA, "Generating Visual for Max Compression Strains XY", NGSSDEpsXYMinButtonMenu.IsChecked, TypeOfNGSSD.EpsXYMaxComp);
+            UpdateShellNGSSD(_legendNGSA, "Generating Visual for Max Compression Strains XY", NGSSDEpsXYMinButtonMenu.IsChecked, TypeOfNGSSD.EpsXYMin);
         }
         private void NGSSDEpsXYMinButtonMenu_Unchecked(object sender, System.Windows.RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.SecantStiffness) return;
+            if (!formActive || TypeScenario == Scenario.None) return;
 
             TypeNGSSD = TypeOfNGSSD.None;
             StoreStringShellNGSSD("Generating Visual for Max Compression Strains XY");
-            UpdateShellNGSSD(_legendNGSA, "Generating Visual for Max Compression Strains XY", NGSSDEpsXYMinButtonMenu.IsChecked, TypeOfNGSSD.EpsXYMaxComp);
+            UpdateShellNGSSD(_legendNGSA, "Generating Visual for Max Compression Strains XY", NGSSDEpsXYMinButtonMenu.IsChecked, TypeOfNGSSD.EpsXYMin);
         }
 
         private void NGSSDSigmaXMeanButtonMenu_Checked(object sender, System.Windows.RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.SecantStiffness) return;
+            if (!formActive || TypeScenario == Scenario.None) return;
 
             PlottingPaintableResults = true;
 
@@ -144,7 +144,7 @@ namespace Diamond
         }
         private void NGSSDSigmaXMeanButtonMenu_Unchecked(object sender, System.Windows.RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.SecantStiffness) return;
+            if (!formActive || TypeScenario == Scenario.None) return;
 
             TypeNGSSD = TypeOfNGSSD.None;
             StoreStringShellNGSSD("Generating Visual for Mean Stresses X");
@@ -152,47 +152,47 @@ namespace Diamond
         }
         private void NGSSDSigmaXMaxButtonMenu_Checked(object sender, System.Windows.RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.SecantStiffness) return;
+            if (!formActive || TypeScenario == Scenario.None) return;
 
             PlottingPaintableResults = true;
 
             UncheckAllPaintablesExcept(sender);
 
-            TypeNGSSD = TypeOfNGSSD.SigmaXMaxTrac;
+            TypeNGSSD = TypeOfNGSSD.SigmaXMax;
             StoreStringShellNGSSD("Generating Visual for Max Tension Stresses X");
-            UpdateShellNGSSD(_legendNGSE, "Generating Visual for Max Tension Stresses X", NGSSDSigmaXMaxButtonMenu.IsChecked, TypeOfNGSSD.SigmaXMaxTrac);
+            UpdateShellNGSSD(_legendNGSE, "Generating Visual for Max Tension Stresses X", NGSSDSigmaXMaxButtonMenu.IsChecked, TypeOfNGSSD.SigmaXMax);
         }
         private void NGSSDSigmaXMaxButtonMenu_Unchecked(object sender, System.Windows.RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.SecantStiffness) return;
+            if (!formActive || TypeScenario == Scenario.None) return;
 
             TypeNGSSD = TypeOfNGSSD.None;
             StoreStringShellNGSSD("Generating Visual for Max Tension Stresses X");
-            UpdateShellNGSSD(_legendNGSE, "Generating Visual for Max Tension Stresses X", NGSSDSigmaXMaxButtonMenu.IsChecked, TypeOfNGSSD.SigmaXMaxTrac);
+            UpdateShellNGSSD(_legendNGSE, "Generating Visual for Max Tension Stresses X", NGSSDSigmaXMaxButtonMenu.IsChecked, TypeOfNGSSD.SigmaXMax);
         }
         private void NGSSDSigmaXMinButtonMenu_Checked(object sender, System.Windows.RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.SecantStiffness) return;
+            if (!formActive || TypeScenario == Scenario.None) return;
 
             PlottingPaintableResults = true;
 
             UncheckAllPaintablesExcept(sender);
 
-            TypeNGSSD = TypeOfNGSSD.SigmaXMaxComp;
+            TypeNGSSD = TypeOfNGSSD.SigmaXMin;
             StoreStringShellNGSSD("Generating Visual for Max Compression Stresses X");
-            UpdateShellNGSSD(_legendNGSE, "Generating Visual for Max Compression Stresses X", NGSSDSigmaXMinButtonMenu.IsChecked, TypeOfNGSSD.SigmaXMaxComp);
+            UpdateShellNGSSD(_legendNGSE, "Generating Visual for Max Compression Stresses X", NGSSDSigmaXMinButtonMenu.IsChecked, TypeOfNGSSD.SigmaXMin);
         }
         private void NGSSDSigmaXMinButtonMenu_Unchecked(object sender, System.Windows.RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.SecantStiffness) return;
+            if (!formActive || TypeScenario == Scenario.None) return;
 
             TypeNGSSD = TypeOfNGSSD.None;
             StoreStringShellNGSSD("Generating Visual for Max Compression Stresses X");
-            UpdateShellNGSSD(_legendNGSE, "Generating Visual for Max Compressionn Stresses X", NGSSDSigmaXMinButtonMenu.IsChecked, TypeOfNGSSD.SigmaXMaxComp);
+            UpdateShellNGSSD(_legendNGSE, "Generating Visual for Max Compressionn Stresses X", NGSSDSigmaXMinButtonMenu.IsChecked, TypeOfNGSSD.SigmaXMin);
         }
         private void NGSSDSigmaYMeanButtonMenu_Checked(object sender, System.Windows.RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.SecantStiffness) return;
+            if (!formActive || TypeScenario == Scenario.None) return;
 
             PlottingPaintableResults = true;
 
@@ -204,7 +204,7 @@ namespace Diamond
         }
         private void NGSSDSigmaYMeanButtonMenu_Unchecked(object sender, System.Windows.RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.SecantStiffness) return;
+            if (!formActive || TypeScenario == Scenario.None) return;
 
             TypeNGSSD = TypeOfNGSSD.None;
             StoreStringShellNGSSD("Generating Visual for Mean Stresses Y");
@@ -212,48 +212,48 @@ namespace Diamond
         }
         private void NGSSDSigmaYMaxButtonMenu_Checked(object sender, System.Windows.RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.SecantStiffness) return;
+            if (!formActive || TypeScenario == Scenario.None) return;
 
             PlottingPaintableResults = true;
 
             UncheckAllPaintablesExcept(sender);
 
-            TypeNGSSD = TypeOfNGSSD.SigmaYMaxTrac;
+            TypeNGSSD = TypeOfNGSSD.SigmaYMax;
             StoreStringShellNGSSD("Generating Visual for Max Tension Stresses Y");
-            UpdateShellNGSSD(_legendNGSE, "Generating Visual for Max Tension Stresses Y", NGSSDSigmaYMaxButtonMenu.IsChecked, TypeOfNGSSD.SigmaYMaxTrac);
+            UpdateShellNGSSD(_legendNGSE, "Generating Visual for Max Tension Stresses Y", NGSSDSigmaYMaxButtonMenu.IsChecked, TypeOfNGSSD.SigmaYMax);
         }
         private void NGSSDSigmaYMaxButtonMenu_Unchecked(object sender, System.Windows.RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.SecantStiffness) return;
+            if (!formActive || TypeScenario == Scenario.None) return;
 
             TypeNGSSD = TypeOfNGSSD.None;
             StoreStringShellNGSSD("Generating Visual for Max Tension Stresses Y");
-            UpdateShellNGSSD(_legendNGSE, "Generating Visual for Max Tension Stresses Y", NGSSDSigmaYMaxButtonMenu.IsChecked, TypeOfNGSSD.SigmaYMaxTrac);
+            UpdateShellNGSSD(_legendNGSE, "Generating Visual for Max Tension Stresses Y", NGSSDSigmaYMaxButtonMenu.IsChecked, TypeOfNGSSD.SigmaYMax);
         }
         private void NGSSDSigmaYMinButtonMenu_Checked(object sender, System.Windows.RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.SecantStiffness) return;
+            if (!formActive || TypeScenario == Scenario.None) return;
 
             PlottingPaintableResults = true;
 
             UncheckAllPaintablesExcept(sender);
 
-            TypeNGSSD = TypeOfNGSSD.SigmaYMaxComp;
+            TypeNGSSD = TypeOfNGSSD.SigmaYMin;
             StoreStringShellNGSSD("Generating Visual for Max Compression Stresses Y");
-            UpdateShellNGSSD(_legendNGSE, "Generating Visual for Max Compression Stresses Y", NGSSDSigmaYMinButtonMenu.IsChecked, TypeOfNGSSD.SigmaYMaxComp);
+            UpdateShellNGSSD(_legendNGSE, "Generating Visual for Max Compression Stresses Y", NGSSDSigmaYMinButtonMenu.IsChecked, TypeOfNGSSD.SigmaYMin);
         }
         private void NGSSDSigmaYMinButtonMenu_Unchecked(object sender, System.Windows.RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.SecantStiffness) return;
+            if (!formActive || TypeScenario == Scenario.None) return;
 
             TypeNGSSD = TypeOfNGSSD.None;
             StoreStringShellNGSSD("Generating Visual for Max Compression Stresses Y");
-            UpdateShellNGSSD(_legendNGSE, "Generating Visual for Max Compression Stresses Y", NGSSDSigmaYMinButtonMenu.IsChecked, TypeOfNGSSD.SigmaYMaxComp);
+            UpdateShellNGSSD(_legendNGSE, "Generating Visual for Max Compression Stresses Y", NGSSDSigmaYMinButtonMenu.IsChecked, TypeOfNGSSD.SigmaYMin);
         }
 
         private void NGSSDSigmaXYMeanButtonMenu_Checked(object sender, System.Windows.RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.SecantStiffness) return;
+            if (!formActive || TypeScenario == Scenario.None) return;
 
             PlottingPaintableResults = true;
 
@@ -265,7 +265,7 @@ namespace Diamond
         }
         private void NGSSDSigmaXYMeanButtonMenu_Unchecked(object sender, System.Windows.RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.SecantStiffness) return;
+            if (!formActive || TypeScenario == Scenario.None) return;
 
             TypeNGSSD = TypeOfNGSSD.None;
             StoreStringShellNGSSD("Generating Visual for Mean Stresses XY");
@@ -273,174 +273,174 @@ namespace Diamond
         }
         private void NGSSDSigmaXYMaxButtonMenu_Checked(object sender, System.Windows.RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.SecantStiffness) return;
+            if (!formActive || TypeScenario == Scenario.None) return;
 
             PlottingPaintableResults = true;
 
             UncheckAllPaintablesExcept(sender);
 
-            TypeNGSSD = TypeOfNGSSD.SigmaXYMaxTrac;
+            TypeNGSSD = TypeOfNGSSD.SigmaXYMax;
             StoreStringShellNGSSD("Generating Visual for Max Tension Stresses XY");
-            UpdateShellNGSSD(_legendNGSE, "Generating Visual for Max Tension Stresses XY", NGSSDSigmaXYMaxButtonMenu.IsChecked, TypeOfNGSSD.SigmaXYMaxTrac);
+            UpdateShellNGSSD(_legendNGSE, "Generating Visual for Max Tension Stresses XY", NGSSDSigmaXYMaxButtonMenu.IsChecked, TypeOfNGSSD.SigmaXYMax);
         }
         private void NGSSDSigmaXYMaxButtonMenu_Unchecked(object sender, System.Windows.RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.SecantStiffness) return;
+            if (!formActive || TypeScenario == Scenario.None) return;
 
             TypeNGSSD = TypeOfNGSSD.None;
             StoreStringShellNGSSD("Generating Visual for Max Tension Stresses XY");
-            UpdateShellNGSSD(_legendNGSE, "Generating Visual for Max Tension Stresses XY", NGSSDSigmaXYMaxButtonMenu.IsChecked, TypeOfNGSSD.SigmaXYMaxTrac);
+            UpdateShellNGSSD(_legendNGSE, "Generating Visual for Max Tension Stresses XY", NGSSDSigmaXYMaxButtonMenu.IsChecked, TypeOfNGSSD.SigmaXYMax);
         }
         private void NGSSDSigmaXYMinButtonMenu_Checked(object sender, System.Windows.RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.SecantStiffness) return;
+            if (!formActive || TypeScenario == Scenario.None) return;
 
             PlottingPaintableResults = true;
 
             UncheckAllPaintablesExcept(sender);
 
-            TypeNGSSD = TypeOfNGSSD.SigmaXYMaxComp;
+            TypeNGSSD = TypeOfNGSSD.SigmaXYMin;
             StoreStringShellNGSSD("Generating Visual for Max Compression Stresses XY");
-            UpdateShellNGSSD(_legendNGSE, "Generating Visual for Max Compression Stresses XY", NGSSDSigmaXYMinButtonMenu.IsChecked, TypeOfNGSSD.SigmaXYMaxComp);
+            UpdateShellNGSSD(_legendNGSE, "Generating Visual for Max Compression Stresses XY", NGSSDSigmaXYMinButtonMenu.IsChecked, TypeOfNGSSD.SigmaXYMin);
         }
         private void NGSSDSigmaXYMinButtonMenu_Unchecked(object sender, System.Windows.RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.SecantStiffness) return;
+            if (!formActive || TypeScenario == Scenario.None) return;
 
             TypeNGSSD = TypeOfNGSSD.None;
             StoreStringShellNGSSD("Generating Visual for Max Compression Stresses XY");
-            UpdateShellNGSSD(_legendNGSE, "Generating Visual for Max Compression Stresses XY", NGSSDSigmaXYMinButtonMenu.IsChecked, TypeOfNGSSD.SigmaXYMaxComp);
+            UpdateShellNGSSD(_legendNGSE, "Generating Visual for Max Compression Stresses XY", NGSSDSigmaXYMinButtonMenu.IsChecked, TypeOfNGSSD.SigmaXYMin);
         }
 
         private void NGSSDTractDMeanButtonMenu_Checked(object sender, System.Windows.RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.SecantStiffness) return;
+            if (!formActive || TypeScenario == Scenario.None) return;
 
             PlottingPaintableResults = true;
 
             UncheckAllPaintablesExcept(sender);
 
-            TypeNGSSD = TypeOfNGSSD.DTMean;
+            TypeNGSSD = TypeOfNGSSD.TractDMean;
             StoreStringShellNGSSD("Generating Visual for Mean Tension Damage");
-            UpdateShellNGSSD(_legendNGDA, "Generating Visual for Mean Tension Damage", NGSSDTractDMeanButtonMenu.IsChecked, TypeOfNGSSD.DTMean);
+            UpdateShellNGSSD(_legendNGDA, "Generating Visual for Mean Tension Damage", NGSSDTractDMeanButtonMenu.IsChecked, TypeOfNGSSD.TractDMean);
         }
         private void NGSSDTractDMeanButtonMenu_Unchecked(object sender, System.Windows.RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.SecantStiffness) return;
+            if (!formActive || TypeScenario == Scenario.None) return;
 
             TypeNGSSD = TypeOfNGSSD.None;
             StoreStringShellNGSSD("Generating Visual for Mean Tension Damage");
-            UpdateShellNGSSD(_legendNGDA, "Generating Visual for Mean Tension Damage", NGSSDTractDMeanButtonMenu.IsChecked, TypeOfNGSSD.DTMean);
+            UpdateShellNGSSD(_legendNGDA, "Generating Visual for Mean Tension Damage", NGSSDTractDMeanButtonMenu.IsChecked, TypeOfNGSSD.TractDMean);
         }
         private void NGSSDTractDMaxButtonMenu_Checked(object sender, System.Windows.RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.SecantStiffness) return;
+            if (!formActive || TypeScenario == Scenario.None) return;
 
             PlottingPaintableResults = true;
 
             UncheckAllPaintablesExcept(sender);
 
-            TypeNGSSD = TypeOfNGSSD.DTMax;
+            TypeNGSSD = TypeOfNGSSD.TractDMax;
             StoreStringShellNGSSD("Generating Visual for Max Tension Damage");
-            UpdateShellNGSSD(_legendNGDA, "Generating Visual for Max Tension Damage", NGSSDTractDMaxButtonMenu.IsChecked, TypeOfNGSSD.DTMax);
+            UpdateShellNGSSD(_legendNGDA, "Generating Visual for Max Tension Damage", NGSSDTractDMaxButtonMenu.IsChecked, TypeOfNGSSD.TractDMax);
         }
         private void NGSSDTractDMaxButtonMenu_Unchecked(object sender, System.Windows.RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.SecantStiffness) return;
+            if (!formActive || TypeScenario == Scenario.None) return;
 
             TypeNGSSD = TypeOfNGSSD.None;
             StoreStringShellNGSSD("Generating Visual for Max Tension Damage");
-            UpdateShellNGSSD(_legendNGDA, "Generating Visual for Max Tension Damage", NGSSDTractDMaxButtonMenu.IsChecked, TypeOfNGSSD.DTMax);
+            UpdateShellNGSSD(_legendNGDA, "Generating Visual for Max Tension Damage", NGSSDTractDMaxButtonMenu.IsChecked, TypeOfNGSSD.TractDMax);
         }
 
         private void NGSSDCompDMeanButtonMenu_Checked(object sender, System.Windows.RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.SecantStiffness) return;
+            if (!formActive || TypeScenario == Scenario.None) return;
 
             PlottingPaintableResults = true;
 
             UncheckAllPaintablesExcept(sender);
 
-            TypeNGSSD = TypeOfNGSSD.DCMean;
+            TypeNGSSD = TypeOfNGSSD.CompDMean;
             StoreStringShellNGSSD("Generating Visual for Mean Compression Damage");
-            UpdateShellNGSSD(_legendNGDA, "Generating Visual for Mean Compression Damage", NGSSDCompDMeanButtonMenu.IsChecked, TypeOfNGSSD.DCMean);
+            UpdateShellNGSSD(_legendNGDA, "Generating Visual for Mean Compression Damage", NGSSDCompDMeanButtonMenu.IsChecked, TypeOfNGSSD.CompDMean);
         }
 
         private void NGSSDCompDMeanButtonMenu_Unchecked(object sender, System.Windows.RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.SecantStiffness) return;
+            if (!formActive || TypeScenario == Scenario.None) return;
 
             TypeNGSSD = TypeOfNGSSD.None;
             StoreStringShellNGSSD("Generating Visual for Mean Compression Damage");
-            UpdateShellNGSSD(_legendNGDA, "Generating Visual for Mean Compression Damage", NGSSDCompDMeanButtonMenu.IsChecked, TypeOfNGSSD.DCMean);
+            UpdateShellNGSSD(_legendNGDA, "Generating Visual for Mean Compression Damage", NGSSDCompDMeanButtonMenu.IsChecked, TypeOfNGSSD.CompDMean);
         }
         private void NGSSDCompDMaxButtonMenu_Checked(object sender, System.Windows.RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.SecantStiffness) return;
+            if (!formActive || TypeScenario == Scenario.None) return;
 
             PlottingPaintableResults = true;
 
             UncheckAllPaintablesExcept(sender);
 
-            TypeNGSSD = TypeOfNGSSD.DCMax;
+            TypeNGSSD = TypeOfNGSSD.CompDMax;
             StoreStringShellNGSSD("Generating Visual for Max Compression Damage");
-            UpdateShellNGSSD(_legendNGDA, "Generating Visual for Max Compression Damage", NGSSDCompDMaxButtonMenu.IsChecked, TypeOfNGSSD.DCMax);
+            UpdateShellNGSSD(_legendNGDA, "Generating Visual for Max Compression Damage", NGSSDCompDMaxButtonMenu.IsChecked, TypeOfNGSSD.CompDMax);
         }
 
         private void NGSSDCompDMaxButtonMenu_Unchecked(object sender, System.Windows.RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.SecantStiffness) return;
+            if (!formActive || TypeScenario == Scenario.None) return;
 
             TypeNGSSD = TypeOfNGSSD.None;
             StoreStringShellNGSSD("Generating Visual for Max Compression Damage");
-            UpdateShellNGSSD(_legendNGDA, "Generating Visual for Max Compression Damage", NGSSDCompDMaxButtonMenu.IsChecked, TypeOfNGSSD.DCMax);
+            UpdateShellNGSSD(_legendNGDA, "Generating Visual for Max Compression Damage", NGSSDCompDMaxButtonMenu.IsChecked, TypeOfNGSSD.CompDMax);
         }
 
         private void NGSSDAPSMeanButtonMenu_Checked(object sender, System.Windows.RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.SecantStiffness) return;
+            if (!formActive || TypeScenario == Scenario.None) return;
 
             PlottingPaintableResults = true;
 
             UncheckAllPaintablesExcept(sender);
 
-            TypeNGSSD = TypeOfNGSSD.DOPMean;
+            TypeNGSSD = TypeOfNGSSD.APSMean;
             StoreStringShellNGSSD("Generating Visual for Mean Accumulated Plastic Damage");
-            UpdateShellNGSSD(_legendNGDA, "Generating Visual for Mean Accumulated Plastic Damage", NGSSDAPSMeanButtonMenu.IsChecked, TypeOfNGSSD.DOPMean);
+            UpdateShellNGSSD(_legendNGDA, "Generating Visual for Mean Accumulated Plastic Damage", NGSSDAPSMeanButtonMenu.IsChecked, TypeOfNGSSD.APSMean);
         }
 
         private void NGSSDAPSMeanButtonMenu_Unchecked(object sender, System.Windows.RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.SecantStiffness) return;
+            if (!formActive || TypeScenario == Scenario.None) return;
 
             TypeNGSSD = TypeOfNGSSD.None;
             StoreStringShellNGSSD("Generating Visual for Mean Accumulated Plastic Damage");
-            UpdateShellNGSSD(_legendNGDA, "Generating Visual for Mean Accumulated Plastic Damage", NGSSDAPSMeanButtonMenu.IsChecked, TypeOfNGSSD.DOPMean);
+            UpdateShellNGSSD(_legendNGDA, "Generating Visual for Mean Accumulated Plastic Damage", NGSSDAPSMeanButtonMenu.IsChecked, TypeOfNGSSD.APSMean);
         }
         private void NGSSDAPSMaxButtonMenu_Checked(object sender, System.Windows.RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.SecantStiffness) return;
+            if (!formActive || TypeScenario == Scenario.None) return;
 
             PlottingPaintableResults = true;
 
             UncheckAllPaintablesExcept(sender);
 
-            TypeNGSSD = TypeOfNGSSD.DOPMax;
+            TypeNGSSD = TypeOfNGSSD.APSMax;
             StoreStringShellNGSSD("Generating Visual for Max Accumulated Plastic Damage");
-            UpdateShellNGSSD(_legendNGDA, "Generating Visual for Max Accumulated Plastic Damage", NGSSDAPSMaxButtonMenu.IsChecked, TypeOfNGSSD.DOPMax);
+            UpdateShellNGSSD(_legendNGDA, "Generating Visual for Max Accumulated Plastic Damage", NGSSDAPSMaxButtonMenu.IsChecked, TypeOfNGSSD.APSMax);
         }
         private void NGSSDAPSMaxButtonMenu_Unchecked(object sender, System.Windows.RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.SecantStiffness) return;
+            if (!formActive || TypeScenario == Scenario.None) return;
 
             TypeNGSSD = TypeOfNGSSD.None;
             StoreStringShellNGSSD("Generating Visual for Max Accumulated Plastic Damage");
-            UpdateShellNGSSD(_legendNGDA, "Generating Visual for Max Accumulated Plastic Damage", NGSSDAPSMaxButtonMenu.IsChecked, TypeOfNGSSD.DOPMax);
+            UpdateShellNGSSD(_legendNGDA, "Generating Visual for Max Accumulated Plastic Damage", NGSSDAPSMaxButtonMenu.IsChecked, TypeOfNGSSD.APSMax);
         }
 
         private void NGSSDRebarsSAMeanButtonMenu_Checked(object sender, System.Windows.RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.SecantStiffness) return;
+            if (!formActive || TypeScenario == Scenario.None) return;
 
             PlottingPaintableResults = true;
 
@@ -453,7 +453,7 @@ namespace Diamond
 
         private void NGSSDRebarsSAMeanButtonMenu_Unchecked(object sender, System.Windows.RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.SecantStiffness) return;
+            if (!formActive || TypeScenario == Scenario.None) return;
 
             TypeNGSSD = TypeOfNGSSD.None;
             StoreStringShellNGSSD("Generating Visual for Mean Shell Rebars Strains");
@@ -461,47 +461,47 @@ namespace Diamond
         }
         private void NGSSDRebarsSAMaxButtonMenu_Checked(object sender, System.Windows.RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.SecantStiffness) return;
+            if (!formActive || TypeScenario == Scenario.None) return;
 
             PlottingPaintableResults = true;
 
             UncheckAllPaintablesExcept(sender);
 
-            TypeNGSSD = TypeOfNGSSD.RebarsSAMaxTrac;
+            TypeNGSSD = TypeOfNGSSD.RebarsSAMax;
             StoreStringShellNGSSD("Generating Visual for Max Tension Shell Rebars Strains");
-            UpdateShellNGSSD(_legendNGSA, "Generating Visual for Max Tension Shell Rebars Strains", NGSSDRebarsSAMaxButtonMenu.IsChecked, TypeOfNGSSD.RebarsSAMaxTrac);
+            UpdateShellNGSSD(_legendNGSA, "Generating Visual for Max Tension Shell Rebars Strains", NGSSDRebarsSAMaxButtonMenu.IsChecked, TypeOfNGSSD.RebarsSAMax);
         }
         private void NGSSDRebarsSAMaxButtonMenu_Unchecked(object sender, System.Windows.RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.SecantStiffness) return;
+            if (!formActive || TypeScenario == Scenario.None) return;
 
             TypeNGSSD = TypeOfNGSSD.None;
             StoreStringShellNGSSD("Generating Visual for Max Tension Shell Rebars Strains");
-            UpdateShellNGSSD(_legendNGSA, "Generating Visual for Max Tension Shell Rebars Strains", NGSSDRebarsSAMaxButtonMenu.IsChecked, TypeOfNGSSD.RebarsSAMaxTrac);
+            UpdateShellNGSSD(_legendNGSA, "Generating Visual for Max Tension Shell Rebars Strains", NGSSDRebarsSAMaxButtonMenu.IsChecked, TypeOfNGSSD.RebarsSAMax);
         }
         private void NGSSDRebarsSAMinButtonMenu_Checked(object sender, System.Windows.RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.SecantStiffness) return;
+            if (!formActive || TypeScenario == Scenario.None) return;
 
             PlottingPaintableResults = true;
 
             UncheckAllPaintablesExcept(sender);
 
-            TypeNGSSD = TypeOfNGSSD.RebarsSAMaxComp;
+            TypeNGSSD = TypeOfNGSSD.RebarsSAMin;
             StoreStringShellNGSSD("Generating Visual for Max Compression Shell Rebars Strains");
-            UpdateShellNGSSD(_legendNGSA, "Generating Visual for Max Compression Shell Rebars Strains", NGSSDRebarsSAMinButtonMenu.IsChecked, TypeOfNGSSD.RebarsSAMaxComp);
+            UpdateShellNGSSD(_legendNGSA, "Generating Visual for Max Compression Shell Rebars Strains", NGSSDRebarsSAMinButtonMenu.IsChecked, TypeOfNGSSD.RebarsSAMin);
         }
         private void NGSSDRebarsSAMinButtonMenu_Unchecked(object sender, System.Windows.RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.SecantStiffness) return;
+            if (!formActive || TypeScenario == Scenario.None) return;
 
             TypeNGSSD = TypeOfNGSSD.None;
             StoreStringShellNGSSD("Generating Visual for Max Compression Shell Rebars Strains");
-            UpdateShellNGSSD(_legendNGSA, "Generating Visual for Max Compression Shell Rebars Strains", NGSSDRebarsSAMinButtonMenu.IsChecked, TypeOfNGSSD.RebarsSAMaxComp);
+            UpdateShellNGSSD(_legendNGSA, "Generating Visual for Max Compression Shell Rebars Strains", NGSSDRebarsSAMinButtonMenu.IsChecked, TypeOfNGSSD.RebarsSAMin);
         }
         private void NGSSDRebarsSEMeanButtonMenu_Checked(object sender, System.Windows.RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.SecantStiffness) return;
+            if (!formActive || TypeScenario == Scenario.None) return;
 
             PlottingPaintableResults = true;
 
@@ -513,7 +513,7 @@ namespace Diamond
         }
         private void NGSSDRebarsSEMeanButtonMenu_Unchecked(object sender, System.Windows.RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.SecantStiffness) return;
+            if (!formActive || TypeScenario == Scenario.None) return;
 
             TypeNGSSD = TypeOfNGSSD.None;
             StoreStringShellNGSSD("Generating Visual for Mean Shell Rebars Stresses");
@@ -521,15 +521,15 @@ namespace Diamond
         }
         private void NGSSDRebarsSEMaxButtonMenu_Checked(object sender, System.Windows.RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.SecantStiffness) return;
+            if (!formActive || TypeScenario == Scenario.None) return;
 
             PlottingPaintableResults = true;
 
             UncheckAllPaintablesExcept(sender);
 
-            TypeNGSSD = TypeOfNGSSD.RebarsSEMaxTrac;
+            TypeNGSSD = TypeOfNGSSD.RebarsSEMax;
             StoreStringShellNGSSD("Generating Visual for Max Tension Shell Rebars Stresses");
-            UpdateShellNGSSD(_legendNGSE, "Generating Visual for Max Tension Shell Rebars Stresses", NGSSDRebarsSEMaxButtonMenu.IsChecked, TypeOfNGSSD.RebarsSEMaxTrac);
+            UpdateShellNGSSD(_legendNGSE, "Generating Visual for Max Tension Shell Rebars Stresses", NGSSDRebarsSEMaxButtonMenu.IsChecked, TypeOfNGSSD.RebarsSEMax);
         }
     }
 }

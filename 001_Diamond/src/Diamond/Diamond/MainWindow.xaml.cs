@@ -12,7 +12,6 @@ using System.Windows.Input;
 using System.Windows.Media.Media3D;
 using System.Windows.Media.Imaging;
 using HelixToolkit.Wpf;
-using Diamond.Viewport3DHelper;
 using Diamond.Viewport3DExt;
 using Diamond.Library;
 using Diamond.Common;
@@ -158,13 +157,13 @@ namespace Diamond
 
                 switch (TypeScenario)
                 {
-                    case Scenario.THERMAL:
+                    case Scenario.Mechanical:
                         TypeOfElem.Items.Add("Solid Geometric Properties");
                         break;
-                    case Scenario.MECHANIC:
-                    case Scenario.MECHANIC_  :
-                    case Scenario.THERMOMECHANIC:
-                    case Scenario.THERMOMECHANIC_ :
+                    case Scenario.Torsion:
+                    case Scenario.OldTemperat  :
+                    case Scenario.Temperature:
+                    case Scenario.StressesStrainsOrModulusInFibers :
                         TypeOfElem.Items.Add("Materials");
                         break;
                 }
@@ -556,7 +555,7 @@ namespace Diamond
             ReadFile(fName, waiter, modelWithResults);
 
 
-            if (TypeScenario == Scenario.THERMAL)
+            if (TypeScenario == Scenario.Mechanical)
             {
                 Initialize_Views();
                 finishLoadWindow();
@@ -609,7 +608,7 @@ namespace Diamond
         {
             setformActive(false);
 
-            TypeScenario = Scenario.UNDEFINED;
+            TypeScenario = Scenario.None;
 
             if (!File.Exists(fileName))
             {
@@ -657,7 +656,7 @@ namespace Diamond
 
                 InitForm();
 
-                if (TypeScenario == Scenario.THERMAL && (debugType == "COLSECTYPE" || debugType == "ALL"))
+                if (TypeScenario == Scenario.Mechanical && (debugType == "COLSECTYPE" || debugType == "ALL"))
                 {
                     DynLoadColors();
                 }

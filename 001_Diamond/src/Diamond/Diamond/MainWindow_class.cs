@@ -48,7 +48,7 @@ namespace Diamond
                     case TypeOfElement.Truss:
                         invisible = !Trusses[e.Element].Visible;
                         break;
-                    case TypeOfElement.NONE:
+                    case TypeOfElement.None:
                         break;
                     default:
                         throw new ArgumentOutOfRangeException();
@@ -397,7 +397,7 @@ namespace Diamond
 
             switch (TypeScenario)
             {
-                case Scenario.Raideur:
+                case Scenario.Mechanical:
                     if (NDim == 2)
                     {
                         foreach (Fixation fix in Fixations)
@@ -487,10 +487,10 @@ namespace Diamond
                         }
                     }
                     break;
-                case Scenario.ModeProp:
-                case Scenario.Flambement:
-                case Scenario.Signorini:
-                case Scenario.Contact:
+                case Scenario.Torsion:
+                case Scenario.OldTemperat:
+                case Scenario.Temperature:
+                case Scenario.StressesStrainsOrModulusInFibers:
                     foreach (Fixation fix in Fixations)
                     {
                         if (!NodesVisible[fix.Node]) continue;

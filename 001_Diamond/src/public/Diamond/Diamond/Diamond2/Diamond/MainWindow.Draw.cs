@@ -387,7 +387,7 @@ public partial class MainWindow : Window
         SgUpdateElementNumbering();
         switch (TypeScenario)
         {
-            case Scenario.THERMIQUE:
+            case Scenario.OldTemperat:
                 SgUpdateTemperature();
                 SgUpdateTempValues();
                 if (HasTVoids)
@@ -395,7 +395,7 @@ public partial class MainWindow : Window
                     SgUpdateTVoid();
                 }
                 break;
-            case Scenario.FEUTUV:
+            case Scenario.Temperature:
                 SgUpdateTemperature();
                 SgUpdateTempValues();
                 if (HasTVoids)
@@ -403,10 +403,10 @@ public partial class MainWindow : Window
                     SgUpdateTVoid();
                 }
                 break;
-            case Scenario.GAUCHISSEMENT:
+            case Scenario.Torsion:
                 SgUpdateWarping();
                 break;
-            case Scenario.MECANIQUE:
+            case Scenario.Mechanical:
                 SgUpdateReactions();
                 SgUpdateRelax();
                 SgUpdatePonctualLoads();
@@ -419,70 +419,70 @@ public partial class MainWindow : Window
                 {
                     SgUpdateDefVects();
                 }
-                SgUpdateBeamStressesAndStiffness(_legendAxialStiffness, "Generating Visual for Beam Axial Stiffness", AxialStiffnessButtonMenu.IsChecked, TypeOfStress.AXIAL_STIFFNESS, idx);
-                SgUpdateBeamStressesAndStiffness(_legendBendingStiffness, "Generating Visual for Beam Bending Stiffness", BendingStiffnessButtonMenu.IsChecked, TypeOfStress.BENDING_STIFNESS, idx);
-                SgUpdateBeamStressesAndStiffness(_legendBendingStiffnessY, "Generating Visual for Beam Bending Stiffness Y", BendingStiffnessYButtonMenu.IsChecked, TypeOfStress.BENDING_STIFNESS_Y, idx);
-                SgUpdateBeamStressesAndStiffness(_legendBendingStiffnessZ, "Generating Visual for Beam Bending Stiffness Z", BendingStiffnessZButtonMenu.IsChecked, TypeOfStress.BENDING_STIFNESS_Z, idx);
-                SgUpdateBeamStressesAndStiffness(_legendAxialForceNx, "Generating Visual for Beam Axial Force Nx", AxialForceNxButtonMenu.IsChecked, TypeOfStress.AXIAL_FORCE_NX, idx);
-                SgUpdateBeamStressesAndStiffness(_legendBendingMomentMw, "Generating Visual for Beam Bending Moment Mw", BendingMomentMwButtonMenu.IsChecked, TypeOfStress.BENDING_MOMENT_MW, idx);
-                SgUpdateBeamStressesAndStiffness(_legendBendingMomentMy, "Generating Visual for Beam Bending Moment My", BendingMomentMyButtonMenu.IsChecked, TypeOfStress.BENDING_MOMENT_MY, idx);
-                SgUpdateBeamStressesAndStiffness(_legendBendingMomentMz, "Generating Visual for Beam Bending Moment Mz", BendingMomentMzButtonMenu.IsChecked, TypeOfStress.BENDING_MOMENT_MZ, idx);
-                SgUpdateBeamStressesAndStiffness(_legendShearForceVy, "Generating Visual for Beam Shear Force Vy", ShearForceVyButtonMenu.IsChecked, TypeOfStress.SHEAR_FORCE_VY, idx);
-                SgUpdateBeamStressesAndStiffness(_legendShearForceVz, "Generating Visual for Beam Shear Force Vz", ShearForceVzButtonMenu.IsChecked, TypeOfStress.SHEAR_FORCE_VZ, idx);
+                SgUpdateBeamStressesAndStiffness(_legendAxialStiffness, "Generating Visual for Beam Axial Stiffness", AxialStiffnessButtonMenu.IsChecked, TypeOfStress.AxialStiffness, idx);
+                SgUpdateBeamStressesAndStiffness(_legendBendingStiffness, "Generating Visual for Beam Bending Stiffness", BendingStiffnessButtonMenu.IsChecked, TypeOfStress.BendingStiffness, idx);
+                SgUpdateBeamStressesAndStiffness(_legendBendingStiffnessY, "Generating Visual for Beam Bending Stiffness Y", BendingStiffnessYButtonMenu.IsChecked, TypeOfStress.BendingStiffnessY, idx);
+                SgUpdateBeamStressesAndStiffness(_legendBendingStiffnessZ, "Generating Visual for Beam Bending Stiffness Z", BendingStiffnessZButtonMenu.IsChecked, TypeOfStress.BendingStiffnessZ, idx);
+                SgUpdateBeamStressesAndStiffness(_legendAxialForceNx, "Generating Visual for Beam Axial Force Nx", AxialForceNxButtonMenu.IsChecked, TypeOfStress.AxialForce, idx);
+                SgUpdateBeamStressesAndStiffness(_legendBendingMomentMw, "Generating Visual for Beam Bending Moment Mw", BendingMomentMwButtonMenu.IsChecked, TypeOfStress.BendingMw, idx);
+                SgUpdateBeamStressesAndStiffness(_legendBendingMomentMy, "Generating Visual for Beam Bending Moment My", BendingMomentMyButtonMenu.IsChecked, TypeOfStress.BendingMy, idx);
+                SgUpdateBeamStressesAndStiffness(_legendBendingMomentMz, "Generating Visual for Beam Bending Moment Mz", BendingMomentMzButtonMenu.IsChecked, TypeOfStress.BendingMz, idx);
+                SgUpdateBeamStressesAndStiffness(_legendShearForceVy, "Generating Visual for Beam Shear Force Vy", ShearForceVyButtonMenu.IsChecked, TypeOfStress.ShearVy, idx);
+                SgUpdateBeamStressesAndStiffness(_legendShearForceVz, "Generating Visual for Beam Shear Force Vz", ShearForceVzButtonMenu.IsChecked, TypeOfStress.ShearVz, idx);
                 SgUpdateSpringAxialForceNx();
                 SgUpdateSpringPressureNx();
                 SgUpdateTrussAxialForceNx();
-                SgUpdateShellForcesAndMoments(_legendMembraneForceNx, "Generating Visual for Shell Membrane Force Nx", MembraneForceNxButtonMenu.IsChecked, TypeOfStress.MEMBRANE_FORCE_NX, idx);
-                SgUpdateShellForcesAndMoments(_legendMembraneForceNy, "Generating Visual for Shell Membrane Force Ny", MembraneForceNyButtonMenu.IsChecked, TypeOfStress.MEMBRANE_FORCE_NY, idx);
-                SgUpdateShellForcesAndMoments(_legendMembraneForceNxy, "Generating Visual for Shell Membrane Force Nxy", MembraneForceNxyButtonMenu.IsChecked, TypeOfStress.MEMBRANE_FORCE_NXY, idx);
-                SgUpdateShellForcesAndMoments(_legendMembraneForceN1, "Generating Visual for Shell Membrane Force N1", MembraneForceN1ButtonMenu.IsChecked, TypeOfStress.MEMBRANE_FORCE_NPP, idx);
-                SgUpdateShellForcesAndMoments(_legendMembraneForceN2, "Generating Visual for Shell Membrane Force N2", MembraneForceN2ButtonMenu.IsChecked, TypeOfStress.MEMBRANE_FORCE_NSP, idx);
-                SgUpdateShellForcesAndMoments(_legendMembraneForceN1N2, "Generating Visual for Shell Membrane Force N1N2", MembraneForceN1N2ButtonMenu.IsChecked, TypeOfStress.MEMBRANE_FORCE_NPS, idx);
-                SgUpdateShellForcesAndMoments(_legendBendingForceMx, "Generating Visual for Shell Bending Force Mx", BendingForceMxButtonMenu.IsChecked, TypeOfStress.BENDING_FORCE_MX, idx);
-                SgUpdateShellForcesAndMoments(_legendBendingForceMy, "Generating Visual for Shell Bending Force My", BendingForceMyButtonMenu.IsChecked, TypeOfStress.BENDING_FORCE_MY, idx);
-                SgUpdateShellForcesAndMoments(_legendBendingForceMxy, "Generating Visual for Shell Bending Force Mxy", BendingForceMxyButtonMenu.IsChecked, TypeOfStress.BENDING_FORCE_MXY, idx);
-                SgUpdateShellForcesAndMoments(_legendBendingForceM1, "Generating Visual for Shell Bending Force M1", BendingForceM1ButtonMenu.IsChecked, TypeOfStress.BENDING_FORCE_MPP, idx);
-                SgUpdateShellForcesAndMoments(_legendBendingForceM2, "Generating Visual for Shell Bending Force M2", BendingForceM2ButtonMenu.IsChecked, TypeOfStress.BENDING_FORCE_MSP, idx);
-                SgUpdateShellForcesAndMoments(_legendBendingForceM1M2, "Generating Visual for Shell Bending Force M1M2", BendingForceM1M2ButtonMenu.IsChecked, TypeOfStress.BENDING_FORCE_MPS, idx);
+                SgUpdateShellForcesAndMoments(_legendMembraneForceNx, "Generating Visual for Shell Membrane Force Nx", MembraneForceNxButtonMenu.IsChecked, TypeOfStress.StressNx, idx);
+                SgUpdateShellForcesAndMoments(_legendMembraneForceNy, "Generating Visual for Shell Membrane Force Ny", MembraneForceNyButtonMenu.IsChecked, TypeOfStress.StressNy, idx);
+                SgUpdateShellForcesAndMoments(_legendMembraneForceNxy, "Generating Visual for Shell Membrane Force Nxy", MembraneForceNxyButtonMenu.IsChecked, TypeOfStress.StressNxy, idx);
+                SgUpdateShellForcesAndMoments(_legendMembraneForceN1, "Generating Visual for Shell Membrane Force N1", MembraneForceN1ButtonMenu.IsChecked, TypeOfStress.StressN1, idx);
+                SgUpdateShellForcesAndMoments(_legendMembraneForceN2, "Generating Visual for Shell Membrane Force N2", MembraneForceN2ButtonMenu.IsChecked, TypeOfStress.StressN2, idx);
+                SgUpdateShellForcesAndMoments(_legendMembraneForceN1N2, "Generating Visual for Shell Membrane Force N1N2", MembraneForceN1N2ButtonMenu.IsChecked, TypeOfStress.StressN1N2, idx);
+                SgUpdateShellForcesAndMoments(_legendBendingForceMx, "Generating Visual for Shell Bending Force Mx", BendingForceMxButtonMenu.IsChecked, TypeOfStress.StressMx, idx);
+                SgUpdateShellForcesAndMoments(_legendBendingForceMy, "Generating Visual for Shell Bending Force My", BendingForceMyButtonMenu.IsChecked, TypeOfStress.StressMy, idx);
+                SgUpdateShellForcesAndMoments(_legendBendingForceMxy, "Generating Visual for Shell Bending Force Mxy", BendingForceMxyButtonMenu.IsChecked, TypeOfStress.StressMxy, idx);
+                SgUpdateShellForcesAndMoments(_legendBendingForceM1, "Generating Visual for Shell Bending Force M1", BendingForceM1ButtonMenu.IsChecked, TypeOfStress.StressM1, idx);
+                SgUpdateShellForcesAndMoments(_legendBendingForceM2, "Generating Visual for Shell Bending Force M2", BendingForceM2ButtonMenu.IsChecked, TypeOfStress.StressM2, idx);
+                SgUpdateShellForcesAndMoments(_legendBendingForceM1M2, "Generating Visual for Shell Bending Force M1M2", BendingForceM1M2ButtonMenu.IsChecked, TypeOfStress.StressM1M2, idx);
                 if (codeVersion == "ZENVOLIN" && HasElemTemp)
                 {
                     SgUpdateBSTemperatures("Generating Min Beam-Shell Temperatures", MinTemperaturesBSButtonMenu.IsChecked, idx, "min");
                     SgUpdateBSTemperatures("Generating Max Beam-Shell Temperatures", MaxTemperaturesBSButtonMenu.IsChecked, idx, "max");
                     SgUpdateBSTemperatures("Generating Mean Beam-Shell Temperatures", MeanTemperaturesBSButtonMenu.IsChecked, idx, "mean");
                 }
-                SgUpdateShellNGSSD(_legendNGSA, "Generating Visual for Mean Strains X", NGSSDEpsXMeanButtonMenu.IsChecked, TypeOfNGSSD.NGSSD_EPSX_MEAN, idx);
-                SgUpdateShellNGSSD(_legendNGSA, "Generating Visual for Max Tension Strains X", NGSSDEpsXMaxButtonMenu.IsChecked, TypeOfNGSSD.NGSSD_EPSX_MAX, idx);
-                SgUpdateShellNGSSD(_legendNGSA, "Generating Visual for Max Compression Strains X", NGSSDEpsXMinButtonMenu.IsChecked, TypeOfNGSSD.NGSSD_EPSX_MIN, idx);
-                SgUpdateShellNGSSD(_legendNGSA, "Generating Visual for Mean Strains Y", NGSSDEpsYMeanButtonMenu.IsChecked, TypeOfNGSSD.NGSSD_EPSY_MEAN, idx);
-                SgUpdateShellNGSSD(_legendNGSA, "Generating Visual for Max Tension Strains Y", NGSSDEpsYMaxButtonMenu.IsChecked, TypeOfNGSSD.NGSSD_EPSY_MAX, idx);
-                SgUpdateShellNGSSD(_legendNGSA, "Generating Visual for Max Compression Strains Y", NGSSDEpsYMinButtonMenu.IsChecked, TypeOfNGSSD.NGSSD_EPSY_MIN, idx);
-                SgUpdateShellNGSSD(_legendNGSA, "Generating Visual for Mean Strains XY", NGSSDEpsXYMeanButtonMenu.IsChecked, TypeOfNGSSD.NGSSD_EPSXY_MEAN, idx);
-                SgUpdateShellNGSSD(_legendNGSA, "Generating Visual for Max Tension Strains XY", NGSSDEpsXYMaxButtonMenu.IsChecked, TypeOfNGSSD.NGSSD_EPSXY_MAX, idx);
-                SgUpdateShellNGSSD(_legendNGSA, "Generating Visual for Max Compression Strains XY", NGSSDEpsXYMinButtonMenu.IsChecked, TypeOfNGSSD.NGSSD_EPSXY_MIN, idx);
-                SgUpdateShellNGSSD(_legendNGSE, "Generating Visual for Mean Stresses X", NGSSDSigmaXMeanButtonMenu.IsChecked, TypeOfNGSSD.NGSSD_SIGMAX_MEAN, idx);
-                SgUpdateShellNGSSD(_legendNGSE, "Generating Visual for Max Tension Stresses X", NGSSDSigmaXMaxButtonMenu.IsChecked, TypeOfNGSSD.NGSSD_SIGMAX_MAX, idx);
-                SgUpdateShellNGSSD(_legendNGSE, "Generating Visual for Max Compression Stresses X", NGSSDSigmaXMinButtonMenu.IsChecked, TypeOfNGSSD.NGSSD_SIGMAX_MIN, idx);
-                SgUpdateShellNGSSD(_legendNGSE, "Generating Visual for Mean Stresses Y", NGSSDSigmaYMeanButtonMenu.IsChecked, TypeOfNGSSD.NGSSD_SIGMAY_MEAN, idx);
-                SgUpdateShellNGSSD(_legendNGSE, "Generating Visual for Max Tension Stresses Y", NGSSDSigmaYMaxButtonMenu.IsChecked, TypeOfNGSSD.NGSSD_SIGMAY_MAX, idx);
-                SgUpdateShellNGSSD(_legendNGSE, "Generating Visual for Max Compression Stresses Y", NGSSDSigmaYMinButtonMenu.IsChecked, TypeOfNGSSD.NGSSD_SIGMAY_MIN, idx);
-                SgUpdateShellNGSSD(_legendNGSE, "Generating Visual for Mean Stresses XY", NGSSDSigmaXYMeanButtonMenu.IsChecked, TypeOfNGSSD.NGSSD_SIGMAXY_MEAN, idx);
-                SgUpdateShellNGSSD(_legendNGSE, "Generating Visual for Max Tension Stresses XY", NGSSDSigmaXYMaxButtonMenu.IsChecked, TypeOfNGSSD.NGSSD_SIGMAXY_MAX, idx);
-                SgUpdateShellNGSSD(_legendNGSE, "Generating Visual for Max Compression Stresses XY", NGSSDSigmaXYMinButtonMenu.IsChecked, TypeOfNGSSD.NGSSD_SIGMAXY_MIN, idx);
-                SgUpdateShellNGSSD(_legendNGDA, "Generating Visual for Mean Tension Damage", NGSSDTractDMeanButtonMenu.IsChecked, TypeOfNGSSD.NGSSD_TRACT_D_MEAN, idx);
-                SgUpdateShellNGSSD(_legendNGDA, "Generating Visual for Max Tension Damage", NGSSDTractDMaxButtonMenu.IsChecked, TypeOfNGSSD.NGSSD_TRACT_D_MAX, idx);
-                SgUpdateShellNGSSD(_legendNGDA, "Generating Visual for Mean Compression Damage", NGSSDCompDMeanButtonMenu.IsChecked, TypeOfNGSSD.NGSSD_COMP_D_MEAN, idx);
-                SgUpdateShellNGSSD(_legendNGDA, "Generating Visual for Max Compression Damage", NGSSDCompDMaxButtonMenu.IsChecked, TypeOfNGSSD.NGSSD_COMP_D_MAX, idx);
-                SgUpdateShellNGSSD(_legendNGSA, "Generating Visual for Mean Accumulated Plastic Damage", NGSSDAPSMeanButtonMenu.IsChecked, TypeOfNGSSD.NGSSD_APS_MEAN, idx);
-                SgUpdateShellNGSSD(_legendNGSA, "Generating Visual for Max Accumulated Plastic Damage", NGSSDAPSMaxButtonMenu.IsChecked, TypeOfNGSSD.NGSSD_APS_MAX, idx);
-                SgUpdateShellNGSSD(_legendNGSA, "Generating Visual for Mean Shell Rebars Strains", NGSSDRebarsSAMeanButtonMenu.IsChecked, TypeOfNGSSD.NGSSD_REBARS_SA_MEAN, idx);
-                SgUpdateShellNGSSD(_legendNGSA, "Generating Visual for Max Tension Shell Rebars Strains", NGSSDRebarsSAMaxButtonMenu.IsChecked, TypeOfNGSSD.NGSSD_REBARS_SA_MAX, idx);
-                SgUpdateShellNGSSD(_legendNGSA, "Generating Visual for Max Compression Shell Rebars Strains", NGSSDRebarsSAMinButtonMenu.IsChecked, TypeOfNGSSD.NGSSD_REBARS_SA_MIN, idx);
-                SgUpdateShellNGSSD(_legendNGSE, "Generating Visual for Mean Shell Rebars Stresses", NGSSDRebarsSEMeanButtonMenu.IsChecked, TypeOfNGSSD.NGSSD_REBARS_SE_MEAN, idx);
-                SgUpdateShellNGSSD(_legendNGSE, "Generating Visual for Max Tension Shell Rebars Stresses", NGSSDRebarsSEMaxButtonMenu.IsChecked, TypeOfNGSSD.NGSSD_REBARS_SE_MAX, idx);
-                SgUpdateShellNGSSD(_legendNGSE, "Generating Visual for Max Compression Shell Rebars Stresses", NGSSDRebarsSEMinButtonMenu.IsChecked, TypeOfNGSSD.NGSSD_REBARS_SE_MIN, idx);
+                SgUpdateShellNGSSD(_legendNGSA, "Generating Visual for Mean Strains X", NGSSDEpsXMeanButtonMenu.IsChecked, TypeOfNGSSD.EpsXMean, idx);
+                SgUpdateShellNGSSD(_legendNGSA, "Generating Visual for Max Tension Strains X", NGSSDEpsXMaxButtonMenu.IsChecked, TypeOfNGSSD.EpsXMax, idx);
+                SgUpdateShellNGSSD(_legendNGSA, "Generating Visual for Max Compression Strains X", NGSSDEpsXMinButtonMenu.IsChecked, TypeOfNGSSD.EpsXMin, idx);
+                SgUpdateShellNGSSD(_legendNGSA, "Generating Visual for Mean Strains Y", NGSSDEpsYMeanButtonMenu.IsChecked, TypeOfNGSSD.EpsYMean, idx);
+                SgUpdateShellNGSSD(_legendNGSA, "Generating Visual for Max Tension Strains Y", NGSSDEpsYMaxButtonMenu.IsChecked, TypeOfNGSSD.EpsYMax, idx);
+                SgUpdateShellNGSSD(_legendNGSA, "Generating Visual for Max Compression Strains Y", NGSSDEpsYMinButtonMenu.IsChecked, TypeOfNGSSD.EpsYMin, idx);
+                SgUpdateShellNGSSD(_legendNGSA, "Generating Visual for Mean Strains XY", NGSSDEpsXYMeanButtonMenu.IsChecked, TypeOfNGSSD.EpsXYMean, idx);
+                SgUpdateShellNGSSD(_legendNGSA, "Generating Visual for Max Tension Strains XY", NGSSDEpsXYMaxButtonMenu.IsChecked, TypeOfNGSSD.EpsXYMax, idx);
+                SgUpdateShellNGSSD(_legendNGSA, "Generating Visual for Max Compression Strains XY", NGSSDEpsXYMinButtonMenu.IsChecked, TypeOfNGSSD.EpsXYMin, idx);
+                SgUpdateShellNGSSD(_legendNGSE, "Generating Visual for Mean Stresses X", NGSSDSigmaXMeanButtonMenu.IsChecked, TypeOfNGSSD.SigmaXMean, idx);
+                SgUpdateShellNGSSD(_legendNGSE, "Generating Visual for Max Tension Stresses X", NGSSDSigmaXMaxButtonMenu.IsChecked, TypeOfNGSSD.SigmaXMax, idx);
+                SgUpdateShellNGSSD(_legendNGSE, "Generating Visual for Max Compression Stresses X", NGSSDSigmaXMinButtonMenu.IsChecked, TypeOfNGSSD.SigmaXMin, idx);
+                SgUpdateShellNGSSD(_legendNGSE, "Generating Visual for Mean Stresses Y", NGSSDSigmaYMeanButtonMenu.IsChecked, TypeOfNGSSD.SigmaYMean, idx);
+                SgUpdateShellNGSSD(_legendNGSE, "Generating Visual for Max Tension Stresses Y", NGSSDSigmaYMaxButtonMenu.IsChecked, TypeOfNGSSD.SigmaYMax, idx);
+                SgUpdateShellNGSSD(_legendNGSE, "Generating Visual for Max Compression Stresses Y", NGSSDSigmaYMinButtonMenu.IsChecked, TypeOfNGSSD.SigmaYMin, idx);
+                SgUpdateShellNGSSD(_legendNGSE, "Generating Visual for Mean Stresses XY", NGSSDSigmaXYMeanButtonMenu.IsChecked, TypeOfNGSSD.SigmaXYMean, idx);
+                SgUpdateShellNGSSD(_legendNGSE, "Generating Visual for Max Tension Stresses XY", NGSSDSigmaXYMaxButtonMenu.IsChecked, TypeOfNGSSD.SigmaXYMax, idx);
+                SgUpdateShellNGSSD(_legendNGSE, "Generating Visual for Max Compression Stresses XY", NGSSDSigmaXYMinButtonMenu.IsChecked, TypeOfNGSSD.SigmaXYMin, idx);
+                SgUpdateShellNGSSD(_legendNGDA, "Generating Visual for Mean Tension Damage", NGSSDTractDMeanButtonMenu.IsChecked, TypeOfNGSSD.TractDMean, idx);
+                SgUpdateShellNGSSD(_legendNGDA, "Generating Visual for Max Tension Damage", NGSSDTractDMaxButtonMenu.IsChecked, TypeOfNGSSD.TractDMax, idx);
+                SgUpdateShellNGSSD(_legendNGDA, "Generating Visual for Mean Compression Damage", NGSSDCompDMeanButtonMenu.IsChecked, TypeOfNGSSD.CompDMean, idx);
+                SgUpdateShellNGSSD(_legendNGDA, "Generating Visual for Max Compression Damage", NGSSDCompDMaxButtonMenu.IsChecked, TypeOfNGSSD.CompDMax, idx);
+                SgUpdateShellNGSSD(_legendNGSA, "Generating Visual for Mean Accumulated Plastic Damage", NGSSDAPSMeanButtonMenu.IsChecked, TypeOfNGSSD.APSMean, idx);
+                SgUpdateShellNGSSD(_legendNGSA, "Generating Visual for Max Accumulated Plastic Damage", NGSSDAPSMaxButtonMenu.IsChecked, TypeOfNGSSD.APSMax, idx);
+                SgUpdateShellNGSSD(_legendNGSA, "Generating Visual for Mean Shell Rebars Strains", NGSSDRebarsSAMeanButtonMenu.IsChecked, TypeOfNGSSD.RebarsSAMean, idx);
+                SgUpdateShellNGSSD(_legendNGSA, "Generating Visual for Max Tension Shell Rebars Strains", NGSSDRebarsSAMaxButtonMenu.IsChecked, TypeOfNGSSD.RebarsSAMax, idx);
+                SgUpdateShellNGSSD(_legendNGSA, "Generating Visual for Max Compression Shell Rebars Strains", NGSSDRebarsSAMinButtonMenu.IsChecked, TypeOfNGSSD.RebarsSAMin, idx);
+                SgUpdateShellNGSSD(_legendNGSE, "Generating Visual for Mean Shell Rebars Stresses", NGSSDRebarsSEMeanButtonMenu.IsChecked, TypeOfNGSSD.RebarsSEMean, idx);
+                SgUpdateShellNGSSD(_legendNGSE, "Generating Visual for Max Tension Shell Rebars Stresses", NGSSDRebarsSEMaxButtonMenu.IsChecked, TypeOfNGSSD.RebarsSEMax, idx);
+                SgUpdateShellNGSSD(_legendNGSE, "Generating Visual for Max Compression Shell Rebars Stresses", NGSSDRebarsSEMinButtonMenu.IsChecked, TypeOfNGSSD.RebarsSEMin, idx);
                 SgUpdateDispValues();
                 break;
-            case Scenario.MULTIFIBER:
+            case Scenario.StressesStrainsOrModulusInFibers:
                 SgUpdateFiberStresses(idx);
                 SgUpdateFiberStrains(idx);
                 SgUpdateFiberModulus(idx);
