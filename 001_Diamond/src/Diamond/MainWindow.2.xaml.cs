@@ -25,7 +25,6 @@ using Screen    = System.Windows.Forms.Screen;
 using System.Windows.Documents;
 using OxyPlot.Wpf;
 using System.Security.Policy;
-using Xceed.Wpf.Toolkit.PropertyGrid.Editors;
 using static System.Net.Mime.MediaTypeNames;
 
 #endregion
@@ -67,7 +66,7 @@ namespace Diamond
             {
                 // ###################################################
                 #region Concrete
-                case Common.Scenario.COMPA2:
+                case Common.Scenario.OldTemperat:
                     HasDisplacements = false;
 
                     SwitchDisp.IsChecked = false;
@@ -148,11 +147,11 @@ namespace Diamond
 
                     SwitchDisp.Visibility = DisplacementButton.Visibility = WarpingButton.Visibility = Visibility.Hidden;
                     Times.IsEnabled = TemperatureButton.IsEnabled = true;
-                    Section.Visibility = NumberSections == Common.NumberSections.sections1 ? Visibility.Visible : Visibility.Collapsed;
+                    Section.Visibility = NumberSections == Common.NumberSections.Multiple ? Visibility.Visible : Visibility.Collapsed;
 
                     FiberStressesButton.Visibility = FiberStrainsButton.Visibility = FiberModulusButton.Visibility = Visibility.Hidden;
 
-                    if (NumberSections == Common.NumberSections.sections1)
+                    if (NumberSections == Common.NumberSections.Multiple)
                     {
                         if (StepsTempOld.Count > 0)
                         {
@@ -181,7 +180,7 @@ namespace Diamond
                     }
                     TemperaturesBS.Visibility = Visibility.Hidden;
 
-                    SectionsSelection.Visibility = NumberSections == Common.NumberSections.none ? Visibility.Collapsed : Visibility.Visible;
+                    SectionsSelection.Visibility = NumberSections == Common.NumberSections.Single ? Visibility.Collapsed : Visibility.Visible;
                     if (Times.Items.Count == 0) Times.Visibility = TemperatureButton.Visibility = Visibility.Hidden;
 
                     TimeSteps.Visibility        = Visibility.Visible;
@@ -198,7 +197,7 @@ namespace Diamond
                 #endregion
                 // ###################################################
                 #region Steel
-                case Common.Scenario.COMPA3:
+                case Common.Scenario.Temperature:
                     HasDisplacements = false;
 
                     SwitchDisp.IsChecked = false;
@@ -268,7 +267,7 @@ namespace Diamond
                     Times.Visibility = TemperatureButton.Visibility = Visibility.Visible;
                     SwitchDisp.Visibility = DisplacementButton.Visibility = WarpingButton.Visibility = Visibility.Hidden;
                     Times.IsEnabled = TemperatureButton.IsEnabled = true;
-                    Section.Visibility = NumberSections == Common.NumberSections.sections1 ? Visibility.Visible : Visibility.Collapsed;
+                    Section.Visibility = NumberSections == Common.NumberSections.Multiple ? Visibility.Visible : Visibility.Collapsed;
                     FiberStressesButton.Visibility = FiberStrainsButton.Visibility = FiberModulusButton.Visibility = Visibility.Hidden;
 
                     if (HasTVoids)
@@ -283,7 +282,7 @@ namespace Diamond
                     }
 
                     List<Common.StepTemp> Local = new List<Common.StepTemp>();
-                    if (NumberSections == Common.NumberSections.sections1)
+                    if (NumberSections == Common.NumberSections.Multiple)
                     {
                         Local = SecsTemp[0].StepTemps;
 
@@ -322,7 +321,7 @@ namespace Diamond
                         ThermOptions.save.Click  += TemperatureSaveUserConfig;
                     }
 
-                    SectionsSelection.Visibility = NumberSections == Common.NumberSections.none ? Visibility.Collapsed : Visibility.Visible;
+                    SectionsSelection.Visibility = NumberSections == Common.NumberSections.Single ? Visibility.Collapsed : Visibility.Visible;
                     if (Times.Items.Count == 0) Times.Visibility = TemperatureButton.Visibility = Visibility.Hidden;
 
                     TimeSteps.Visibility     = Visibility.Visible;
@@ -339,7 +338,7 @@ namespace Diamond
                 #endregion
                 // ###################################################
                 #region Composite
-                case Common.Scenario.COMPA4:
+                case Common.Scenario.StressesStrainsOrModulusInFibers:
                     HasDisplacements = false;
 
                     SwitchDisp.IsChecked = false;
@@ -458,7 +457,7 @@ namespace Diamond
                 #endregion
                 // ###################################################
                 #region LSFD
-                case Common.Scenario.LSFD:
+                case Common.Scenario.Torsion:
                     HasDisplacements = false;
 
                     SwitchDisp.IsChecked = false;
@@ -563,7 +562,7 @@ namespace Diamond
                 #endregion
                 // ###################################################
                 #region Jade
-                case Common.Scenario.JADE:
+                case Common.Scenario.Mechanical:
 
                     HasDisplacements = true;
 
@@ -869,7 +868,7 @@ namespace Diamond
                 #endregion
                 // ###################################################
                 #region Slang 2D General
-                case Common.Scenario.Slang2DGeneral:
+                case Common.Scenario.None:
                     HasDisplacements = false;
 
                     SwitchDisp.IsChecked = false;
@@ -1126,13 +1125,13 @@ namespace Diamond
                 AxesButton.Visibility = Visibility.Hidden;
             }
 
-            if ( (TypeScenario == Common.Scenario.LSFD && Warpings.Count < 1)
-             || (TypeScenario == Common.Scenario.COMPA2 && StepsTempOld.Count < 1)
-             || (TypeScenario == Common.Scenario.COMPA3 && NumberSections == Common.NumberSections.none && StepsTemp.Count < 1)
-             || (TypeScenario == Common.Scenario.COMPA3 && NumberSections == Common.NumberSections.sections1 && (SecsTemp.Count < 1))
-             || (TypeScenario == Common.Scenario.JADE && StepsDisp.Count < 1)
-             || (TypeScenario == Common.Scenario.COMPA4 && StepsValuesInFibers.Count < 1)
-             || TypeScenario == Common.Scenario.Slang2DGeneral
+            if ( (TypeScenario == Common.Scenario.Torsion && Warpings.Count < 1)
+             || (TypeScenario == Common.Scenario.OldTemperat && StepsTempOld.Count < 1)
+             || (TypeScenario == Common.Scenario.Temperature && NumberSections == Common.NumberSections.Single && StepsTemp.Count < 1)
+             || (TypeScenario == Common.Scenario.Temperature && NumberSections == Common.NumberSections.Multiple && (SecsTemp.Count < 1))
+             || (TypeScenario == Common.Scenario.Mechanical && StepsDisp.Count < 1)
+             || (TypeScenario == Common.Scenario.StressesStrainsOrModulusInFibers && StepsValuesInFibers.Count < 1)
+             || TypeScenario == Common.Scenario.None
             ) modelWithResults = false;
             else modelWithResults = true;
 

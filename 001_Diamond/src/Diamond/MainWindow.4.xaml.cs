@@ -775,7 +775,7 @@ namespace Diamond {
             curView.VisualSolidsTempValues = null;
 
             if (NbNodes > 0 && modelWithResults) {
-                if (TypeScenario == Scenario.T2 || TypeScenario == Scenario.T3) {
+                if (TypeScenario == Scenario.OldTemperat || TypeScenario == Scenario.Temperature) {
                     if (ShowWait)
 
                         Wait?.ShowMessage("Generating Visual for Temperature Values");

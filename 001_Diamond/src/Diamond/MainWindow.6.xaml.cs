@@ -415,7 +415,7 @@ namespace Diamond
                         modFrontiers.Children.Add(new LineGroupVisual3D(pt[i], cew,
                         FLThickd, 1 / Math.Sqrt(curView.Vp.ActualWidth * curView.Vp.ActualWidth +
                         curView.Vp.ActualHeight * curView.Vp.ActualHeight), Scale, Rot,
-                        Camera.LookDirection, null, TypeOfElement.Mesh));
+                        Camera.LookDirection, null, TypeOfElement.None));
                     }
                     if (p[i].Count > 0)
                     {

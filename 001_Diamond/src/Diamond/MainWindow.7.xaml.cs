@@ -32,7 +32,7 @@ namespace Diamond
             TPoint3D paint1, paint2, paint3, paint4, paint5, paint6, paint7, paint8;
 
             Model3DGroup wgroup = new Model3DGroup();
-            if (paintType == TypeOfPaint.Lines)
+            if (paintType == TypeOfPaint.Isolines)
             {
                 double temp;
                 int ncap = 144 * NbSolids;
@@ -232,7 +232,7 @@ namespace Diamond
                 {
                     if (warpinglines[j].Count != 0)
                     {
-                        modwarp.Children.Add(new LineGroupVisual3D(warpinglines[j], Convertor.GenerateColor(paintType == TypeOfPaint.Colors,
+                        modwarp.Children.Add(new LineGroupVisual3D(warpinglines[j], Convertor.GenerateColor(paintType == TypeOfPaint.Gray,
                             withautoincrease ? j + 1 : j, withautoincrease ? nbcurves + 1 : nbcurves - 1, true),
                             1, 1 / Math.Sqrt(curView.Vp.ActualWidth * curView.Vp.ActualWidth + curView.Vp.ActualHeight * curView.Vp.ActualHeight),
                             Scale, Rot, Camera.LookDirection));

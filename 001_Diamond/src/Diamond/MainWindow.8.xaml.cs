@@ -148,7 +148,7 @@ namespace Diamond
             {
                 if (IsoPoints[i].Count == 0) continue;
 
-                IsoLines.Children.Add(new LineGroupVisual3D(IsoPoints[i], Convertor.GenerateColor(oneColor, automatic ? i + 1 : i, automatic ? nbCurves + 1 : nbCurves - 1, isnormalpalette), 1, 1 / Math.Sqrt((curView.Vp.ActualWidth * curView.Vp.ActualWidth + curView.Vp.ActualHeight * curView.Vp.ActualHeight)), Scale, Rot, Camera.LookDirection, null, TypeOfElement.BeamTemp));
+                IsoLines.Children.Add(new LineGroupVisual3D(IsoPoints[i], Convertor.GenerateColor(oneColor, automatic ? i + 1 : i, automatic ? nbCurves + 1 : nbCurves - 1, isnormalpalette), 1, 1 / Math.Sqrt((curView.Vp.ActualWidth * curView.Vp.ActualWidth + curView.Vp.ActualHeight * curView.Vp.ActualHeight)), Scale, Rot, Camera.LookDirection, null, TypeOfElement.None));
             }
 
             return IsoLines;
@@ -353,7 +353,7 @@ namespace Diamond
                 Color color = Convertor.GenerateColor(oneColor, automatic ? i + 1 : i, automatic ? nbCurves + 1 : nbCurves - 1, isnormalpalette);
                 color.A = (byte)((Convert.ToDouble(BeamLineOpacity) / 100) * 255);
 
-                ShellM3DV.Children.Add(new LineGroupVisual3D(linecoord, color, beamThickness, 1 / Math.Sqrt((curView.Vp.ActualWidth * curView.Vp.ActualWidth + curView.Vp.ActualHeight * curView.Vp.ActualHeight)), Scale, Rot, Camera.LookDirection, null, TypeOfElement.BeamTemp));
+                ShellM3DV.Children.Add(new LineGroupVisual3D(linecoord, color, beamThickness, 1 / Math.Sqrt((curView.Vp.ActualWidth * curView.Vp.ActualWidth + curView.Vp.ActualHeight * curView.Vp.ActualHeight)), Scale, Rot, Camera.LookDirection, null, TypeOfElement.Beam));
             }
 
             return ShellM3DV;
@@ -438,7 +438,7 @@ namespace Diamond
                 Color color = Convertor.GenerateColor(oneColor, automatic ? i + 1 : i, automatic ? nbCurves + 1 : nbCurves - 1, isnormalpalette);
                 color.A = (byte)((Convert.ToDouble(BeamLineOpacity) / 100) * 255);
 
-                ShellM3DV.Children.Add(new LineGroupVisual3D(linecoord, color, beamThickness, 1 / Math.Sqrt((curView.Vp.ActualWidth * curView.Vp.ActualWidth + curView.Vp.ActualHeight * curView.Vp.ActualHeight)), Scale, Rot, Camera.LookDirection, null, TypeOfElement.BeamTemp));
+                ShellM3DV.Children.Add(new LineGroupVisual3D(linecoord, color, beamThickness, 1 / Math.Sqrt((curView.Vp.ActualWidth * curView.Vp.ActualWidth + curView.Vp.ActualHeight * curView.Vp.ActualHeight)), Scale, Rot, Camera.LookDirection, null, TypeOfElement.Truss));
             }
 
             return ShellM3DV;

@@ -461,71 +461,47 @@ namespace Diamond
             SolidColorBrush bgNegative = new SolidColorBrush();
             switch (stressType)
             {
-                case TypeOfStress.AlongX:
+                case TypeOfStress.AxialStiffness:
                     bgPositive = new SolidColorBrush(PositiveAxialStiffnessColor);
                     bgNegative = new SolidColorBrush(NegativeAxialStiffnessColor);
                     break;
-                case TypeOfStress.MomentAboutY:
+                case TypeOfStress.BendingStiffness:
                     bgPositive = new SolidColorBrush(PositiveBendingStiffnessColor);
                     bgNegative = new SolidColorBrush(NegativeBendingStiffnessColor);
                     break;
-                case TypeOfStress.MomentAboutY2:
+                case TypeOfStress.BendingStiffnessY:
                     bgPositive = new SolidColorBrush(PositiveBendingStiffnessYColor);
                     bgNegative = new SolidColorBrush(NegativeBendingStiffnessYColor);
                     break;
-                case TypeOfStress.MomentAboutZ:
+                case TypeOfStress.BendingStiffnessZ:
                     bgPositive = new SolidColorBrush(PositiveBendingStiffnessZColor);
                     bgNegative = new SolidColorBrush(NegativeBendingStiffnessZColor);
                     break;
-                case TypeOfStress.AxialForce1:
+                case TypeOfStress.AxialForce:
                     bgPositive = new SolidColorBrush(PositiveAxialForceColor);
                     bgNegative = new SolidColorBrush(NegativeAxialForceColor);
                     break;
-                case TypeOfStress.ShearForceF1:
+                case TypeOfStress.ShearVz:
                     bgPositive = new SolidColorBrush(ShearForceVzColor);
                     bgNegative = new SolidColorBrush(ShearForceVzColor);
                     break;
-                case TypeOfStress.BendingMomentM1:
+                case TypeOfStress.BendingMz:
                     bgPositive = new SolidColorBrush(BendingMomentMzColor);
                     bgNegative = new SolidColorBrush(BendingMomentMzColor);
                     break;
-                case TypeOfStress.ShearForceF2:
+                case TypeOfStress.ShearVy:
                     bgPositive = new SolidColorBrush(ShearForceVyColor);
                     bgNegative = new SolidColorBrush(ShearForceVyColor);
                     break;
-                case TypeOfStress.BendingMomentM2:
+                case TypeOfStress.BendingMy:
                     bgPositive = new SolidColorBrush(BendingMomentMyColor);
                     bgNegative = new SolidColorBrush(BendingMomentMyColor);
                     break;
-                case TypeOfStress.TorsionalMoment:
+                case TypeOfStress.BendingMw:
                     bgPositive = new SolidColorBrush(BendingMomentMyColor);
                     bgNegative = new SolidColorBrush(BendingMomentMyColor);
                     break;
-                case TypeOfStress.Axial:
-                    break;
-                case TypeOfStress.Bending:
-                    break;
-                case TypeOfStress.Constraint:
-                    break;
-                case TypeOfStress.ConstraintXInf:
-                    break;
-                case TypeOfStress.ConstraintXSup:
-                    break;
-                case TypeOfStress.ConstraintYInf:
-                    break;
-                case TypeOfStress.ConstraintYSup:
-                    break;
-                case TypeOfStress.ReinforcementSigma1Z:
-                    break;
-                case TypeOfStress.ReinforcementSigma1ZInf:
-                    break;
-                case TypeOfStress.ReinforcementSigma1ZSup:
-                    break;
-                case TypeOfStress.ReinforcementSigma2F:
-                    break;
-                case TypeOfStress.ReinforcementSigma2FInf:
-                    break;
-                case TypeOfStress.ReinforcementSigma2FSup:
+                case TypeOfStress.None:
                     break;
                 default:
                     throw new ArgumentOutOfRangeException(nameof(stressType), stressType, null);
@@ -600,7 +576,7 @@ namespace Diamond
             {
                 mnvDiagram.Children.Add(new LineGroupVisual3D(diagPts, Colors.Gray, 1, 
                     1 / Math.Sqrt(curView.Vp.ActualWidth * curView.Vp.ActualWidth
-                                  + curView.Vp.ActualHeight * curView.Vp.ActualHeight), Scale, Rot, Camera.LookDirection, null,TypeOfElement.UserGivenForceDiagram));
+                                  + curView.Vp.ActualHeight * curView.Vp.ActualHeight), Scale, Rot, Camera.LookDirection, null,TypeOfElement.None));
 
                 if (positiveIndexes.Count > 0)
                 {

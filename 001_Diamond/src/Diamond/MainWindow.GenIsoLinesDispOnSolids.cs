@@ -327,7 +327,7 @@ namespace Diamond {
                 }
             }
             for (i = 0; i <= nbCurves; i++) {
-                if (pointList[i].Count != 0) model.Children.Add(new LineGroupVisual3D(pointList[i], Convertor.GenerateColor(oneColor, automatic ? i + 1 : i, automatic ? nbCurves + 1 : nbCurves - 1, isnormalpalette), 1, 1 / Math.Sqrt(curView.Vp.ActualWidth * curView.Vp.ActualWidth + curView.Vp.ActualHeight * curView.Vp.ActualHeight), Scale, Rot, Camera.LookDirection, null, TypeOfElement.Segment));
+                if (pointList[i].Count != 0) model.Children.Add(new LineGroupVisual3D(pointList[i], Convertor.GenerateColor(oneColor, automatic ? i + 1 : i, automatic ? nbCurves + 1 : nbCurves - 1, isnormalpalette), 1, 1 / Math.Sqrt(curView.Vp.ActualWidth * curView.Vp.ActualWidth + curView.Vp.ActualHeight * curView.Vp.ActualHeight), Scale, Rot, Camera.LookDirection, null, TypeOfElement.None));
             }
             return model;
         }

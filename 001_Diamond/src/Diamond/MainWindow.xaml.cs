@@ -14,7 +14,7 @@
   
 namespace Diamond
 {
-  public partial class MainWindow : Window, System.Windows.Markup.IComponentConnector
+  public partial class MainWindow : Window
   {
       
       #region coupled calculations
@@ -139,7 +139,7 @@ namespace Diamond
       
       private void CheckLFireFile(string fileName)
       {
-          if (TypeScenario == Scenario.THERMAL)
+          if (TypeScenario == Scenario.Mechanical)
           {
               string dir = System.IO.Path.GetDirectoryName(fileName);
 

@@ -19,40 +19,40 @@ namespace Diamond
         #region Events
         private void NGSSDRebarsSEMaxButtonMenu_Unchecked(object sender, RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.XmlDisplay) return;
+            if (!formActive || TypeScenario == Scenario.None) return;
             TypeNGSSD = TypeOfNGSSD.None;
             StoreStringShellNGSSD("Generating Visual for Max Tension Shell Rebars Stresses");
-            UpdateShellNGSSD(_legendNGSE, "Generating Visual for Max Tension Shell Rebars Stresses", NGSSDRebarsSEMaxButtonMenu.IsChecked, TypeOfNGSSD.ShellRebarTensionMax);
+            UpdateShellNGSSD(_legendNGSE, "Generating Visual for Max Tension Shell Rebars Stresses", NGSSDRebarsSEMaxButtonMenu.IsChecked, TypeOfNGSSD.RebarsSEMax);
         }
 
         private void NGSSDRebarsSEMinButtonMenu_Checked(object sender, RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.XmlDisplay) return;
+            if (!formActive || TypeScenario == Scenario.None) return;
             PlottingPaintableResults = true;
             UncheckAllPaintablesExcept(sender);
-            TypeNGSSD = TypeOfNGSSD.ShellRebarCompressMax;
+            TypeNGSSD = TypeOfNGSSD.RebarsSEMin;
             StoreStringShellNGSSD("Generating Visual for Max Compression Shell Rebars Stresses");
-            UpdateShellNGSSD(_legendNGSE, "Generating Visual for Max Compression Shell Rebars Stresses", NGSSDRebarsSEMinButtonMenu.IsChecked, TypeOfNGSSD.ShellRebarCompressMax);
+            UpdateShellNGSSD(_legendNGSE, "Generating Visual for Max Compression Shell Rebars Stresses", NGSSDRebarsSEMinButtonMenu.IsChecked, TypeOfNGSSD.RebarsSEMin);
         }
 
         private void NGSSDRebarsSEMinButtonMenu_Unchecked(object sender, RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.XmlDisplay) return;
+            if (!formActive || TypeScenario == Scenario.None) return;
             TypeNGSSD = TypeOfNGSSD.None;
             StoreStringShellNGSSD("Generating Visual for Max Compression Shell Rebars Stresses");
-            UpdateShellNGSSD(_legendNGSE, "Generating Visual for Max Compression Shell Rebars Stresses", NGSSDRebarsSEMinButtonMenu.IsChecked, TypeOfNGSSD.ShellRebarCompressMax);
+            UpdateShellNGSSD(_legendNGSE, "Generating Visual for Max Compression Shell Rebars Stresses", NGSSDRebarsSEMinButtonMenu.IsChecked, TypeOfNGSSD.RebarsSEMin);
         }
 
         private void AddValues_Click(object sender, RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.XmlDisplay) return;
+            if (!formActive || TypeScenario == Scenario.None) return;
             if (AddValues.IsChecked != null)
                 LabelsSelectionMode = AddValues.IsChecked.Value;
         }
 
         private void AddAllNodesValues_Click(object sender, RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.XmlDisplay) return;
+            if (!formActive || TypeScenario == Scenario.None) return;
             for (var i = 0; i < ListNodes.Count(); i++)
             {
                 LabelsActivatedInNodes[i] = true;
@@ -62,7 +62,7 @@ namespace Diamond
 
         private void AddAllElemsValues_Click(object sender, RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.XmlDisplay) return;
+            if (!formActive || TypeScenario == Scenario.None) return;
             for (var i = 0; i < NbBeams; i++)
             {
                 LabelsActivatedInBeams[i] = true;
@@ -84,7 +84,7 @@ namespace Diamond
 
         private void RemoveAllValues_Click(object sender, RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.XmlDisplay) return;
+            if (!formActive || TypeScenario == Scenario.None) return;
             var tempKeys = new List<int>(LabelsActivatedInBeams.Keys);
             foreach (var key in tempKeys)
             {
@@ -115,15 +115,15 @@ namespace Diamond
 
         private void chDixp_CheckedChanged(object sender, RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.XmlDisplay) return;
-            if (TypeScenario != Scenario.MRTDis) return;
+            if (!formActive || TypeScenario == Scenario.None) return;
+            if (TypeScenario != Scenario.Mechanical) return;
             UpdateAll();
         }
 
         private void chartsButton_Click(object sender, RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.XmlDisplay) return;
-            if (TypeScenario == Scenario.XmlDisplay || TypeScenario == Scenario.MRT)
+            if (!formActive || TypeScenario == Scenario.None) return;
+            if (TypeScenario == Scenario.None || TypeScenario == Scenario.Torsion)
                 return;
 
             var formChart = new Charts(this);
@@ -132,14 +132,14 @@ namespace Diamond
 
         private void hyLoadsButton_Click(object sender, RoutedEventArgs e)
         {
-            if (TypeScenario == Scenario.XmlDisplay || !formActive) return;
+            if (TypeScenario == Scenario.None || !formActive) return;
             HyLoads = HyLoadsButton.IsChecked != null && HyLoadsButton.IsChecked.Value;
             UpdateHyLoads();
         }
 
         private void switchDisp_Click(object sender, RoutedEventArgs e)
         {
-            if (!formActive || TypeScenario == Scenario.XmlDisplay) return;
+            if (!formActive || TypeScenario == Scenario.None) return;
             if (LegendModelItemsPlotted.Children.Contains(_legendResultsNotDispPlot))
                 LegendModelItemsPlotted.Children.Remove(_legendResultsNotDispPlot);
             if (LegendModelItemsPlotted.Children.Contains(_legendResultstDispPlot))

@@ -90,8 +90,8 @@ namespace Diamond
                                     NDofMax = 1;
                                 break;
                             case "NS":
-                                NumberSections = myXmlReader.ReadElementContentAsString().Trim() == "MULTIPLE" ? NumberSections.MULTIPLE
-                                                                                                               : NumberSections.SINGLE;
+                                NumberSections = myXmlReader.ReadElementContentAsString().Trim() == "MULTIPLE" ? NumberSections.Multiple
+                                                                                                               : NumberSections.Single;
                                 break;
                             case "TYPE":
                                 switch (myXmlReader.ReadElementContentAsString().Trim())
@@ -99,18 +99,18 @@ namespace Diamond
                                     case "STATIC":
                                     case "STATICCOLD":
                                     case "DYNAMIC":
-                                        TypeScenario = Scenario.STATIC_DYNAMIC;
+                                        TypeScenario = Scenario.Mechanical;
                                         debugType = "NO";
                                         break;
                                     case "TORSION":
-                                        TypeScenario = Scenario.TORSION_DYNAMIC;
+                                        TypeScenario = Scenario.Torsion;
                                         break;
                                     case "TEMPERAT":
                                     case "RESTARTT":
-                                        TypeScenario = Scenario.THERMAL_DYNAMIC;
+                                        TypeScenario = Scenario.Temperature;
                                         break;
                                     case "TEMPERATUR":
-                                        TypeScenario = Scenario.THERMAL_STATIC;
+                                        TypeScenario = Scenario.OldTemperat;
                                         break;
                                     default:
                                         throw new InvalidOperationException("The Type Of Calculation must be in the set {'STATIC', 'STATICCOLD', 'DYNAMIC', 'TORSION', 'TEMPERAT', 'TEMPERATUR', 'RESTARTT'}");
@@ -340,7 +340,7 @@ namespace Diamond
                                     BBZmax = -1e20;
                                     if (NDim == 2)
                                     {
-                                        if (TypeScenario == Scenario.STATIC_DYNAMIC)
+                                        if (TypeScenario == Scenario.Mechanical)
                                         {
                                             for (c = 0; c < NbNodes; c++)
                                             {
@@ -1302,7 +1302,7 @@ namespace Diamond
                                 var time1 = 0.0;
                                 var temperatures1 = new double[NbNodes];
                                 var tVoids = new double[NbVoids];
-                                if (TypeScenario == Scenario.THERMAL_STATIC)
+                                if (TypeScenario == Scenario.OldTemperat)
                                 {
                                     try
                                     {
@@ -1355,7 +1355,7 @@ namespace Diamond
                                         });
                                     }
                                 }
-                                else if (TypeScenario == Scenario.THERMAL_DYNAMIC)
+                                else if (TypeScenario == Scenario.Temperature)
                                 {
                                     try
                                     {
@@ -1409,7 +1409,7 @@ namespace Diamond
                                         });
                                     }
                                 }
-                                else if (TypeScenario == Scenario.STATIC_DYNAMIC)
+                                else if (TypeScenario == Scenario.Mechanical)
                                 {
                                     var deform = new Displacement[NbNodes];
                                     try

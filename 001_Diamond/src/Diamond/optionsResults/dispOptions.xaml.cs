@@ -247,7 +247,7 @@ namespace Diamond
                     {
                         Width = 80,
                         Height = 20,
-                        Fill = new SolidColorBrush(Convertor.GenerateColor(this.paintType == TypeOfPaint.paintStress, i+1, this.nbCurves + 1, isnormalpalette)),
+                        Fill = new SolidColorBrush(Convertor.GenerateColor(this.paintType == TypeOfPaint.Gray, i+1, this.nbCurves + 1, isnormalpalette)),
                         Stroke = Brushes.Black
                     });
                     wPanel.Children.Add(new TextBlock
@@ -270,7 +270,7 @@ namespace Diamond
                         {
                             Width = 80,
                             Height = 20,
-                            Fill = new SolidColorBrush(Convertor.GenerateColor(this.paintType == TypeOfPaint.paintStress, i+1, this.nbCurves-1, isnormalpalette)),
+                            Fill = new SolidColorBrush(Convertor.GenerateColor(this.paintType == TypeOfPaint.Gray, i+1, this.nbCurves-1, isnormalpalette)),
                             Stroke = Brushes.Black
                         });
                         wPanel.Children.Add(new TextBlock
@@ -286,7 +286,7 @@ namespace Diamond
                         {
                             Width = 80,
                             Height = 20,
-                            Fill = new SolidColorBrush(Convertor.GenerateColor(this.paintType == TypeOfPaint.paintStress, i+1, this.nbCurves-1, isnormalpalette)),
+                            Fill = new SolidColorBrush(Convertor.GenerateColor(this.paintType == TypeOfPaint.Gray, i+1, this.nbCurves-1, isnormalpalette)),
                             Stroke = Brushes.Black
                         });
                         wPanel.Children.Add(new TextBlock
@@ -302,7 +302,7 @@ namespace Diamond
                         {
                             Width = 80,
                             Height = 20,
-                            Fill = new SolidColorBrush(Convertor.GenerateColor(this.paintType == TypeOfPaint.paintStress, i+1, this.nbCurves-1, isnormalpalette)),
+                            Fill = new SolidColorBrush(Convertor.GenerateColor(this.paintType == TypeOfPaint.Gray, i+1, this.nbCurves-1, isnormalpalette)),
                             Stroke = Brushes.Black
                         });
                         wPanel.Children.Add(new TextBlock

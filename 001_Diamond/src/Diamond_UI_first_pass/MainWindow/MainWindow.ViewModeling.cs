@@ -17,7 +17,8 @@ using OxyPlot;
 using OxyPlot.Series;
 using DataPoint = OxyPlot.DataPoint;
 using Line = OxyPlot.Series.LineSeries;
-using LegendPosition = OxyPlot.LegendPosition;
+using LegendPosition = OxyPlot.Legends.LegendPosition;
+using HitTestResult = System.Windows.Media.HitTestResult;
 using System.Windows.Controls;
 using Xceed.Wpf.Toolkit;
 
@@ -62,11 +63,11 @@ namespace Diamond
                 }
 
                 string propsType = "";
-                if (TypeScenario == Scenario.ModelPreprocessing) // the composition of the elements can only be seen if the scenario is in preprocessing
+                if (TypeScenario == Scenario.Mechanical) // the composition of the elements can only be seen if the scenario is in preprocessing
                 {
                     switch (elem.Type)
                     {
-                        case TypeOfElement.BeamElement:
+                        case TypeOfElement.Beam:
                             if (!Beams[elem.Id].Visible ||
                                 !(bool)ElementsButtonMenuBeams.IsChecked)
                             {
@@ -75,7 +76,7 @@ namespace Diamond
                             }
                             propsType = BeamSectionTypeNames[Beams[elem.Id].Section];
                             break;
-                        case TypeOfElement.TrussElement:
+                        case TypeOfElement.Truss:
                             if (!Trusses[elem.Id].Visible ||
                                 !(bool)ElementsButtonMenuTrusses.IsChecked)
                             {
@@ -84,7 +85,7 @@ namespace Diamond
                             }
                             propsType = TrussSectionTypeNames[Trusses[elem.Id].Section];
                             break;
-                        case TypeOfElement.SpringElement:
+                        case TypeOfElement.Spring:
                             if (!Springs[elem.Id].Visible ||
                                 !(bool)ElementsButtonMenuSprings.IsChecked)
                             {
@@ -92,7 +93,7 @@ namespace Diamond
                                 return HitTestResultBehavior.Stop;
                             }
                             break;
-                        case TypeOfElement.ShellElement:
+                        case TypeOfElement.Shell:
                             if (!Shells[elem.Id].Visible ||
                                 (!(bool)ElementsButtonMenuShells.IsChecked && !PlottingPaintableResults))
                             {
@@ -101,7 +102,7 @@ namespace Diamond
                             }
                             propsType = ShellSectionTypeNames[Shells[elem.Id].Section];
                             break;
-                        case TypeOfElement.SolidElement:
+                        case TypeOfElement.Solid:
                             if (!Solids[elem.Id].Visible ||
                                 (!(bool)ElementsButtonMenuSolids.IsChecked && !PlottingPaintableResults))
                             {
@@ -114,10 +115,10 @@ namespace Diamond
                 }
                 else // only the material of the solid elements can be seen
                 {
-                    if ((TypeScenario == Scenario.StaticAnalysis
-                         || TypeScenario == Scenario.CoupledAnalysis
-                         || TypeScenario == Scenario.DynamicAnalysis
-                         || TypeScenario == Scenario.EigenModes) && elem.Type == TypeOfElement.SolidElement)
+                    if ((TypeScenario == Scenario.StressesStrainsOrModulusInFibers
+                         || TypeScenario == Scenario.OldTemperat
+                         || TypeScenario == Scenario.Temperature
+                         || TypeScenario == Scenario.Torsion) && elem.Type == TypeOfElement.Solid)
                     {
                         propsType = Materials[Solids[elem.Id].Material];
                     }
@@ -126,7 +127,7 @@ namespace Diamond
                 ElemFound newelem = null;
                 switch (elem.Type)
                 {
-                    case TypeOfElement.BeamElement:
+                    case TypeOfElement.Beam:
                         newelem = new ElemFound
                         {
                             Element = "Beam " + (elem.Id + 1),
@@ -135,7 +136,7 @@ namespace Diamond
                             Properties = propsType
                         };
                         break;
-                    case TypeOfElement.TrussElement:
+                    case TypeOfElement.Truss:
                         newelem = new ElemFound
                         {
                             Element = "Truss " + (elem.Id + 1),
@@ -144,7 +145,7 @@ namespace Diamond
                             Properties = propsType
                         };
                         break;
-                    case TypeOfElement.SpringElement:
+                    case TypeOfElement.Spring:
                         newelem = new ElemFound
                         {
                             Element = "Spring " + (elem.Id + 1),
@@ -153,7 +154,7 @@ namespace Diamond
                             Properties = propsType
                         };
                         break;
-                    case TypeOfElement.ShellElement:
+                    case TypeOfElement.Shell:
                     {
                         var shell = Shells[elem.Id];
                         newelem = new ElemFound
@@ -165,7 +166,7 @@ namespace Diamond
                         };
                         break;
                     }
-                    case TypeOfElement.SolidElement:
+                    case TypeOfElement.Solid:
                     {
                         var solid = Solids[elem.Id];
                         int[] solidNodes;
@@ -187,7 +188,7 @@ namespace Diamond
                         };
                         break;
                     }
-                    case TypeOfElement.Unknown:
+                    case TypeOfElement.None:
                         break;
                     default:
                         throw new ArgumentOutOfRangeException();
@@ -195,7 +196,7 @@ namespace Diamond
 
                 if (GridElems.Items.Contains(newelem)) return HitTestResultBehavior.Stop;
                 GridElems.Items.Add(newelem);
-                if (elem.Type == TypeOfElement.BeamElement)
+                if (elem.Type == TypeOfElement.Beam)
                 {
                     if (HaveBeamDistributedLoads)
                     {
@@ -301,7 +302,7 @@ namespace Diamond
                     }
                 }
 
-                if (elem.Type == TypeOfElement.SolidElement && TypeScenario == Scenario.StaticAnalysis)
+                if (elem.Type == TypeOfElement.Solid && TypeScenario == Scenario.StressesStrainsOrModulusInFibers)
                 {
                     if (HaveStressesInBeam && FiberStresses)
                     {
@@ -349,7 +350,7 @@ namespace Diamond
 
                 }
 
-                if (HaveNinSprings && elem.Type == TypeOfElement.SpringElement)
+                if (HaveNinSprings && elem.Type == TypeOfElement.Spring)
                 {
 
                     SpRes.Children.Add(new TextBlock()
@@ -364,7 +365,7 @@ namespace Diamond
                     });
                 }
 
-                if (HaveNinTrusses && elem.Type == TypeOfElement.TrussElement)
+                if (HaveNinTrusses && elem.Type == TypeOfElement.Truss)
                 {
                     SpRes.Children.Add(new TextBlock()
                     {
@@ -373,7 +374,7 @@ namespace Diamond
                     });
                 }
 
-                if (elem.Type == TypeOfElement.ShellElement)
+                if (elem.Type == TypeOfElement.Shell)
                 {
                     if (HavePrnmxShell)
                     {
@@ -461,11 +462,11 @@ namespace Diamond
                 }
 
                 // the composition of the elements can only be seen if the scenario is in preprocessing
-                if (TypeScenario == Scenario.ModelPreprocessing)
+                if (TypeScenario == Scenario.Mechanical)
                 {
                     switch (elem.Type)
                     {
-                        case TypeOfElement.BeamElement:
+                        case TypeOfElement.Beam:
                             if (!ElementsButtonMenuBeams.IsChecked ||
                                 !Beams[elem.Id].Visible)
                             {
@@ -475,7 +476,7 @@ namespace Diamond
 
                             LabelsActivatedInBeams[elem.Id] = !LabelsActivatedInBeams[elem.Id];
                             break;
-                        case TypeOfElement.TrussElement:
+                        case TypeOfElement.Truss:
                             if (!ElementsButtonMenuTrusses.IsChecked ||
                                 !Trusses[elem.Id].Visible)
                             {
@@ -485,7 +486,7 @@ namespace Diamond
 
                             LabelsActivatedInTrusses[elem.Id] = !LabelsActivatedInTrusses[elem.Id];
                             break;
-                        case TypeOfElement.SpringElement:
+                        case TypeOfElement.Spring:
                             if (!ElementsButtonMenuSprings.IsChecked ||
                                 !Springs[elem.Id].Visible)
                             {
@@ -495,7 +496,7 @@ namespace Diamond
 
                             LabelsActivatedInSprings[elem.Id] = !LabelsActivatedInSprings[elem.Id];
                             break;
-                        case TypeOfElement.ShellElement:
+                        case TypeOfElement.Shell:
                             if (!Shells[elem.Id].Visible ||
                                 (!(bool)ElementsButtonMenuShells.IsChecked && !PlottingPaintableResults))
                             {
@@ -505,7 +506,7 @@ namespace Diamond
 
                             LabelsActivatedInShells[elem.Id] = !LabelsActivatedInShells[elem.Id];
                             break;
-                        case TypeOfElement.SolidElement:
+                        case TypeOfElement.Solid:
                             if (!Solids[elem.Id].Visible ||
                                 (!(bool)ElementsButtonMenuSolids.IsChecked && !PlottingPaintableResults))
                             {
@@ -535,7 +536,7 @@ namespace Diamond
             ListNodes = null;
 
 
-            TypeScenario = Scenario.Unknown;
+            TypeScenario = Scenario.None;
             // Clear data
             NbNodes = NbBeams = NbSolids = NbShells = NbSprings = NbTrusses = 0;
             NIntegrationPoints = 2;

@@ -243,7 +243,7 @@ namespace Diamond
                 BoundTotal = BoundTotals[i];
             }
 
-            if (TypeScenario == Scenario.FILLEDCENTURFRAME)
+            if (TypeScenario == Scenario.None)
                 InitForm();
             else
                 InitForm_curview();
@@ -461,7 +461,7 @@ namespace Diamond
         private void buildAnimation_Click(object sender, RoutedEventArgs e)
         {
             //(Not for optiwaitTransformation)
-            if (TypeScenario == Scenario.OPTIWAIT)
+            if (TypeScenario == Scenario.Torsion)
                 return;
 
             if (Times.Items != null && modelWithResults)
@@ -1104,7 +1104,7 @@ namespace Diamond
         /// <param name="e">The e RoutedEventArgs</param>
         private void nodesButton_Click(object sender, RoutedEventArgs e)
         {
-            if (TypeScenario == Scenario.FILLEDCENTURFRAME)
+            if (TypeScenario == Scenario.None)
                 return;
             if (NodesButton.IsChecked != null) Nodes = NodesButton.IsChecked.Value;
             UpdateNodes();
@@ -1117,7 +1117,7 @@ namespace Diamond
         /// <param name="e">The e RoutedEventArgs</param>
         private void contourButton_Click(object sender, RoutedEventArgs e)
         {
-            if (TypeScenario == Scenario.FILLEDCENTURFRAME)
+            if (TypeScenario == Scenario.None)
                 return;
             if (ContourButton.IsChecked != null) Contour = ContourButton.IsChecked.Value;
             UpdateContour();
@@ -1131,7 +1131,7 @@ namespace Diamond
         /// <param name="e">The e RoutedEventArgs</param>
         private void voidsButton_Click(object sender, RoutedEventArgs e)
         {
-            if (TypeScenario == Scenario.FILLEDCENTURFRAME)
+            if (TypeScenario == Scenario.None)
                 return;
             if (VoidsButton.IsChecked != null) Voids = VoidsButton.IsChecked.Value;
             UpdateVoids();
@@ -1145,7 +1145,7 @@ namespace Diamond
         /// <param name="e">The e RoutedEventArgs</param>
         private void meshButton_Click(object sender, RoutedEventArgs e)
         {
-            if (TypeScenario == Scenario.FILLEDCENTURFRAME)
+            if (TypeScenario == Scenario.None)
                 return;
             if (MeshButton.IsChecked != null) Mesh = MeshButton.IsChecked.Value;
             UpdateMesh();
@@ -1158,7 +1158,7 @@ namespace Diamond
         /// <param name="e">The e RoutedEventArgs</param>
         private void sameButton_Click(object sender, RoutedEventArgs e)
         {
-            if (TypeScenario == Scenario.FILLEDCENTURFRAME)
+            if (TypeScenario == Scenario.None)
                 return;
             if (SameButton.IsChecked != null) SAME = SameButton.IsChecked.Value;
             UpdateSAME();
@@ -1171,7 +1171,7 @@ namespace Diamond
         /// <param name="e">The e RoutedEventArgs</param>
         private void lfiresButton_Click(object sender, RoutedEventArgs e)
         {
-            if (TypeScenario == Scenario.FILLEDCENTURFRAME)
+            if (TypeScenario == Scenario.None)
                 return;
             if (LFiresButton.IsChecked != null) LFires = LFiresButton.IsChecked.Value;
             UpdateLFires();
@@ -1184,7 +1184,7 @@ namespace Diamond
         /// <param name="e">The e RoutedEventArgs</param>
         private void axesButton_Click(object sender, RoutedEventArgs e)
         {
-            if (TypeScenario == Scenario.FILLEDCENTURFRAME)
+            if (TypeScenario == Scenario.None)
                 return;
             if (AxesButton.IsChecked != null) LocalAxes = AxesButton.IsChecked.Value;
             UpdateLocalAxes();

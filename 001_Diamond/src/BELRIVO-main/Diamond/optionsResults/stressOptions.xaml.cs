@@ -48,7 +48,7 @@ namespace Diamond
         {
             InitializeComponent();
             steps = _steps;
-            setMinMaxFromStepAndStressType(0, TypeOfStress.Nx);
+            setMinMaxFromStepAndStressType(0, TypeOfStress.StressNx);
             auto.IsEnabled = user.IsEnabled = dudMin.IsEnabled = dudMax.IsEnabled = true;
             units = "";
         }
@@ -62,67 +62,67 @@ namespace Diamond
             double _maxDefaultValue = 0;
             switch (stressType)
             {
-                case TypeOfStress.A_S:
+                case TypeOfStress.AxialStiffness:
                     _minDefaultValue = curStepDisp.MinAS;
                     _maxDefaultValue = curStepDisp.MaxAS;
                     break;
-                case TypeOfStress.B_S:
+                case TypeOfStress.BendingStiffness:
                     _minDefaultValue = curStepDisp.MinBS;
                     _maxDefaultValue = curStepDisp.MaxBS;
                     break;
-                case TypeOfStress.B_Sy:
+                case TypeOfStress.BendingStiffnessY:
                     _minDefaultValue = curStepDisp.MinBSy;
                     _maxDefaultValue = curStepDisp.MaxBSy;
                     break;
-                case TypeOfStress.B_Sz:
+                case TypeOfStress.BendingStiffnessZ:
                     _minDefaultValue = curStepDisp.MinBSz;
                     _maxDefaultValue = curStepDisp.MaxBSz;
                     break;
-                case TypeOfStress.A_F:
+                case TypeOfStress.AxialForce:
                     _minDefaultValue = curStepDisp.MinAF;
                     _maxDefaultValue = curStepDisp.MaxAF;
                     break;
-                case TypeOfStress.B_MMy:
+                case TypeOfStress.BendingMy:
                     _minDefaultValue = curStepDisp.MinBMMy;
                     _maxDefaultValue = curStepDisp.MaxBMMy;
                     break;
-                case TypeOfStress.B_MMz:
+                case TypeOfStress.BendingMz:
                     _minDefaultValue = curStepDisp.MinBMMz;
                     _maxDefaultValue = curStepDisp.MaxBMMz;
                     break;
-                case TypeOfStress.B_MMw:
+                case TypeOfStress.BendingMw:
                     _minDefaultValue = curStepDisp.MinBMMw;
                     _maxDefaultValue = curStepDisp.MaxBMMw;
                     break;
-                case TypeOfStress.B_Vy:
+                case TypeOfStress.ShearVy:
                     _minDefaultValue = curStepDisp.MinVy;
                     _maxDefaultValue = curStepDisp.MaxVy;
                     break;
-                case TypeOfStress.B_Vz:
+                case TypeOfStress.ShearVz:
                     _minDefaultValue = curStepDisp.MinVz;
                     _maxDefaultValue = curStepDisp.MaxVz;
                     break;
-                case TypeOfStress.Nx:
+                case TypeOfStress.StressNx:
                     _minDefaultValue = curStepDisp.MinNx;
                     _maxDefaultValue = curStepDisp.MaxNx;
                     break;
-                case TypeOfStress.Ny:
+                case TypeOfStress.StressNy:
                     _minDefaultValue = curStepDisp.MinNy;
                     _maxDefaultValue = curStepDisp.MaxNy;
                     break;
-                case TypeOfStress.Nxy:
+                case TypeOfStress.StressNxy:
                     _minDefaultValue = curStepDisp.MinNxy;
                     _maxDefaultValue = curStepDisp.MaxNxy;
                     break;
-                case TypeOfStress.Mx:
+                case TypeOfStress.StressMx:
                     _minDefaultValue = curStepDisp.MinMx;
                     _maxDefaultValue = curStepDisp.MaxMx;
                     break;
-                case TypeOfStress.My:
+                case TypeOfStress.StressMy:
                     _minDefaultValue = curStepDisp.MinMy;
                     _maxDefaultValue = curStepDisp.MaxMy;
                     break;
-                case TypeOfStress.Mxy:
+                case TypeOfStress.StressMxy:
                     _minDefaultValue = curStepDisp.MinMxy;
                     _maxDefaultValue = curStepDisp.MaxMxy;
                     break;
@@ -236,7 +236,7 @@ namespace Diamond
                         {
                             Width = 80,
                             Height = 20,
-                            Fill = new System.Windows.Media.SolidColorBrush(Convertor.GenerateColor(paintType == TypeOfPaint.UserDefined, i + 1, nbCurves + 1, isnormalpalette)),
+                            Fill = new System.Windows.Media.SolidColorBrush(Convertor.GenerateColor(paintType == TypeOfPaint.Gray, i + 1, nbCurves + 1, isnormalpalette)),
                             Stroke = System.Windows.Media.Brushes.Black
                         });
                     wrap.Children.Add(new TextBlock()
@@ -258,7 +258,7 @@ namespace Diamond
                         {
                             Width = 80,
                             Height = 20,
-                            Fill = new System.Windows.Media.SolidColorBrush(Convertor.GenerateColor(paintType == TypeOfPaint.UserDefined, i + 1, nbCurves - 1, isnormalpalette)),
+                            Fill = new System.Windows.Media.SolidColorBrush(Convertor.GenerateColor(paintType == TypeOfPaint.Gray, i + 1, nbCurves - 1, isnormalpalette)),
                             Stroke = System.Windows.Media.Brushes.Black,
                         });
 
@@ -276,7 +276,7 @@ namespace Diamond
                         {
                             Width = 80,
                             Height = 20,
-                            Fill = new System.Windows.Media.SolidColorBrush(Convertor.GenerateColor(paintType == TypeOfPaint.UserDefined, i + 1, nbCurves - 1, isnormalpalette)),
+                            Fill = new System.Windows.Media.SolidColorBrush(Convertor.GenerateColor(paintType == TypeOfPaint.Gray, i + 1, nbCurves - 1, isnormalpalette)),
                             Stroke = System.Windows.Media.Brushes.Black
                         });
                         wrap.Children.Add(new TextBlock() {
@@ -292,7 +292,7 @@ namespace Diamond
                             {
                                 Width = 80,
                                 Height = 20,
-                                Fill = new System.Windows.Media.SolidColorBrush(Convertor.GenerateColor(paintType == TypeOfPaint.UserDefined, i + 1, nbCurves - 1, isnormalpalette)),
+                                Fill = new System.Windows.Media.SolidColorBrush(Convertor.GenerateColor(paintType == TypeOfPaint.Gray, i + 1, nbCurves - 1, isnormalpalette)),
                                 Stroke = System.Windows.Media.Brushes.Black
                             });
                         wrap.Children.Add(new TextBlock()

@@ -12,7 +12,6 @@ using OxyPlot.Wpf;
 using System.Drawing.Printing;
 using System.Windows.Controls;
 using System.IO.Packaging;
-using OxyPlot.Xml;
 using Microsoft.Win32;
 using HelixToolkit.Wpf;
 using System.Windows.Media.Animation;
@@ -90,7 +89,7 @@ namespace Diamond
 
             ShellSectionZBounds = new List<(double, double)>();
             ShellSectionNames = new List<string>();
-            if (TypeScenario == Scenario.Dimensionless)
+            if (TypeScenario == Scenario.Mechanical)
             {
                 HasElemTemp = false;
                 string path = System.IO.Path.GetDirectoryName(fileName);
@@ -111,7 +110,7 @@ namespace Diamond
                             }
                             bool tempsRead = false;
                             NumberSections typeThermalFile = NumberSections.Single;
-                            Scenario typeScenario = Scenario.Mechanical;
+                            Scenario typeScenario = Scenario.Temperature;
                             MainWindow mw = new MainWindow(false);
                             List<SectionTemps> stepNodeTemps = new List<SectionTemps>();
                             List<StepTemp> stepNodeTemp = new List<StepTemp>();
@@ -141,16 +140,16 @@ namespace Diamond
                                 mw.OpenFileWithoutResults(thermalFile, waitingReadFile, false);
                                 tempsRead = true;
                                 typeThermalFile = mw.NumberSections;
-                                if (typeThermalFile == NumberSections.Multi)
+                                if (typeThermalFile == NumberSections.Multiple)
                                 {
                                     stepNodeTemps = mw.SecsTemp;
                                 }
                                 typeScenario = mw.TypeScenario;
-                                if (typeScenario == Scenario.Mechanical)
+                                if (typeScenario == Scenario.Temperature)
                                 {
                                     stepNodeTemp = mw.StepsTemp;
                                 }
-                                else if (typeScenario == Scenario.Fi)
+                                else if (typeScenario == Scenario.OldTemperat)
                                 {
                                     stepNodeTemp0 = mw.StepsTempOld;
                                 }
@@ -168,7 +167,7 @@ namespace Diamond
                                     List<StepTempOld> stepTempInterp0;
                                     switch (typeScenario)
                                     {
-                                        case Scenario.Mechanical:
+                                        case Scenario.Temperature:
                                             stepTempInterp = new List<StepTemp>(times.Length);
                                             stepTempInterp = interpTimes(stepNodeTemp, times);
                                             for (int loop = 0; loop < stepTempInterp.Count; ++loop)
@@ -179,7 +178,7 @@ namespace Diamond
                                             }
                                             break;
 
-                                        case Scenario.Fi:
+                                        case Scenario.OldTemperat:
                                             stepTempInterp0 = new List<StepTempOld>(times.Length);
                                             stepTempInterp0 = interpTimes(stepNodeTemp0, times);
                                             for (int loop = 0; loop < stepTempInterp0.Count; ++loop)
@@ -207,11 +206,11 @@ namespace Diamond
                                         }
                                     }
                                 }
-                                else if (typeThermalFile == NumberSections.Multi)
+                                else if (typeThermalFile == NumberSections.Multiple)
                                 {
                                     switch (typeScenario)
                                     {
-                                        case Scenario.Mechanical:
+                                        case Scenario.Temperature:
                                             int SecTempMeanNb = 0;
                                             for (int secTempIdx = 0; secTempIdx < stepNodeTemps.Count; ++secTempIdx)
                                             {
@@ -260,7 +259,7 @@ namespace Diamond
                                             }
                                             break;
 
-                                        case Scenario.Fi:
+                                        case Scenario.OldTemperat:
                                             System.Windows.MessageBox.Show("Multiple sections is not supported for SAFIR XML old format");
                                             break;
 
@@ -307,7 +306,7 @@ namespace Diamond
                             }
                             bool tempsRead = false;
                             NumberSections typeThermalFile = NumberSections.Single;
-                            Scenario typeScenario = Scenario.Mechanical;
+                            Scenario typeScenario = Scenario.Temperature;
                             MainWindow mw = new MainWindow(false);
                             List<SectionTemps> stepNodeTemps = new List<SectionTemps>();
                             List<StepTemp> stepNodeTemp = new List<StepTemp>();
@@ -337,16 +336,16 @@ namespace Diamond
                                 mw.OpenFileWithoutResults(thermalFile, waitingReadFile, false);
                                 tempsRead = true;
                                 typeThermalFile = mw.NumberSections;
-                                if (typeThermalFile == NumberSections.Multi)
+                                if (typeThermalFile == NumberSections.Multiple)
                                 {
                                     stepNodeTemps = mw.SecsTemp;
                                 }
                                 typeScenario = mw.TypeScenario;
-                                if (typeScenario == Scenario.Mechanical)
+                                if (typeScenario == Scenario.Temperature)
                                 {
                                     stepNodeTemp = mw.StepsTemp;
                                 }
-                                else if (typeScenario == Scenario.Fi)
+                                else if (typeScenario == Scenario.OldTemperat)
                                 {
                                     stepNodeTemp0 = mw.StepsTempOld;
                                 }
@@ -364,7 +363,7 @@ namespace Diamond
                                     List<StepTempOld> stepTempInterp0;
                                     switch (typeScenario)
                                     {
-                                        case Scenario.Mechanical:
+                                        case Scenario.Temperature:
                                             stepTempInterp = new List<StepTemp>(times.Length);
                                             stepTempInterp = interpTimes(stepNodeTemp, times);
                                             for (int loop = 0; loop < stepTempInterp.Count; ++loop)
@@ -375,7 +374,7 @@ namespace Diamond
                                             }
                                             break;
 
-                                        case Scenario.Fi:
+                                        case Scenario.OldTemperat:
                                             stepTempInterp0 = new List<StepTempOld>(times.Length);
                                             stepTempInterp0 = interpTimes(stepNodeTemp0, times);
                                             for (int loop = 0; loop < stepTempInterp0.Count; ++loop)
@@ -403,11 +402,11 @@ namespace Diamond
                                         }
                                     }
                                 }
-                                else if (typeThermalFile == NumberSections.Multi)
+                                else if (typeThermalFile == NumberSections.Multiple)
                                 {
                                     switch (typeScenario)
                                     {
-                                        case Scenario.Mechanical:
+                                        case Scenario.Temperature:
                                             int SecTempMeanNb = 0;
                                             for (int secTempIdx = 0; secTempIdx < stepNodeTemps.Count; ++secTempIdx)
                                             {
@@ -456,7 +455,7 @@ namespace Diamond
                                             }
                                             break;
 
-                                        case Scenario.Fi:
+                                        case Scenario.OldTemperat:
                                             System.Windows.MessageBox.Show("Multiple sections is not supported for SAFIR XML old format");
                                             break;
 
@@ -497,14 +496,14 @@ namespace Diamond
                 {
                     switch (TypeScenario)
                     {
-                        case Scenario.Dimensionless:
+                        case Scenario.Mechanical:
                             ((QuaternionRotation3D)Rot.Rotation).Quaternion = new Quaternion();
                             break;
 
-                        case Scenario.Isothermal:
-                        case Scenario.Mechanical:
-                        case Scenario.Mechanical3D:
-                        case Scenario.Fi:
+                        case Scenario.Torsion:
+                        case Scenario.Temperature:
+                        case Scenario.StressesStrainsOrModulusInFibers:
+                        case Scenario.OldTemperat:
                             ((QuaternionRotation3D)Rot.Rotation).Quaternion = new Quaternion(new Vector3D(0, 1, 0), -90);
                             break;
                     }

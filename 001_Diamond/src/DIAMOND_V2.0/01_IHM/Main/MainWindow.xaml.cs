@@ -48,11 +48,11 @@ namespace Diamond
             var voidperi = new List<Point3D>[NbVoids];
             var voidv = new double[NbVoids];
 
-            if (TypeScenario == Scenario.Static)
+            if (TypeScenario == Scenario.OldTemperat)
                 voidv = StepsTempOld[Times.SelectedIndex].TVoids;
             else
             {
-                if (NumberSections == NumberSections.Unique)
+                if (NumberSections == NumberSections.Single)
                     voidv = StepsTemp[Times.SelectedIndex].TVoids;
                 else
                     voidv = SecsTemp[SectionsSelection.SelectedIndex].StepTemps[Times.SelectedIndex].TVoids;
@@ -268,7 +268,7 @@ namespace Diamond
                     void3.AddPolygon(voidperi[j]);
                 }
                 var v3dl = void3.ToMesh(true);
-                DiffuseMaterial v3m = new DiffuseMaterial(new SolidColorBrush(Convertor.GenerateColor(typePalette == TypeOfPaint.Palette, automatic ? k + 1 : k, automatic ? nbCurves + 1 : nbCurves - 1, true)));
+                DiffuseMaterial v3m = new DiffuseMaterial(new SolidColorBrush(Convertor.GenerateColor(typePalette == TypeOfPaint.Gray, automatic ? k + 1 : k, automatic ? nbCurves + 1 : nbCurves - 1, true)));
                 v3m.Freeze();
                 ltemps.Children.Add(new GeometryModel3D { Geometry = v3dl, Material = v3m, BackMaterial = v3m });
             }
@@ -292,19 +292,19 @@ namespace Diamond
 
             if (NbBeams > 0) //recharge/crée les éléments des sections des beams linéiques
             {
-                if (typePalette != TypeOfPaint.Unique)
+                if (typePalette != TypeOfPaint.Isolines)
                 {
                     GenBSTemperatures(ref modBeams, typstat, nbCurves, defaultMin, defaultMax, selectedMin, selectedMax, stepTemp,
-                                 automatic, typePalette == TypeOfPaint.Palette);
+                                 automatic, typePalette == TypeOfPaint.Gray);
                 }
             }
 
             if (NbShells > 0) //recharge/crée les éléments des sections des shells surfaciques de volumes
             {
-                if (typePalette != TypeOfPaint.Unique)
+                if (typePalette != TypeOfPaint.Isolines)
                 {
                     GenSSTemperatures(ref modShells, typstat, nbCurves, defaultMin, selectedMin, stepTemp,
-                                      automatic, typePalette == TypeOfPaint.Palette);
+                                      automatic, typePalette == TypeOfPaint.Gray);
                 }
             }
         }
@@ -394,7 +394,7 @@ namespace Diamond
                     ltemps.Add(iltemps[k][2 * i + 1]);
                 }
 
-                outBSTemp.Children.Add(new LineGroupVisual3D(ltemps, Convertor.GenerateColor(oneColor, automatic ? k + 1 : k, automatic ? nbCurves + 1 : nbCurves - 1, true), lsave, 1.0 / Math.Sqrt(curView.Vp.ActualWidth * curView.Vp.ActualWidth + curView.Vp.ActualHeight * curView.Vp.ActualHeight), Scale, Rot, Camera.LookDirection, null, TypeOfElement.BeamSection));
+                outBSTemp.Children.Add(new LineGroupVisual3D(ltemps, Convertor.GenerateColor(oneColor, automatic ? k + 1 : k, automatic ? nbCurves + 1 : nbCurves - 1, true), lsave, 1.0 / Math.Sqrt(curView.Vp.ActualWidth * curView.Vp.ActualWidth + curView.Vp.ActualHeight * curView.Vp.ActualHeight), Scale, Rot, Camera.LookDirection, null, TypeOfElement.Beam));
             }
         }
 

@@ -23,45 +23,45 @@ namespace Diamond
 
             switch (stressCase)
             {
-                case TypeOfStress.MembraneN1:
+                case TypeOfStress.StressNx:
                     stress[0] = step.MembraneForcesInShells[element, 0].Nx;
                     stress[1] = step.MembraneForcesInShells[element, 1].Nx;
                     stress[2] = step.MembraneForcesInShells[element, 2].Nx;
                     stress[3] = step.MembraneForcesInShells[element, 3].Nx;
                     break;
-                case TypeOfStress.MembraneN2:
+                case TypeOfStress.StressNy:
                     stress[0] = step.MembraneForcesInShells[element, 0].Ny;
                     stress[1] = step.MembraneForcesInShells[element, 1].Ny;
                     stress[2] = step.MembraneForcesInShells[element, 2].Ny;
                     stress[3] = step.MembraneForcesInShells[element, 3].Ny;
                     break;
-                case TypeOfStress.MembraneN12:
+                case TypeOfStress.StressNxy:
                     stress[0] = step.MembraneForcesInShells[element, 0].Nxy;
                     stress[1] = step.MembraneForcesInShells[element, 1].Nxy;
                     stress[2] = step.MembraneForcesInShells[element, 2].Nxy;
                     stress[3] = step.MembraneForcesInShells[element, 3].Nxy;
                     break;
-                case TypeOfStress.BendingM1:
+                case TypeOfStress.StressMx:
                     stress[0] = step.BendingForcesInShells[element, 0].Mx;
                     stress[1] = step.BendingForcesInShells[element, 1].Mx;
                     stress[2] = step.BendingForcesInShells[element, 2].Mx;
                     stress[3] = step.BendingForcesInShells[element, 3].Mx;
                     break;
-                case TypeOfStress.BendingM2:
+                case TypeOfStress.StressMy:
                     stress[0] = step.BendingForcesInShells[element, 0].My;
                     stress[1] = step.BendingForcesInShells[element, 1].My;
                     stress[2] = step.BendingForcesInShells[element, 2].My;
                     stress[3] = step.BendingForcesInShells[element, 3].My;
                     break;
-                case TypeOfStress.BendingM12:
+                case TypeOfStress.StressMxy:
                     stress[0] = step.BendingForcesInShells[element, 0].Mxy;
                     stress[1] = step.BendingForcesInShells[element, 1].Mxy;
                     stress[2] = step.BendingForcesInShells[element, 2].Mxy;
                     stress[3] = step.BendingForcesInShells[element, 3].Mxy;
                     break;
-                case TypeOfStress.MembraneNPri:
-                case TypeOfStress.MembraneNSec:
-                case TypeOfStress.MembraneNVonMises:
+                case TypeOfStress.StressN1:
+                case TypeOfStress.StressN2:
+                case TypeOfStress.StressN1N2:
                     stress[0] = step.MembraneForcesInShells[element, 0].N1;
                     stress[1] = step.MembraneForcesInShells[element, 1].N1;
                     stress[2] = step.MembraneForcesInShells[element, 2].N1;
@@ -76,9 +76,9 @@ namespace Diamond
                     alpha[3] = step.MembraneForcesInShells[element, 3].Alpha;
                     coef = factorN;
                     break;
-                case TypeOfStress.BendingMPri:
-                case TypeOfStress.BendingMSec:
-                case TypeOfStress.BendingMTresca:
+                case TypeOfStress.StressM1:
+                case TypeOfStress.StressM2:
+                case TypeOfStress.StressM1M2:
                     stress[0] = step.BendingForcesInShells[element, 0].M1;
                     stress[1] = step.BendingForcesInShells[element, 1].M1;
                     stress[2] = step.BendingForcesInShells[element, 2].M1;
@@ -93,17 +93,7 @@ namespace Diamond
                     alpha[3] = step.BendingForcesInShells[element, 3].Alpha;
                     coef = factorM;
                     break;
-                case TypeOfStress.StressTresca:
-                    break;
-                case TypeOfStress.StrainXX:
-                    break;
-                case TypeOfStress.StrainYY:
-                    break;
-                case TypeOfStress.StrainXY:
-                    break;
-                case TypeOfStress.StrainPri:
-                    break;
-                case TypeOfStress.StrainSec:
+                case TypeOfStress.None:
                     break;
                 default:
                     throw new ArgumentOutOfRangeException(nameof(stressCase), stressCase, null);
@@ -176,7 +166,7 @@ namespace Diamond
                 Point3D cPol = MathLib.PolygonCentroid3D(4, poly4P);
 
                 Point3D move, centerMoved;
-                if (stressCase == TypeOfStress.MembraneNPri || stressCase == TypeOfStress.BendingMPri)
+                if (stressCase == TypeOfStress.StressN1 || stressCase == TypeOfStress.StressM1)
                 {
                     move = new Point3D(Math.Abs(stress[i] * 0.5) * Math.Cos(alpha[i] * Math.PI / 180) * coef, Math.Abs(stress[i] * 0.5) * Math.Sin(alpha[i] * Math.PI / 180) * coef, 0);
                     centerMoved = new Point3D(cPol.X + move.X * v.X + move.Y * w.X, cPol.Y + move.X * v.Y + move.Y * w.Y, cPol.Z + move.X * v.Z + move.Y * w.Z);
@@ -202,7 +192,7 @@ namespace Diamond
                         pointsPos.Add(centerMoved);
                     }
                 }
-                if (stressCase == TypeOfStress.MembraneNSec || stressCase == TypeOfStress.BendingMSec)
+                if (stressCase == TypeOfStress.StressN2 || stressCase == TypeOfStress.StressM2)
                 {
                     move = new Point3D(-Math.Abs(stress[4 + i] * 0.5) * Math.Sin(alpha[i] * Math.PI / 180) * coef, Math.Abs(stress[4 + i] * 0.5) * Math.Cos(alpha[i] * Math.PI / 180) * coef, 0);
                     centerMoved = new Point3D(cPol.X + move.X * v.X + move.Y * w.X, cPol.Y + move.X * v.Y + move.Y * w.Y, cPol.Z + move.X * v.Z + move.Y * w.Z);
@@ -228,7 +218,7 @@ namespace Diamond
                         pointsPos.Add(centerMoved);
                     }
                 }
-                if (stressCase == TypeOfStress.MembraneNVonMises || stressCase == TypeOfStress.BendingMTresca)
+                if (stressCase == TypeOfStress.StressN1N2 || stressCase == TypeOfStress.StressM1M2)
                 {
                     move = new Point3D(Math.Abs(stress[i] * 0.5) * Math.Cos(alpha[i] * Math.PI / 180) * coef, Math.Abs(stress[i] * 0.5) * Math.Sin(alpha[i] * Math.PI / 180) * coef, 0);
                     centerMoved = new Point3D(cPol.X + move.X * v.X + move.Y * w.X, cPol.Y + move.X * v.Y + move.Y * w.Y, cPol.Z + move.X * v.Z + move.Y * w.Z);
@@ -280,8 +270,8 @@ namespace Diamond
                     }
                 }
 
-                if (stressCase == TypeOfStress.MembraneN1 || stressCase == TypeOfStress.MembraneN2 || stressCase == TypeOfStress.MembraneN12
-                    || stressCase == TypeOfStress.BendingM1 || stressCase == TypeOfStress.BendingM2 || stressCase == TypeOfStress.BendingM12)
+                if (stressCase == TypeOfStress.StressNx || stressCase == TypeOfStress.StressNy || stressCase == TypeOfStress.StressNxy
+                    || stressCase == TypeOfStress.StressMx || stressCase == TypeOfStress.StressMy || stressCase == TypeOfStress.StressMxy)
                 {
                     int j;
                     double min, max;
@@ -422,7 +412,7 @@ namespace Diamond
 
             Model3DGroup group = new Model3DGroup();
 
-            if (type == TypeOfPaint.values3D)
+            if (type == TypeOfPaint.Isolines)
             {
                 return;
             }
@@ -487,7 +477,7 @@ namespace Diamond
                         nPoints.Freeze();
                         Int32Collection nIndices = new Int32Collection(polysI[j][i]);
                         nIndices.Freeze();
-                        DiffuseMaterial iMaterial = new DiffuseMaterial((new SolidColorBrush(Convertor.GenerateColor(type == TypeOfPaint.memRGB, auto ? j + 1 : j, auto ? nb + 1 : nb - 1, true))));
+                        DiffuseMaterial iMaterial = new DiffuseMaterial((new SolidColorBrush(Convertor.GenerateColor(type == TypeOfPaint.Gray, auto ? j + 1 : j, auto ? nb + 1 : nb - 1, true))));
                         iMaterial.Freeze();
                         group.Children.Add(new GeometryModel3D { Geometry = new MeshGeometry3D { Positions = nPoints, TriangleIndices = nIndices }, Material = iMaterial, BackMaterial = iMaterial });
                     }

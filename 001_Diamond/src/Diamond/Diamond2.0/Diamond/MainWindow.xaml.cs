@@ -100,7 +100,7 @@ namespace Diamond
             MaterialsAdded = new SortedSet<string>();
             MaterialsNotAdded = new SortedSet<string>();
 
-            TypeScenario = Scenario.Rigidity;
+            TypeScenario = Scenario.None;
             HasElemTemp = false;
             HasHasemi = false;
             HasLocafi = false;
@@ -417,7 +417,7 @@ namespace Diamond
             ApplySettings();
 
             Ccol3.MinWidth = Ccol3.ActualWidth;
-            if (TypeScenario == Scenario.InitialConfiguration || TypeScenario == Scenario.Rigidity)
+            if (TypeScenario == Scenario.None || TypeScenario == Scenario.None)
                 Initialize_Views();
         }
     }

@@ -52,20 +52,20 @@ namespace Diamond
             Point3D point3D6, point3D7, point3D8;
             double[] array;
 
-            if (TypeScenario == Scenario.Comportement)
+            if (TypeScenario == Scenario.OldTemperat)
             {
                 array = StepsTempOld[Times.SelectedIndex].Temperatures;
             }
             else
             {
-                if (NumberSections == NumberSections.Une)
+                if (NumberSections == NumberSections.Single)
                     array = StepsTemp[Times.SelectedIndex].Temperatures;
                 else
                     array = SecsTemp[SectionsSelection.SelectedIndex].StepTemps[Times.SelectedIndex].Temperatures;
             }
 
             var model3DGroup = new Model3DGroup();
-            if (view == TypeOfPaint.Iso)
+            if (view == TypeOfPaint.Isolines)
             {
                 int maxn = 6 * 3 * 2 * 4 * NbSolids;
                 var lines2D = new List<Point3D>[nbSection + 1];
@@ -558,7 +558,7 @@ namespace Diamond
                             var v = new DiffuseMaterial(
                                 new SolidColorBrush(
                                     Convertor.GenerateColor(
-                                        view == TypeOfPaint.VonMises, isAutominlmax ? num + 1 : num, isAutominlmax
+                                        view == TypeOfPaint.Gray, isAutominlmax ? num + 1 : num, isAutominlmax
                                             ? nbSection + 1
                                             : nbSection - 1, true)));
                             v.Freeze();
@@ -588,7 +588,7 @@ namespace Diamond
                         temps.Children.Add(new LineGroupVisual3D(lines2D[num], Colors.Black, 0.2,
                             1.0 / Math.Sqrt(curView.Vp.ActualWidth * curView.Vp.ActualWidth +
                                             curView.Vp.ActualHeight * curView.Vp.ActualHeight),
-                            Scale, Rot, Camera.LookDirection, null, TypeOfElement.Line));
+                            Scale, Rot, Camera.LookDirection, null, TypeOfElement.None));
                     }
                 }
             }
@@ -901,7 +901,7 @@ namespace Diamond
                         var v = new DiffuseMaterial(
                             new SolidColorBrush(
                                 Convertor.GenerateColor(
-                                    view == TypeOfPaint.VonMises, isAutominlmax ? num + 1 : num, isAutominlmax
+                                    view == TypeOfPaint.Gray, isAutominlmax ? num + 1 : num, isAutominlmax
                                         ? nbSection + 1
                                         : nbSection - 1, true)));
                         v.Freeze();

@@ -594,31 +594,31 @@ namespace Diamond
             #endregion
 
             if (NbBeams > 0)
-                if (typeOfPaint != TypeOfPaint.IsoCurve)
+                if (typeOfPaint != TypeOfPaint.Isolines)
                 {
                     modBeams = GenColorDispOnBeams(displacements, nbCurves, idSelectedComb, defaultMin, defaultMax,
-                        min, max, step, isAutomatic, typeOfPaint == TypeOfPaint.Discrete, withDisplacement);
+                        min, max, step, isAutomatic, typeOfPaint == TypeOfPaint.Gray, withDisplacement);
                 }
 
             if (NbShells > 0)
-                modShells = typeOfPaint == TypeOfPaint.IsoCurve
+                modShells = typeOfPaint == TypeOfPaint.Isolines
                     ? GenIsoLinesDispOnShells(displacements, nbCurves, idSelectedComb, defaultMin, min, step,
-                        isAutomatic, typeOfPaint == TypeOfPaint.Discrete, withDisplacement)
+                        isAutomatic, typeOfPaint == TypeOfPaint.Gray, withDisplacement)
                     : GenColorDispOnShells(displacements, nbCurves, idSelectedComb, defaultMin,
-                        min, step, isAutomatic, typeOfPaint == TypeOfPaint.Discrete, withDisplacement);
+                        min, step, isAutomatic, typeOfPaint == TypeOfPaint.Gray, withDisplacement);
 
             if (NbSolids > 0)
-                modSolids = typeOfPaint == TypeOfPaint.IsoCurve
+                modSolids = typeOfPaint == TypeOfPaint.Isolines
                     ? GenIsoLinesDispOnSolids(displacements, nbCurves, idSelectedComb, defaultMin, min, step,
-                        isAutomatic, typeOfPaint == TypeOfPaint.Discrete, withDisplacement)
+                        isAutomatic, typeOfPaint == TypeOfPaint.Gray, withDisplacement)
                     : GenColorDispOnSolids(displacements, nbCurves, idSelectedComb, defaultMin, min, step,
-                        isAutomatic, typeOfPaint == TypeOfPaint.Discrete, withDisplacement);
+                        isAutomatic, typeOfPaint == TypeOfPaint.Gray, withDisplacement);
 
             if (NbTrusses > 0)
-                if (typeOfPaint != TypeOfPaint.IsoCurve)
+                if (typeOfPaint != TypeOfPaint.Isolines)
                 {
                     modTrusses = GenColorDispOnTrusses(displacements, nbCurves, idSelectedComb, defaultMin, defaultMax,
-                        min, max, step, isAutomatic, typeOfPaint == TypeOfPaint.Discrete, withDisplacement);
+                        min, max, step, isAutomatic, typeOfPaint == TypeOfPaint.Gray, withDisplacement);
                 }
         }
 

@@ -41,15 +41,15 @@ namespace Diamond
             steps = _steps;
             opt = _opt;
             switch (opt) {
-                case ResultType.BeamElemFiberStress:
+                case ResultType.FiberStresses:
                     gbOptions.Header = "Fiber Stresses";
                     units = "kN/m^2";
                     break;
-                case ResultType.BeamElemFiberStrain:
+                case ResultType.FiberStrains:
                     gbOptions.Header = "Fiber Strains";
                     units = "";
                     break;
-                case ResultType.BeamElemFiberModulus:
+                case ResultType.FiberModulus:
                     gbOptions.Header = "Fiber Modulus";
                     units = "kN/m^2";
                     break;
@@ -80,13 +80,13 @@ namespace Diamond
             StepValuesInFibers step = steps[numStep];
             FiberValuesInBeamElements fibers = new FiberValuesInBeamElements();
             switch (opt) {
-                case ResultType.BeamElemFiberStress:
+                case ResultType.FiberStresses:
                     fibers = step.StressesInBeamElems;
                     break;
-                case ResultType.BeamElemFiberStrain:
+                case ResultType.FiberStrains:
                     fibers = step.StrainsInBeamElems;
                     break;
-                case ResultType.BeamElemFiberModulus:
+                case ResultType.FiberModulus:
                     fibers = step.ModulusInBeamElems;
                     break;
                 default:
@@ -173,7 +173,7 @@ namespace Diamond
             if (automatic) {
                 for (int i = (nbColors.Value ?? 0) - 1; i >= 0; i--) {
                     WrapPanel newColor = new WrapPanel();
-                    newColor.Children.Add(new Rectangle() { Width = 80, Height = 20, Fill = new SolidColorBrush(Convertor.GenerateColor(paintType == TypeOfPaint.Value, i + 1, nbCurves + 1, isnormalpalette)), Stroke = Brushes.Black });
+                    newColor.Children.Add(new Rectangle() { Width = 80, Height = 20, Fill = new SolidColorBrush(Convertor.GenerateColor(paintType == TypeOfPaint.Gray, i + 1, nbCurves + 1, isnormalpalette)), Stroke = Brushes.Black });
                     newColor.Children.Add(new TextBlock() { Text = " " + (minSelectedValue + (i * stepValue)).ToString("G4") + units + " to " + (minSelectedValue + ((i + 1) * stepValue)).ToString("G4") + units });
                     stackPanel.Children.Add(newColor);
                 }
@@ -183,17 +183,17 @@ namespace Diamond
                 for (int i = top; i >= -1; i--) {
                     if (i == top) {
                         WrapPanel newColor = new WrapPanel();
-                        newColor.Children.Add(new Rectangle() { Width = 80, Height = 20, Fill = new SolidColorBrush(Convertor.GenerateColor(paintType == TypeOfPaint.Value, i + 1, nbCurves - 1, isnormalpalette)), Stroke = Brushes.Black });
+                        newColor.Children.Add(new Rectangle() { Width = 80, Height = 20, Fill = new SolidColorBrush(Convertor.GenerateColor(paintType == TypeOfPaint.Gray, i + 1, nbCurves - 1, isnormalpalette)), Stroke = Brushes.Black });
                         newColor.Children.Add(new TextBlock() { Text = " > " + maxSelectedValue.ToString("G4") + units });
                         stackPanel.Children.Add(newColor);
                     } else if (i == -1) {
                         WrapPanel newColor = new WrapPanel();
-                        newColor.Children.Add(new Rectangle() { Width = 80, Height = 20, Fill = new SolidColorBrush(Convertor.GenerateColor(paintType == TypeOfPaint.Value, i + 1, nbCurves - 1, isnormalpalette)), Stroke = Brushes.Black });
+                        newColor.Children.Add(new Rectangle() { Width = 80, Height = 20, Fill = new SolidColorBrush(Convertor.GenerateColor(paintType == TypeOfPaint.Gray, i + 1, nbCurves - 1, isnormalpalette)), Stroke = Brushes.Black });
                         newColor.Children.Add(new TextBlock() { Text = " < " + minSelectedValue.ToString("G4") + units });
                         stackPanel.Children.Add(newColor);
                     } else {
                         WrapPanel newColor = new WrapPanel();
-                        newColor.Children.Add(new Rectangle() { Width = 80, Height = 20, Fill = new SolidColorBrush(Convertor.GenerateColor(paintType == TypeOfPaint.Value, i + 1, nbCurves - 1, isnormalpalette)), Stroke = Brushes.Black });
+                        newColor.Children.Add(new Rectangle() { Width = 80, Height = 20, Fill = new SolidColorBrush(Convertor.GenerateColor(paintType == TypeOfPaint.Gray, i + 1, nbCurves - 1, isnormalpalette)), Stroke = Brushes.Black });
                         newColor.Children.Add(new TextBlock() { Text = " " + (minSelectedValue + (i * stepValue)).ToString("G4") + units + " to " + (minSelectedValue + ((i + 1) * stepValue)).ToString("G4") + units });
                         stackPanel.Children.Add(newColor);
                     }
