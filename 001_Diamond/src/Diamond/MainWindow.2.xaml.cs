@@ -26,6 +26,7 @@ using System.Windows.Documents;
 using OxyPlot.Wpf;
 using System.Security.Policy;
 using static System.Net.Mime.MediaTypeNames;
+using FontWeights = System.Windows.FontWeights;
 
 #endregion
 

@@ -506,7 +506,7 @@ namespace Diamond.Library
             }
         }
 
-        public static Point3D Center(Point3D p1, Point3D p2)
+        public static Point3D Center(this Point3D p1, Point3D p2)
         {
             return new Point3D((p1.X + p2.X) * 0.5, (p1.Y + p2.Y) * 0.5, (p1.Z + p2.Z) * 0.5);
         }

@@ -26,7 +26,7 @@ namespace Diamond
             FaceComparer fcomp = new FaceComparer();
             FaceNodesComparer fncomp = new FaceNodesComparer();
 
-            if (TypeScenario == Scenario.PlateStressMisc)
+            if (TypeScenario == Scenario.None)
                 return new List<Face>();
 
             List<Face> faces = new List<Face>(NbShells + 6 * NbSolids);
@@ -183,10 +183,10 @@ namespace Diamond
             // Functions scenarios
             switch (TypeScenario)
             {
-                case Scenario.PlateDisp:
-                case Scenario.PlateEnergyMisc:
-                case Scenario.PlateModes:
-                case Scenario.PlateStrainMisc:
+                case Scenario.Torsion:
+                case Scenario.OldTemperat:
+                case Scenario.Temperature:
+                case Scenario.StressesStrainsOrModulusInFibers:
 
                     for (int i = 0; i < faces.Count; i++)
                     {
