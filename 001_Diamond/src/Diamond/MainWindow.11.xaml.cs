@@ -556,6 +556,7 @@ namespace Diamond
 
             DiamondViewport0 = new Grid();
             DiamondViewport0.MouseMove += vp_MouseMove;
+            DiamondViewport0.GotFocus += vp_GotFocus;
             DiamondViewport0.LayoutUpdated += grid_LayoutUpdated;
             DiamondViewport0.ContextMenu = BuildViewportContextMenu();
 
