@@ -1,7 +1,6 @@
 // Stand-in for the Xceed Extended WPF Toolkit (Xceed.Wpf.Toolkit), which no NuGet registry here serves.
 // UpDownBase<T> is the numeric entry behind DoubleUpDown and IntegerUpDown: a TextBox whose Text and
-// Value agree, Value kept within Minimum and Maximum, ValueChanged raised whenever Value changes,
-// Up/Down keys stepping Value by Increment.
+// Value agree, Value kept within Minimum and Maximum, ValueChanged raised whenever Value changes.
 
 using System.Globalization;
 using System.Numerics;
@@ -28,12 +27,6 @@ namespace Xceed.Wpf.Toolkit.Primitives
 
         public static readonly DependencyProperty MaximumProperty = DependencyProperty.Register(
             "Maximum", typeof(T?), typeof(UpDownBase<T>), new PropertyMetadata(null, OnLimitChanged));
-
-        public static readonly DependencyProperty IncrementProperty = DependencyProperty.Register(
-            "Increment", typeof(T), typeof(UpDownBase<T>), new PropertyMetadata(T.One));
-
-        public static readonly DependencyProperty FormatStringProperty = DependencyProperty.Register(
-            "FormatString", typeof(string), typeof(UpDownBase<T>), new PropertyMetadata(null, OnFormatStringChanged));
 
         public static readonly RoutedEvent ValueChangedEvent = EventManager.RegisterRoutedEvent(
             "ValueChanged", RoutingStrategy.Bubble, typeof(RoutedPropertyChangedEventHandler<object>),
@@ -76,19 +69,6 @@ namespace Xceed.Wpf.Toolkit.Primitives
         {
             get { return (T?)GetValue(MaximumProperty); }
             set { SetValue(MaximumProperty, value); }
-        }
-
-        public T Increment
-        {
-            get { return (T)GetValue(IncrementProperty); }
-            set { SetValue(IncrementProperty, value); }
-        }
-
-        /// <summary>Format of Value in Text (a standard or custom numeric format string).</summary>
-        public string FormatString
-        {
-            get { return (string)GetValue(FormatStringProperty); }
-            set { SetValue(FormatStringProperty, value); }
         }
 
         public event RoutedPropertyChangedEventHandler<object> ValueChanged
@@ -137,11 +117,6 @@ namespace Xceed.Wpf.Toolkit.Primitives
             d.CoerceValue(ValueProperty);
         }
 
-        private static void OnFormatStringChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
-        {
-            ((UpDownBase<T>)d).UpdateText();
-        }
-
         /// <summary>Writes Value into Text.</summary>
         private void UpdateText()
         {
@@ -150,7 +125,7 @@ namespace Xceed.Wpf.Toolkit.Primitives
             try
             {
                 SetCurrentValue(TextProperty,
-                    value.HasValue ? value.Value.ToString(FormatString, CultureInfo.CurrentCulture) : string.Empty);
+                    value.HasValue ? value.Value.ToString(null, CultureInfo.CurrentCulture) : string.Empty);
             }
             finally
             {
@@ -209,12 +184,6 @@ namespace Xceed.Wpf.Toolkit.Primitives
             {
                 UpdateText();
                 SelectAll();
-                e.Handled = true;
-            }
-            else if ((e.Key == Key.Up || e.Key == Key.Down) && !IsReadOnly)
-            {
-                T start = Value ?? DefaultValue ?? T.Zero;
-                SetCurrentValue(ValueProperty, e.Key == Key.Up ? start + Increment : start - Increment);
                 e.Handled = true;
             }
         }
