@@ -55,6 +55,8 @@ namespace Diamond
             File7 = NewMenuItem("8", file7_Click);
             File8 = NewMenuItem("9", file8_Click);
             File9 = NewMenuItem("10", file9_Click);
+            foreach (MenuItem file in new[] { File0, File1, File2, File3, File4, File5, File6, File7, File8, File9 })
+                file.Visibility = Visibility.Collapsed; //ApplySettings shows one item for each recent file
             ExitMenuItem = NewMenuItem("Exit", exitMenuItem_Click);
             FileMenuItem = NewMenuItem("File");
             AddItems(FileMenuItem, OpenMenuItem, OpenFileWithoutResultsMenuItem, SaveMenuItem, BuildAnimationMenuItem,
@@ -70,7 +72,7 @@ namespace Diamond
             //Display
             ZoomPreviousMenuItem = NewMenuItem("Zoom previous", zoomPreviousMenuItem_Click);
             ZoomExtentsMenuItem = NewMenuItem("Zoom extents", zoomAllMenuItem_Click);
-            SpyMenuItem = NewMenuItem("Spy");
+            SpyMenuItem = new MenuItem { Header = "Spy", IsCheckable = true };
             DisplayMenuItem = NewMenuItem("Display");
             AddItems(DisplayMenuItem, ZoomPreviousMenuItem, ZoomExtentsMenuItem, SpyMenuItem);
 
@@ -255,7 +257,7 @@ namespace Diamond
             TimesText = new TextBlock();
             Times = new ComboBox();
             Times.SelectionChanged += times_SelectionChanged;
-            Times.LostFocus += times_GotFocus;
+            Times.GotFocus += times_GotFocus;
             TimeSteps = new StackPanel { Orientation = Orientation.Horizontal };
             AddChildren(TimeSteps, TimesText, Times);
 
@@ -474,7 +476,7 @@ namespace Diamond
             SwitchConf = NewButton("Switch", SwitchConfClick);
             BtInitialConf = NewToggleButton("Initial", btInitialConf_Click);
             BtDispConf = NewToggleButton("Displaced", btDispConf_Click);
-            UadScale = new Xceed.Wpf.Toolkit.DoubleUpDown();
+            UadScale = new Xceed.Wpf.Toolkit.DoubleUpDown { Value = 1, DefaultValue = 1 };
             UadScale.LostFocus += uadScale_LostFocus;
             ApplyScale = NewButton("Apply", applyScale_Click);
             RbDiagColText = new TextBlock();
@@ -787,7 +789,7 @@ namespace Diamond
             TypeOfElem = new ComboBox();
             TypeOfElem.SelectionChanged += typeOfElem_SelectionChanged;
             StatAdded = new TextBlock();
-            Added = new ListBox();
+            Added = new ListBox { SelectionMode = SelectionMode.Extended };
 
             ElemSelectAdded = new TextBox();
             ElemSelectAddedConfirm = NewButton("OK", elemSelectAddedConfirm_Click);
@@ -801,7 +803,7 @@ namespace Diamond
             SwitchElems = NewButton("Switch", switchElems_Click);
 
             StatRemoved = new TextBlock();
-            NotAdded = new ListBox();
+            NotAdded = new ListBox { SelectionMode = SelectionMode.Extended };
 
             ElemSelectNotAdded = new TextBox();
             ElemSelectNotAddedConfirm = NewButton("OK", elemSelectNotAddedConfirm_Click);
@@ -819,6 +821,8 @@ namespace Diamond
             Opz = new ComboBox();
             ZVal = new Xceed.Wpf.Toolkit.DoubleUpDown();
             ZVal.LostFocus += Dud_LostFocus;
+            foreach (ComboBox op in new[] { Opx, Opy, Opz })
+                AddItems(op, "", "<", "<=", "=", ">=", ">");
             ApplyAdvSelection = NewButton("Apply", applyAdvSelection_Click);
             StackPanel advancedPanel = new StackPanel();
             AddChildren(advancedPanel, RbAddElems, RbRemElements, Opx, XVal, Opy, YVal, Opz, ZVal, ApplyAdvSelection);

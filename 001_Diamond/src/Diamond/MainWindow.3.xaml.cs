@@ -603,7 +603,7 @@ namespace Diamond
             }
             else
             {
-                SgUpdateBeams(curViewIdx);
+                SgUpdateBeams(curViewIdx - 1);
                 SaveView(curViewIdx);
             }
         }

@@ -91,7 +91,7 @@ namespace Diamond
             }
             else
             {
-                SgUpdateTrusses(curViewIdx);
+                SgUpdateTrusses(curViewIdx - 1);
                 SaveView(curViewIdx);
             }
         }
@@ -167,7 +167,7 @@ namespace Diamond
             }
             else
             {
-                SgUpdateSprings(curViewIdx);
+                SgUpdateSprings(curViewIdx - 1);
                 SaveView(curViewIdx);
             }
         }
@@ -243,7 +243,7 @@ namespace Diamond
             }
             else
             {
-                SgUpdateShells(curViewIdx);
+                SgUpdateShells(curViewIdx - 1);
                 SaveView(curViewIdx);
             }
         }
@@ -317,7 +317,7 @@ namespace Diamond
             }
             else
             {
-                SgUpdateSolids(curViewIdx);
+                SgUpdateSolids(curViewIdx - 1);
                 SaveView(curViewIdx);
             }
         }

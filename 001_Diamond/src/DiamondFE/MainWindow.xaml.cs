@@ -51,6 +51,7 @@ namespace Diamond
                     DtdProcessing = DtdProcessing.Ignore,
                     XmlResolver = null          // Empêche la résolution d'entités externes (sécurité)
                 };
+                Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
                 var encoding = Encoding.GetEncoding("Windows-1252");
                 var streamReader = new StreamReader(fileName, encoding, true);
                 myXmlReader = XmlReader.Create(streamReader, inputXmlSettings);

@@ -188,7 +188,7 @@ namespace Diamond
 
             TypeNGSSD = TypeOfNGSSD.None;
             StoreStringShellNGSSD("Generating Visual for Max Compression Stresses X");
-            UpdateShellNGSSD(_legendNGSE, "Generating Visual for Max Compressionn Stresses X", NGSSDSigmaXMinButtonMenu.IsChecked, TypeOfNGSSD.SigmaXMin);
+            UpdateShellNGSSD(_legendNGSE, "Generating Visual for Max Compression Stresses X", NGSSDSigmaXMinButtonMenu.IsChecked, TypeOfNGSSD.SigmaXMin);
         }
         private void NGSSDSigmaYMeanButtonMenu_Checked(object sender, System.Windows.RoutedEventArgs e)
         {
@@ -447,8 +447,8 @@ namespace Diamond
             UncheckAllPaintablesExcept(sender);
 
             TypeNGSSD = TypeOfNGSSD.RebarsSAMean;
-            StoreStringShellNGSSD("Generating Visual for Mean Shell Rebars Strainsn");
-            UpdateShellNGSSD(_legendNGSA, "Generating Visual for Mean Shell Rebars Strainsn", NGSSDRebarsSAMeanButtonMenu.IsChecked, TypeOfNGSSD.RebarsSAMean);
+            StoreStringShellNGSSD("Generating Visual for Mean Shell Rebars Strains");
+            UpdateShellNGSSD(_legendNGSA, "Generating Visual for Mean Shell Rebars Strains", NGSSDRebarsSAMeanButtonMenu.IsChecked, TypeOfNGSSD.RebarsSAMean);
         }
 
         private void NGSSDRebarsSAMeanButtonMenu_Unchecked(object sender, System.Windows.RoutedEventArgs e)

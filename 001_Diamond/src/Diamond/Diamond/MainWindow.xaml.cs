@@ -532,17 +532,17 @@ namespace Diamond
             ResetGUI();
             ClearFields();
             int p;
-            if ((p = LastFiles.IndexOf(Ofd.FileName)) == -1)
+            if ((p = LastFiles.IndexOf(fName)) == -1)
             {
                 if (LastFiles.Count == 10)
                     LastFiles.RemoveAt(9);
-                LastFiles.Insert(0, Ofd.FileName);
+                LastFiles.Insert(0, fName);
             }
             else
             {
                 string tmp = LastFiles[0];
                 LastFiles[p] = tmp;
-                LastFiles[0] = Ofd.FileName;
+                LastFiles[0] = fName;
             }
             SaveSettings();
 

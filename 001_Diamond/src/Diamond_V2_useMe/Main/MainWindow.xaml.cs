@@ -360,6 +360,8 @@ namespace Diamond
                     return;
 
                 string filename = files[0];
+                Session.Windows.Clear();
+                WindowMenuItem.Items.Clear();
                 OpenFile(filename);
             }
         }

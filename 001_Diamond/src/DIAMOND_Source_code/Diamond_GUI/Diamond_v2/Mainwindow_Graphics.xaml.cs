@@ -278,13 +278,13 @@ namespace Diamond
                                 BeamSectionContours.Add(PointLastNodeOld);
                                 BeamSectionNames.Add(singleSectionTypeName);
                                 BeamSectionNodeline.Add(mw.Nodeline);
-                                indSect++;
                             }
                             if (codeVersion == "ZENVOLIN")
                             {
                                 HasElemTemp = true;
                             }
                         }
+                        indSect++;
                     }
                     NbSectionContours = BeamSectionNames.Count;
                 }

@@ -129,25 +129,25 @@ public partial class MainWindow
                 LoadsMZMenu.IsChecked = false;
         }
 
-        if (sender != null) _curFunction = ((MenuItem)((MenuItem)sender).Parent).Header as string;
+        if ((sender as MenuItem)?.Parent is MenuItem function) _curFunction = function.Header as string;
         UpdatePonctualLoads();
     }
 
     private void DistributedLoads_Click(object sender, RoutedEventArgs e)
     {
-        if (sender != null) _curDistrFunction = ((MenuItem)((MenuItem)sender).Parent).Header as string;
+        if ((sender as MenuItem)?.Parent is MenuItem function) _curDistrFunction = function.Header as string;
         UpdateDistributedLoads();
     }
 
     private void TrapLocalLoads_Click(object sender, RoutedEventArgs e)
     {
-        if (sender != null) _currTrapLocalFunction = ((MenuItem)((MenuItem)sender).Parent).Header as string;
+        if ((sender as MenuItem)?.Parent is MenuItem function) _currTrapLocalFunction = function.Header as string;
         UpdateTrapLocalLoads();
     }
 
     private void TrapGlobalLoads_Click(object sender, RoutedEventArgs e)
     {
-        if (sender != null) _currTrapGlobalFunction = ((MenuItem)((MenuItem)sender).Parent).Header as string;
+        if ((sender as MenuItem)?.Parent is MenuItem function) _currTrapGlobalFunction = function.Header as string;
         UpdateTrapGlobalLoads();
     }
 
