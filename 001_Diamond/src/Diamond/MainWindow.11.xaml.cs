@@ -837,7 +837,7 @@ namespace Diamond
 
             #region Options
 
-            ContourError = new Xceed.Wpf.Toolkit.DoubleUpDown();
+            ContourError = new Xceed.Wpf.Toolkit.DoubleUpDown { Value = 1 };
             Button applyContourError = NewButton("Apply", applyContourError_Click);
 
             RbNormCols = new RadioButton { Content = "Normal" };
