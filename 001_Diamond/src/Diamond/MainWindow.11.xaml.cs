@@ -1,6 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
+using System.Windows.Data;
 
 namespace Diamond
 {
@@ -27,6 +28,7 @@ namespace Diamond
             BuildToolbars();
             BuildViewableZone();
             BuildTools();
+            MirrorToolbarItems();
         }
 
         #region Main menu
@@ -865,6 +867,117 @@ namespace Diamond
         }
 
         #endregion Tools
+
+        #region Menu twins
+
+        /// <summary>
+        /// The Plot and Results menus and the viewport context menu hold the toggles of the toolbars: each item
+        /// shows and sets the IsChecked of its toolbar twin, whose Checked and Unchecked handlers do the work
+        /// </summary>
+        private void MirrorToolbarItems()
+        {
+            Mirror(NodesButton, NodesMenuItem);
+            Mirror(SolidsButton, SolidsMenuItem, SolidsContext);
+            Mirror(ElementsButtonMenuAll, ElementsMenuAll, ElementsContextAll);
+            Mirror(ElementsButtonMenuBeams, ElementsMenuBeams, ElementsContextBeams);
+            Mirror(ElementsButtonMenuTrusses, ElementsMenuTrusses, ElementsContextTrusses);
+            Mirror(ElementsButtonMenuShells, ElementsMenuShells, ElementsContextShells);
+            Mirror(ElementsButtonMenuSprings, ElementsMenuSprings, ElementsContextSoils);
+            Mirror(ElementsButtonMenuSolids, ElementsMenuSolids, ElementsContextSolids);
+            Mirror(SameButton, SameMenuItem);
+            Mirror(LFiresButton, LFiresMenuItem);
+            Mirror(AxesButton, LocalAxesMenuItem, LocalAxesContext);
+            Mirror(FrontiersButton, FrontiersMenuItem, FrontiersContext);
+            Mirror(ContourButton, ContourMenuItem, ContourContext);
+            Mirror(VoidsButton, VoidsMenuItem, VoidsContext);
+            Mirror(MeshButton, MeshMenuItem, MeshContext);
+            Mirror(SupportsButton, ImposedDofMenuItem, SupportsContext);
+            Mirror(RelaxButton, RelaxatoinsMenuItem, RelaxContext);
+            Mirror(ReactionsXyzMenu, ReactionsXyzMainMenu, ReactionsXyzContext);
+            Mirror(ReactionsXMenu, ReactionsXMainMenu, ReactionsXContext);
+            Mirror(ReactionsYMenu, ReactionsYMainMenu, ReactionsYContext);
+            Mirror(ReactionsZMenu, ReactionsZMainMenu, ReactionsZContext);
+            Mirror(ReactionsNetMenu, ReactionsNetMainMenu, ReactionsNetContext);
+            Mirror(TemperatureButton, TemperatureMainMenu, TemperatureContext);
+            Mirror(MinTemperaturesBSButtonMenu, MinTemperaturesBSMainMenu, MinTemperaturesBSButtonContext);
+            Mirror(MaxTemperaturesBSButtonMenu, MaxTemperaturesBSMainMenu, MaxTemperaturesBSButtonContext);
+            Mirror(MeanTemperaturesBSButtonMenu, MeanTemperaturesBSMainMenu, MeanTemperaturesBSButtonContext);
+            Mirror(DisplacementButton, DisplacementsMainMenu, DisplacementsContext);
+            Mirror(SectionsButtonMenuAll, SectionsContextAll);
+            Mirror(SectionsButtonMenuBeams, SectionsContextBeams);
+            Mirror(SectionsButtonMenuShells, SectionsContextShells);
+            Mirror(WarpingButton, WarpingMainMenu, WarpingContext);
+            Mirror(FiberStressesButton, FiberStressesMainMenu, FiberStressesContext);
+            Mirror(FiberStrainsButton, FiberStrainsMainMenu, FiberStrainsContext);
+            Mirror(FiberModulusButton, FiberModulusMainMenu, FiberModulusContext);
+            Mirror(AxialForceNxButtonMenu, AxialForceNxButtonMainMenu, AxialForceNxButtonContext);
+            Mirror(AxialStiffnessButtonMenu, AxialStiffnessButtonMainMenu, AxialStiffnessButtonContext);
+            Mirror(BendingForceM1ButtonMenu, BendingForceM1ButtonMainMenu, BendingForceM1ButtonContext);
+            Mirror(BendingForceM1M2ButtonMenu, BendingForceM1M2ButtonMainMenu, BendingForceM1M2ButtonContext);
+            Mirror(BendingForceM2ButtonMenu, BendingForceM2ButtonMainMenu, BendingForceM2ButtonContext);
+            Mirror(BendingForceMxButtonMenu, BendingForceMxButtonMainMenu, BendingForceMxButtonContext);
+            Mirror(BendingForceMxyButtonMenu, BendingForceMxyButtonMainMenu, BendingForceMxyButtonContext);
+            Mirror(BendingForceMyButtonMenu, BendingForceMyButtonMainMenu, BendingForceMyButtonContext);
+            Mirror(BendingMomentMwButtonMenu, BendingMomentMwButtonMainMenu, BendingMomentMwButtonContext);
+            Mirror(BendingMomentMyButtonMenu, BendingMomentMyButtonMainMenu, BendingMomentMyButtonContext);
+            Mirror(BendingMomentMzButtonMenu, BendingMomentMzButtonMainMenu, BendingMomentMzButtonContext);
+            Mirror(BendingStiffnessButtonMenu, BendingStiffnessButtonMainMenu, BendingStiffnessButtonContext);
+            Mirror(BendingStiffnessYButtonMenu, BendingStiffnessYButtonMainMenu, BendingStiffnessYButtonContext);
+            Mirror(BendingStiffnessZButtonMenu, BendingStiffnessZButtonMainMenu, BendingStiffnessZButtonContext);
+            Mirror(MembraneForceN1ButtonMenu, MembraneForceN1ButtonMainMenu, MembraneForceN1ButtonContext);
+            Mirror(MembraneForceN1N2ButtonMenu, MembraneForceN1N2ButtonMainMenu, MembraneForceN1N2ButtonContext);
+            Mirror(MembraneForceN2ButtonMenu, MembraneForceN2ButtonMainMenu, MembraneForceN2ButtonContext);
+            Mirror(MembraneForceNxButtonMenu, MembraneForceNxButtonMainMenu, MembraneForceNxButtonContext);
+            Mirror(MembraneForceNxyButtonMenu, MembraneForceNxyButtonMainMenu, MembraneForceNxyButtonContext);
+            Mirror(MembraneForceNyButtonMenu, MembraneForceNyButtonMainMenu, MembraneForceNyButtonContext);
+            Mirror(NGSSDAPSMaxButtonMenu, NGSSDAPSMaxButtonMainMenu, NGSSDAPSMaxButtonContext);
+            Mirror(NGSSDAPSMeanButtonMenu, NGSSDAPSMeanButtonMainMenu, NGSSDAPSMeanButtonContext);
+            Mirror(NGSSDCompDMaxButtonMenu, NGSSDCompDMaxButtonMainMenu, NGSSDCompDMaxButtonContext);
+            Mirror(NGSSDCompDMeanButtonMenu, NGSSDCompDMeanButtonMainMenu, NGSSDCompDMeanButtonContext);
+            Mirror(NGSSDEpsXMaxButtonMenu, NGSSDEpsXMaxButtonMainMenu, NGSSDEpsXMaxButtonContext);
+            Mirror(NGSSDEpsXMeanButtonMenu, NGSSDEpsXMeanButtonMainMenu, NGSSDEpsXMeanButtonContext);
+            Mirror(NGSSDEpsXMinButtonMenu, NGSSDEpsXMinButtonMainMenu, NGSSDEpsXMinButtonContext);
+            Mirror(NGSSDEpsXYMaxButtonMenu, NGSSDEpsXYMaxButtonMainMenu, NGSSDEpsXYMaxButtonContext);
+            Mirror(NGSSDEpsXYMeanButtonMenu, NGSSDEpsXYMeanButtonMainMenu, NGSSDEpsXYMeanButtonContext);
+            Mirror(NGSSDEpsXYMinButtonMenu, NGSSDEpsXYMinButtonMainMenu, NGSSDEpsXYMinButtonContext);
+            Mirror(NGSSDEpsYMaxButtonMenu, NGSSDEpsYMaxButtonMainMenu, NGSSDEpsYMaxButtonContext);
+            Mirror(NGSSDEpsYMeanButtonMenu, NGSSDEpsYMeanButtonMainMenu, NGSSDEpsYMeanButtonContext);
+            Mirror(NGSSDEpsYMinButtonMenu, NGSSDEpsYMinButtonMainMenu, NGSSDEpsYMinButtonContext);
+            Mirror(NGSSDRebarsSAMaxButtonMenu, NGSSDRebarsSAMaxButtonMainMenu, NGSSDRebarsSAMaxButtonContext);
+            Mirror(NGSSDRebarsSAMeanButtonMenu, NGSSDRebarsSAMeanButtonMainMenu, NGSSDRebarsSAMeanButtonContext);
+            Mirror(NGSSDRebarsSAMinButtonMenu, NGSSDRebarsSAMinButtonMainMenu, NGSSDRebarsSAMinButtonContext);
+            Mirror(NGSSDRebarsSEMaxButtonMenu, NGSSDRebarsSEMaxButtonMainMenu, NGSSDRebarsSEMaxButtonContext);
+            Mirror(NGSSDRebarsSEMeanButtonMenu, NGSSDRebarsSEMeanButtonMainMenu, NGSSDRebarsSEMeanButtonContext);
+            Mirror(NGSSDRebarsSEMinButtonMenu, NGSSDRebarsSEMinButtonMainMenu, NGSSDRebarsSEMinButtonContext);
+            Mirror(NGSSDSigmaXMaxButtonMenu, NGSSDSigmaXMaxButtonMainMenu, NGSSDSigmaXMaxButtonContext);
+            Mirror(NGSSDSigmaXMeanButtonMenu, NGSSDSigmaXMeanButtonMainMenu, NGSSDSigmaXMeanButtonContext);
+            Mirror(NGSSDSigmaXMinButtonMenu, NGSSDSigmaXMinButtonMainMenu, NGSSDSigmaXMinButtonContext);
+            Mirror(NGSSDSigmaXYMaxButtonMenu, NGSSDSigmaXYMaxButtonMainMenu, NGSSDSigmaXYMaxButtonContext);
+            Mirror(NGSSDSigmaXYMeanButtonMenu, NGSSDSigmaXYMeanButtonMainMenu, NGSSDSigmaXYMeanButtonContext);
+            Mirror(NGSSDSigmaXYMinButtonMenu, NGSSDSigmaXYMinButtonMainMenu, NGSSDSigmaXYMinButtonContext);
+            Mirror(NGSSDSigmaYMaxButtonMenu, NGSSDSigmaYMaxButtonMainMenu, NGSSDSigmaYMaxButtonContext);
+            Mirror(NGSSDSigmaYMeanButtonMenu, NGSSDSigmaYMeanButtonMainMenu, NGSSDSigmaYMeanButtonContext);
+            Mirror(NGSSDSigmaYMinButtonMenu, NGSSDSigmaYMinButtonMainMenu, NGSSDSigmaYMinButtonContext);
+            Mirror(NGSSDTractDMaxButtonMenu, NGSSDTractDMaxButtonMainMenu, NGSSDTractDMaxButtonContext);
+            Mirror(NGSSDTractDMeanButtonMenu, NGSSDTractDMeanButtonMainMenu, NGSSDTractDMeanButtonContext);
+            Mirror(ShearForceVyButtonMenu, ShearForceVyButtonMainMenu, ShearForceVyButtonContext);
+            Mirror(ShearForceVzButtonMenu, ShearForceVzButtonMainMenu, ShearForceVzButtonContext);
+            Mirror(SpringAxialForceNxButtonMenu, SpringAxialForceNxButtonMainMenu, SpringAxialForceNxButtonContext);
+            Mirror(SpringPressureNxButtonMenu, SpringPressureNxButtonMainMenu, SpringPressureNxButtonContext);
+            Mirror(TrussAxialForceNxButtonMenu, TrussAxialForceNxButtonMainMenu, TrussAxialForceNxButtonContext);
+        }
+
+        private static void Mirror(Control twin, params MenuItem[] items)
+        {
+            foreach (MenuItem item in items)
+            {
+                item.IsCheckable = true;
+                item.SetBinding(MenuItem.IsCheckedProperty, new Binding("IsChecked") { Source = twin, Mode = BindingMode.TwoWay });
+                item.SetBinding(UIElement.IsEnabledProperty, new Binding("IsEnabled") { Source = twin });
+            }
+        }
+
+        #endregion Menu twins
 
         #region Layout helpers
 
