@@ -559,6 +559,11 @@ namespace Diamond
             ViewableZone.Children.Add(ScrollBarHor);
 
             DiamondViewport0 = new Grid();
+            for (int k = 0; k < 2; k++) //the views sit in two columns and two rows (nbView_Changed sizes them)
+            {
+                DiamondViewport0.ColumnDefinitions.Add(new ColumnDefinition());
+                DiamondViewport0.RowDefinitions.Add(new RowDefinition());
+            }
             DiamondViewport0.MouseMove += vp_MouseMove;
             DiamondViewport0.GotFocus += vp_GotFocus;
             DiamondViewport0.LayoutUpdated += grid_LayoutUpdated;
@@ -753,6 +758,7 @@ namespace Diamond
             #region Viewport
 
             nbViews = new ComboBox();
+            AddItems(nbViews, new ComboBoxItem { Content = "1" }, new ComboBoxItem { Content = "2" }, new ComboBoxItem { Content = "4" });
             nbViews.SelectionChanged += nbView_Changed;
 
             XPos = new Xceed.Wpf.Toolkit.DoubleUpDown();
