@@ -307,13 +307,13 @@ namespace Diamond {
 
                 var RedrawVisual = false;
                 if (DrawInit) {
-                    GenHyLoads(true, false, out curView.VisualHyLoads, out curView.VisualHyLoadsValues, ref RedrawVisual);
+                    GenHyLoads(false, DrawDisp, out curView.VisualHyLoads, out curView.VisualHyLoadsValues, ref RedrawVisual);
                     curView.Vp.Children.Add(curView.VisualHyLoads);
                     curView.Vp.Children.Add(curView.VisualHyLoadsValues);
                 }
 
                 if (DrawDisp) {
-                    GenHyLoads(false, false, out curView.VisualHyLoadsDisp, out curView.VisualHyLoadsDispValues, ref RedrawVisual);
+                    GenHyLoads(true, false, out curView.VisualHyLoadsDisp, out curView.VisualHyLoadsDispValues, ref RedrawVisual);
                     curView.Vp.Children.Add(curView.VisualHyLoadsDisp);
                     curView.Vp.Children.Add(curView.VisualHyLoadsDispValues);
                 }

@@ -1600,7 +1600,7 @@ namespace Diamond
                                                             vel.Y = double.Parse(loadV[2], System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture);
                                                             vel.Z = 0.0;
                                                         }
-                                                        if (stepDispTemp.DeformVectsV != null && stepDispTemp.DeformVectsV.ContainsKey(num))
+                                                        if (stepDispTemp.DeformVectsV != null && !stepDispTemp.DeformVectsV.ContainsKey(num))
                                                             stepDispTemp.DeformVectsV.Add(num, vel);
                                                         else
                                                             stepDispTemp.DeformVectsV[num] = vel;
@@ -1630,7 +1630,7 @@ namespace Diamond
                                                             acc.Y = double.Parse(accV[2], System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture);
                                                             acc.Z = 0.0;
                                                         }
-                                                        if (stepDispTemp.DeformVectsA != null && stepDispTemp.DeformVectsA.ContainsKey(num))
+                                                        if (stepDispTemp.DeformVectsA != null && !stepDispTemp.DeformVectsA.ContainsKey(num))
                                                             stepDispTemp.DeformVectsA.Add(num, acc);
                                                         else
                                                             stepDispTemp.DeformVectsA[num] = acc;

@@ -38,9 +38,10 @@ namespace Diamond
             AxesButton.IsChecked = FrontiersButton.IsChecked = false;
             SupportsButton.IsChecked = ContourButton.IsChecked = MeshButton.IsChecked = VoidsButton.IsChecked = RelaxButton.IsChecked = false;
             // Reactions
-            ReactionsXyzMenu.IsChecked = ReactionsNetMenu.IsChecked = Reactions = false;
+            ReactionsXyzMenu.IsChecked = ReactionsXMenu.IsChecked = ReactionsYMenu.IsChecked = ReactionsZMenu.IsChecked = ReactionsNetMenu.IsChecked = Reactions = false;
             // Loads
-            LoadsXyzMenu.IsChecked = LoadsNetMenu.IsChecked = LoadsMXyzMenu.IsChecked = Loads = false;
+            LoadsXyzMenu.IsChecked = LoadsXMenu.IsChecked = LoadsYMenu.IsChecked = LoadsZMenu.IsChecked = LoadsNetMenu.IsChecked = LoadsMXyzMenu.IsChecked = Loads = false;
+            LoadsMXMenu.IsChecked = LoadsMYMenu.IsChecked = LoadsMZMenu.IsChecked = DistributedLoadsMenu.IsChecked = TrapLocalLoadsMenu.IsChecked = TrapGlobalLoadsMenu.IsChecked = false;
             // Results
             TemperatureButton.IsChecked = TVoidButton.IsChecked = DisplacementButton.IsChecked = WarpingButton.IsChecked = FiberStressesButton.IsChecked = FiberStrainsButton.IsChecked = FiberModulusButton.IsChecked = false;
             AxialStiffnessButtonMenu.IsChecked = BendingStiffnessButtonMenu.IsChecked = BendingStiffnessYButtonMenu.IsChecked = BendingStiffnessZButtonMenu.IsChecked = AxialForceNxButtonMenu.IsChecked = ShearForceVzButtonMenu.IsChecked = BendingMomentMzButtonMenu.IsChecked = false;

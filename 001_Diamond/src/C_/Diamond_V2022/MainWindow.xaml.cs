@@ -317,9 +317,9 @@ namespace Diamond
 
                 if (modelWithResults && HasDisplacements && DrawDisp && curView.VisualBeamsDisplacementsColorDisplaced != null)
                     curView.Vp.Children.Add(curView.VisualBeamsDisplacementsColorDisplaced);
-                if (modelWithResults && HasDisplacements && DrawDisp && curView.VisualShellsDisplacementsColorDisplaced.Content != null)
+                if (modelWithResults && HasDisplacements && DrawDisp && curView.VisualShellsDisplacementsColorDisplaced != null)
                     curView.Vp.Children.Add(curView.VisualShellsDisplacementsColorDisplaced);
-                if (modelWithResults && HasDisplacements && DrawDisp && curView.VisualSolidsDisplacementsColorDisplaced.Content != null)
+                if (modelWithResults && HasDisplacements && DrawDisp && curView.VisualSolidsDisplacementsColorDisplaced != null)
                     curView.Vp.Children.Add(curView.VisualSolidsDisplacementsColorDisplaced);
                 if (modelWithResults && HasDisplacements && DrawDisp && curView.VisualTrussesDisplacementsColorDisplaced != null)
                     curView.Vp.Children.Add(curView.VisualTrussesDisplacementsColorDisplaced);

@@ -499,7 +499,7 @@ namespace Diamond
 
                         LinesColor.A = (byte)((Convert.ToDouble(VoidsLineOpacity) / 100) * 255d);
 
-                        modVoids.Children.Add(new LineGroupVisual3D(arrLines[i], ColorVoid, dLineThick, 1d / Math.Sqrt(curView.Vp.ActualWidth * curView.Vp.ActualWidth + curView.Vp.ActualHeight * curView.Vp.ActualHeight), Scale, Rot, Camera.LookDirection, null, TypeOfElement.None));
+                        modVoids.Children.Add(new LineGroupVisual3D(arrLines[i], LinesColor, dLineThick, 1d / Math.Sqrt(curView.Vp.ActualWidth * curView.Vp.ActualWidth + curView.Vp.ActualHeight * curView.Vp.ActualHeight), Scale, Rot, Camera.LookDirection, null, TypeOfElement.None));
                     }
 
                     if (Positions[i].Count > 0)

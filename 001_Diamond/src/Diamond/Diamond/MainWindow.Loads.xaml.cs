@@ -65,25 +65,26 @@ namespace Diamond
                             lstTraps.AddToListt(n2, n1, n4, n3);
 
                             //Define text labels...
-                            if (LabelsActivatedInBeams[i] == false) continue;
+                            if (LabelsActivatedInBeams[i])
+                            {
+                                someLabelActive = true;
 
-                            someLabelActive = true;
+                                //1st...
+                                var vs1 = MathLib.GetVector(n1, n2);
+                                vs1.Normalize();
 
-                            //1st...
-                            var vs1 = MathLib.GetVector(n1, n2);
-                            vs1.Normalize();
+                                var o1 = n2 + new Vector3D(vs1.X * offsetLabels, 0.0, 0.0);
 
-                            var o1 = n2 + new Vector3D(vs1.X * offsetLabels, 0.0, 0.0);
+                                //2nd...
+                                var vs2 = MathLib.GetVector(n3, n4);
+                                vs2.Normalize();
 
-                            //2nd...
-                            var vs2 = MathLib.GetVector(n3, n4);
-                            vs2.Normalize();
+                                var o2 = n4 + new Vector3D(vs2.X * offsetLabels, 0.0, 0.0);
 
-                            var o2 = n4 + new Vector3D(vs2.X * offsetLabels, 0.0, 0.0);
-
-                            //Add the strings to the list...
-                            lstTxts.Add(new TextModel3D($"{Math.Abs(oTrapGlobalLoad.Load1x):##0.##}", o1));
-                            lstTxts.Add(new TextModel3D($"{Math.Abs(oTrapGlobalLoad.Load2x):##0.##}", o2));
+                                //Add the strings to the list...
+                                lstTxts.Add(new TextModel3D($"{Math.Abs(oTrapGlobalLoad.Load1x):##0.##}", o1));
+                                lstTxts.Add(new TextModel3D($"{Math.Abs(oTrapGlobalLoad.Load2x):##0.##}", o2));
+                            }
                         }
 
                         #endregion
@@ -150,25 +151,26 @@ namespace Diamond
                             lstTraps.AddToListt(n2, n1, n4, n3);
 
                             //Define text labels...
-                            if (LabelsActivatedInBeams[i] == false) continue;
+                            if (LabelsActivatedInBeams[i])
+                            {
+                                someLabelActive = true;
 
-                            someLabelActive = true;
+                                //1st...
+                                var vs1 = MathLib.GetVector(n1, n2);
+                                vs1.Normalize();
 
-                            //1st...
-                            var vs1 = MathLib.GetVector(n1, n2);
-                            vs1.Normalize();
+                                var o1 = n2 + new Vector3D(vs1.X * offsetLabels, 0.0, 0.0);
 
-                            var o1 = n2 + new Vector3D(vs1.X * offsetLabels, 0.0, 0.0);
+                                //2nd...
+                                var vs2 = MathLib.GetVector(n3, n4);
+                                vs2.Normalize();
 
-                            //2nd...
-                            var vs2 = MathLib.GetVector(n3, n4);
-                            vs2.Normalize();
+                                var o2 = n4 + new Vector3D(vs2.X * offsetLabels, 0.0, 0.0);
 
-                            var o2 = n4 + new Vector3D(vs2.X * offsetLabels, 0.0, 0.0);
-
-                            //Add the strings to the list...
-                            lstTxts.Add(new TextModel3D($"{Math.Abs(oTrapGlobalLoad.Load1x):##0.##}", o1));
-                            lstTxts.Add(new TextModel3D($"{Math.Abs(oTrapGlobalLoad.Load2x):##0.##}", o2));
+                                //Add the strings to the list...
+                                lstTxts.Add(new TextModel3D($"{Math.Abs(oTrapGlobalLoad.Load1x):##0.##}", o1));
+                                lstTxts.Add(new TextModel3D($"{Math.Abs(oTrapGlobalLoad.Load2x):##0.##}", o2));
+                            }
                         }
 
                         #endregion
@@ -186,25 +188,26 @@ namespace Diamond
                             lstTraps.AddToListt(n2, n1, n4, n3);
 
                             //Define text labels...
-                            if (LabelsActivatedInBeams[i] == false) continue;
+                            if (LabelsActivatedInBeams[i])
+                            {
+                                someLabelActive = true;
 
-                            someLabelActive = true;
+                                //1st...
+                                var vs1 = MathLib.GetVector(n1, n2);
+                                vs1.Normalize();
 
-                            //1st...
-                            var vs1 = MathLib.GetVector(n1, n2);
-                            vs1.Normalize();
+                                var o1 = n2 + new Vector3D(0.0, vs1.Y * offsetLabels, 0.0);
 
-                            var o1 = n2 + new Vector3D(0.0, vs1.Y * offsetLabels, 0.0);
+                                //2nd...
+                                var vs2 = MathLib.GetVector(n3, n4);
+                                vs2.Normalize();
 
-                            //2nd...
-                            var vs2 = MathLib.GetVector(n3, n4);
-                            vs2.Normalize();
+                                var o2 = n4 + new Vector3D(0.0, vs2.Y * offsetLabels, 0.0);
 
-                            var o2 = n4 + new Vector3D(0.0, vs2.Y * offsetLabels, 0.0);
-
-                            //Add the strings to the list...
-                            lstTxts.Add(new TextModel3D($"{Math.Abs(oTrapGlobalLoad.Load1y):##0.##}", o1));
-                            lstTxts.Add(new TextModel3D($"{Math.Abs(oTrapGlobalLoad.Load2y):##0.##}", o2));
+                                //Add the strings to the list...
+                                lstTxts.Add(new TextModel3D($"{Math.Abs(oTrapGlobalLoad.Load1y):##0.##}", o1));
+                                lstTxts.Add(new TextModel3D($"{Math.Abs(oTrapGlobalLoad.Load2y):##0.##}", o2));
+                            }
                         }
 
                         #endregion

@@ -367,7 +367,7 @@ namespace Diamond
 
             if (IsNewView)
             {
-               
+                curView.BorderBorder.BorderBrush = new SolidColorBrush(ActiveBorderColor);
                 IsNewView = false;
             }
         }
@@ -560,7 +560,7 @@ namespace Diamond
                 Initialize_Views();
                 finishLoadWindow();
                 IsNewNbViews = true;
-                nbViews.SelectedIndex = TotNbViews - 1;
+                nbViews.SelectedIndex = TotNbViews == 4 ? 2 : 0; //items 1, 2, 4
             }
 
 

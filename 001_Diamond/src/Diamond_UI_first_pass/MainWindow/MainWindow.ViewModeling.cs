@@ -568,6 +568,12 @@ namespace Diamond
             BeamSectionTypeNames.Clear();
             TrussSectionTypeNames.Clear();
             ShellSectionTypeNames.Clear();
+            ShellSectionTypeZ0.Clear();
+            SHSTNThick.Clear();
+            SHSTThicks.Clear();
+            Sames.Clear();
+            NbSAME = 0;
+            ListOfThirdNodes.Clear();
             Warpings.Clear();
             ShellLoads = BeamLoads = null;
             TrapLocalBeamLoads =null;
@@ -585,8 +591,10 @@ namespace Diamond
             NDofMax = 1;
 
             HaveSSDinShells = HaveModulusInBeam=HaveStrainsInBeam=HaveStressesInBeam=HaveShellDistributedLoads = HaveBeamDistributedLoads = HaveNodeLoads = HaveReactions = HaveNinSprings = HaveNinTrusses = HavePrnmxShell = HavePrnnxShell=HaveMnvinBeams = false;
+            HaveEIinBeams = HaveNHyLoads = HaveRebars = false;
             HasDefVectors = false;
             HasElemTemp = false;
+            HasHasemi = HasLocafi = false;
 
             // Clear view
             curView.Vp.Children.Clear();

@@ -329,7 +329,7 @@ namespace Diamond
             UpdateAll();
             IsWindowLoaded = true;
 
-            nbViews.SelectedIndex = TotNbViews - 1;
+            nbViews.SelectedIndex = TotNbViews == 4 ? 2 : 0; //items 1, 2, 4
         }
 
         /// <summary>

@@ -268,7 +268,7 @@ namespace Diamond
                     void3.AddPolygon(voidperi[j]);
                 }
                 var v3dl = void3.ToMesh(true);
-                DiffuseMaterial v3m = new DiffuseMaterial(new SolidColorBrush(Convertor.GenerateColor(typePalette == TypeOfPaint.Gray, automatic ? k + 1 : k, automatic ? nbCurves + 1 : nbCurves - 1, true)));
+                DiffuseMaterial v3m = new DiffuseMaterial(new SolidColorBrush(Convertor.GenerateColor(typePalette == TypeOfPaint.Gray, automatic ? k : k - 1, automatic ? nbCurves + 1 : nbCurves - 1, true)));
                 v3m.Freeze();
                 ltemps.Children.Add(new GeometryModel3D { Geometry = v3dl, Material = v3m, BackMaterial = v3m });
             }
@@ -503,7 +503,7 @@ namespace Diamond
                     pc.Freeze();
                     var ic = new Int32Collection(minModTemp[k][j]);
                     ic.Freeze();
-                    var dm = new DiffuseMaterial(new SolidColorBrush(Convertor.GenerateColor(oneColor, automatic ? k + 1 : k, automatic ? nbCurves + 1 : nbCurves - 1, isnormalpalette)));
+                    var dm = new DiffuseMaterial(new SolidColorBrush(Convertor.GenerateColor(oneColor, automatic ? k + 1 : k, automatic ? nbCurves + 1 : nbCurves - 1, true)));
                     dm.Freeze();
                     modTemp.Children.Add(new GeometryModel3D { Geometry = new MeshGeometry3D { Positions = pc, TriangleIndices = ic }, Material = dm, BackMaterial = dm });
                 }
