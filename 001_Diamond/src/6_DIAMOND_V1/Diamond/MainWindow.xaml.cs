@@ -122,6 +122,7 @@ namespace Diamond
         private void Window_Closed(object sender, EventArgs e)
         {
             foreach (Window vt in Session.Windows) vt.Close();
+            if (!Application.Current.Windows.OfType<MainWindow>().Any(w => w != this && w.IsVisible)) Application.Current.Shutdown();
         }
 
         /// <summary>

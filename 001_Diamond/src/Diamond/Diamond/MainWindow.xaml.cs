@@ -524,7 +524,7 @@ namespace Diamond
                 MessageBox.Show("A fatal error occured, the application will close : " + ex.Message);
                 Application.Current.Shutdown();
             }
-            
+            IsEnabled = true;
         }
 
         public void OpenFile(string fName, WaitManager waiter)

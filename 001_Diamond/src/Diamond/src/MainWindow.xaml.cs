@@ -471,7 +471,7 @@ namespace Diamond
         /// <summary>
         /// The number of nodes in the model
         /// </summary>
-        public int NbNodes = -1;
+        public int NbNodes;
 
         /// <summary>
         /// The size of "SAME"

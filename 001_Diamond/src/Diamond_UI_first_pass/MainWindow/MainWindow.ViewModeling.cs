@@ -538,7 +538,7 @@ namespace Diamond
 
             TypeScenario = Scenario.None;
             // Clear data
-            NbNodes = NbBeams = NbSolids = NbShells = NbSprings = NbTrusses = 0;
+            NbNodes = NbBeams = NbSolids = NbShells = NbSprings = NbTrusses = NbVoids = 0;
             NIntegrationPoints = 2;
 
             StepsDisp.Clear();
