@@ -205,10 +205,11 @@ namespace Diamond
                 NGSSDRebarsSAMeanButtonMainMenu, NGSSDRebarsSAMaxButtonMainMenu, NGSSDRebarsSAMinButtonMainMenu,
                 NGSSDRebarsSEMeanButtonMainMenu, NGSSDRebarsSEMaxButtonMainMenu, NGSSDRebarsSEMinButtonMainMenu);
 
+            ChartsMainMenu = NewMenuItem("Charts", chartsButton_Click);
             ResultsMenuItem = NewMenuItem("Results");
             AddItems(ResultsMenuItem, TemperatureMainMenu, TemperaturesBSMainMenu, DisplacementsMainMenu, WarpingMainMenu,
                 FiberStressesMainMenu, FiberStrainsMainMenu, FiberModulusMainMenu, StressMainMenu, NGStressMainMenu,
-                NewMenuItem("Charts", chartsButton_Click));
+                ChartsMainMenu);
 
             //Options, window and help
             OptionsMenuItem = NewMenuItem("Options", optionsMenuItem_Click);
@@ -708,6 +709,7 @@ namespace Diamond
                 NGSSDCompDMaxButtonContext, NGSSDAPSMeanButtonContext, NGSSDAPSMaxButtonContext,
                 NGSSDRebarsSAMeanButtonContext, NGSSDRebarsSAMaxButtonContext, NGSSDRebarsSAMinButtonContext,
                 NGSSDRebarsSEMeanButtonContext, NGSSDRebarsSEMaxButtonContext, NGSSDRebarsSEMinButtonContext);
+            ChartsContext = NewMenuItem("Charts", chartsButton_Click);
 
             return NewContextMenu(
                 NewMenuItem("Zoom previous", zoomPreviousMenuItem_Click),
@@ -715,8 +717,7 @@ namespace Diamond
                 ElementsContext, SolidsContext, LocalAxesContext, FrontiersContext, ContourContext, VoidsContext,
                 MeshContext, SupportsContext, RelaxContext, LoadsContext, ReactionsContext, TemperatureContext,
                 TemperaturesBSContext, DisplacementsContext, SectionsContext, WarpingContext, FiberStressesContext,
-                FiberStrainsContext, FiberModulusContext, StressContext, NGStressContext,
-                NewMenuItem("Charts", chartsButton_Click),
+                FiberStrainsContext, FiberModulusContext, StressContext, NGStressContext, ChartsContext,
                 NewMenuItem("Options", optionsMenuItem_Click));
         }
 
@@ -878,7 +879,8 @@ namespace Diamond
 
         /// <summary>
         /// The Plot and Results menus and the viewport context menu hold the toggles of the toolbars: each item
-        /// shows and sets the IsChecked of its toolbar twin, whose Checked and Unchecked handlers do the work
+        /// shows and sets the IsChecked of its toolbar twin, whose Checked and Unchecked handlers do the work,
+        /// and is shown only while its twin (or the toolbar group of a submenu) is
         /// </summary>
         private void MirrorToolbarItems()
         {
@@ -971,6 +973,14 @@ namespace Diamond
             Mirror(SpringAxialForceNxButtonMenu, SpringAxialForceNxButtonMainMenu, SpringAxialForceNxButtonContext);
             Mirror(SpringPressureNxButtonMenu, SpringPressureNxButtonMainMenu, SpringPressureNxButtonContext);
             Mirror(TrussAxialForceNxButtonMenu, TrussAxialForceNxButtonMainMenu, TrussAxialForceNxButtonContext);
+            ShowWith(ElementsPanel, ElementsMenuItem, ElementsContext);
+            ShowWith(LoadsPanel, LoadsMainMenu, LoadsContext);
+            ShowWith(ReactionsPanel, ReactionsMainMenu, ReactionsContext);
+            ShowWith(SectionContourPanel, SectionsContext);
+            ShowWith(TemperaturesBS, TemperaturesBSMainMenu, TemperaturesBSContext);
+            ShowWith(Stresses, StressMainMenu, StressContext);
+            ShowWith(NGStresses, NGStressMainMenu, NGStressContext);
+            ShowWith(ChartsButton, ChartsMainMenu, ChartsContext);
         }
 
         private static void Mirror(Control twin, params MenuItem[] items)
@@ -980,6 +990,18 @@ namespace Diamond
                 item.IsCheckable = true;
                 item.SetBinding(MenuItem.IsCheckedProperty, new Binding("IsChecked") { Source = twin, Mode = BindingMode.TwoWay });
                 item.SetBinding(UIElement.IsEnabledProperty, new Binding("IsEnabled") { Source = twin });
+            }
+            ShowWith(twin, items);
+        }
+
+        /// <summary>
+        /// The menu items show and hide with the toolbar item they stand for
+        /// </summary>
+        private static void ShowWith(UIElement twin, params MenuItem[] items)
+        {
+            foreach (MenuItem item in items)
+            {
+                item.SetBinding(UIElement.VisibilityProperty, new Binding("Visibility") { Source = twin });
             }
         }
 

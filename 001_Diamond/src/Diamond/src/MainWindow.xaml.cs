@@ -1419,6 +1419,7 @@ namespace Diamond
         internal MenuItem ReactionsZMainMenu;
         internal MenuItem ReactionsNetMainMenu;
         internal MenuItem ResultsMenuItem;
+        internal MenuItem ChartsMainMenu;
         internal MenuItem TemperatureMainMenu;
         internal MenuItem TemperaturesBSMainMenu;
         internal MenuItem MinTemperaturesBSMainMenu;
@@ -1771,6 +1772,7 @@ namespace Diamond
         internal MenuItem NGSSDRebarsSEMeanButtonContext;
         internal MenuItem NGSSDRebarsSEMaxButtonContext;
         internal MenuItem NGSSDRebarsSEMinButtonContext;
+        internal MenuItem ChartsContext;
         internal TabControl Toolz;
         internal TabItem TabLegend;
         internal StackPanel Legend;
