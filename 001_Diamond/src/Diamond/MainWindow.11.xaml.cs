@@ -237,11 +237,11 @@ namespace Diamond
             FileOpen = NewButton("Open", openMenuItem_Click);
             FileOpenNoResults = NewButton("Open without results", openFileWithoutResultsMenuItem_Click);
             Save = new Image();
-            SaveMenuButton = NewButton(Save, saveMenuButton_Click);
+            SaveMenuButton = NewButton("Save", saveMenuButton_Click);
             Preview = new Image();
-            PreviewMenuButton = NewButton(Preview, printPreviewMenuItem_Click);
+            PreviewMenuButton = NewButton("Print preview", printPreviewMenuItem_Click);
             Print = new Image();
-            PrintMenuButton = NewButton(Print, printMenuItem_Click);
+            PrintMenuButton = NewButton("Print", printMenuItem_Click);
             BuildAnimation = NewButton("Animation", buildAnimation_Click);
             Clear = NewButton("Clear", clear_Click);
             ToolBarCommonTools = new ToolBar();
@@ -862,11 +862,11 @@ namespace Diamond
             SepProp = new Separator();
             PropertiesButton = NewButton("Properties", PropertiesButton_Click);
             OptionPan = new StackPanel();
-            AddChildren(OptionPan, NodeNumberingButton, ElementNumberingButton, SepProp, PropertiesButton);
 
             StackPanel optionsPanel = new StackPanel();
-            AddChildren(optionsPanel, ContourError, applyContourError, InvPalette, OptionPan);
-            TabOptions = new TabItem { Header = "Options", Content = optionsPanel };
+            AddChildren(optionsPanel, ContourError, applyContourError, InvPalette, NodeNumberingButton, ElementNumberingButton,
+                SepProp, PropertiesButton, OptionPan);
+            TabOptions = new TabItem { Header = "Options", Content = new ScrollViewer { Content = optionsPanel } };
 
             #endregion Options
 

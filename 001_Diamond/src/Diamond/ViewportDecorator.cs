@@ -84,7 +84,7 @@ namespace Diamond.Viewport3DExt
                 return;
 
             // one saved state for each series of wheel turns
-            if (unchecked(e.Timestamp - lastWheelTime) > 500)
+            if (double.IsNaN(lastScale) || unchecked(e.Timestamp - lastWheelTime) > 500)
             {
                 lastScale = scale.ScaleX;
                 lastOffset = new Vector3D(translate.OffsetX, translate.OffsetY, translate.OffsetZ);

@@ -33,7 +33,8 @@ namespace Diamond
             RbDiagsNMV.IsChecked = true;
             RbColsNMV.IsChecked = false;
             // Paintables selection
-            NodesButton.IsChecked = LFiresButton.IsChecked = SolidsButton.IsChecked = ElementsButtonMenuAll.IsChecked = false;
+            NodesButton.IsChecked = LFiresButton.IsChecked = SameButton.IsChecked = SolidsButton.IsChecked = ElementsButtonMenuAll.IsChecked = false;
+            ElementsButtonMenuBeams.IsChecked = ElementsButtonMenuTrusses.IsChecked = ElementsButtonMenuShells.IsChecked = ElementsButtonMenuSprings.IsChecked = ElementsButtonMenuSolids.IsChecked = false;
             // Associated Selection buttons
             AxesButton.IsChecked = FrontiersButton.IsChecked = false;
             SupportsButton.IsChecked = ContourButton.IsChecked = MeshButton.IsChecked = VoidsButton.IsChecked = RelaxButton.IsChecked = false;
@@ -80,6 +81,8 @@ namespace Diamond
             LegendMaterials.Children.Clear();
             LegendResults.Children.Clear();
             OptionPan.Children.Clear();
+            LoadsMainMenu.Items.Clear();
+            LoadsContext.Items.Clear();
             ThermOptions = null;
             StressOptions = null;
             ForcesOptions = null;
