@@ -242,6 +242,8 @@ namespace Diamond
                     }
                 }
                 nds = voidpar[j].Count;
+                if (nds == 0) //éléments vides
+                    continue;
                 if (voidpar[j][0] == voidpar[j][nds - 1])
                     voidperi[j] = new List<Point3D>((nds / 2));
                 else
