@@ -71,13 +71,13 @@ namespace Diamond
 
                                 //1st...
                                 var vs1 = MathLib.GetVector(n1, n2);
-                                vs1.Normalize();
+                                if (vs1.Length > 0.0) vs1.Normalize();
 
                                 var o1 = n2 + new Vector3D(vs1.X * offsetLabels, 0.0, 0.0);
 
                                 //2nd...
                                 var vs2 = MathLib.GetVector(n3, n4);
-                                vs2.Normalize();
+                                if (vs2.Length > 0.0) vs2.Normalize();
 
                                 var o2 = n4 + new Vector3D(vs2.X * offsetLabels, 0.0, 0.0);
 
@@ -107,12 +107,12 @@ namespace Diamond
                             someLabelActive = true;
 
                             var vs1 = MathLib.GetVector(n1, n2);
-                            vs1.Normalize();
+                            if (vs1.Length > 0.0) vs1.Normalize();
 
                             var o1 = n2 + new Vector3D(0.0, vs1.Y * offsetLabels, 0.0);
 
                             var vs2 = MathLib.GetVector(n3, n4);
-                            vs2.Normalize();
+                            if (vs2.Length > 0.0) vs2.Normalize();
 
                             var o2 = n4 + new Vector3D(0.0, vs2.Y * offsetLabels, 0.0);
 
@@ -157,13 +157,13 @@ namespace Diamond
 
                                 //1st...
                                 var vs1 = MathLib.GetVector(n1, n2);
-                                vs1.Normalize();
+                                if (vs1.Length > 0.0) vs1.Normalize();
 
                                 var o1 = n2 + new Vector3D(vs1.X * offsetLabels, 0.0, 0.0);
 
                                 //2nd...
                                 var vs2 = MathLib.GetVector(n3, n4);
-                                vs2.Normalize();
+                                if (vs2.Length > 0.0) vs2.Normalize();
 
                                 var o2 = n4 + new Vector3D(vs2.X * offsetLabels, 0.0, 0.0);
 
@@ -194,13 +194,13 @@ namespace Diamond
 
                                 //1st...
                                 var vs1 = MathLib.GetVector(n1, n2);
-                                vs1.Normalize();
+                                if (vs1.Length > 0.0) vs1.Normalize();
 
                                 var o1 = n2 + new Vector3D(0.0, vs1.Y * offsetLabels, 0.0);
 
                                 //2nd...
                                 var vs2 = MathLib.GetVector(n3, n4);
-                                vs2.Normalize();
+                                if (vs2.Length > 0.0) vs2.Normalize();
 
                                 var o2 = n4 + new Vector3D(0.0, vs2.Y * offsetLabels, 0.0);
 
@@ -231,13 +231,13 @@ namespace Diamond
 
                             //1st...
                             var vs1 = MathLib.GetVector(n1, n2);
-                            vs1.Normalize();
+                            if (vs1.Length > 0.0) vs1.Normalize();
 
                             var o1 = n2 + new Vector3D(0.0, 0.0, vs1.Z * offsetLabels);
 
                             //2nd...
                             var vs2 = MathLib.GetVector(n3, n4);
-                            vs2.Normalize();
+                            if (vs2.Length > 0.0) vs2.Normalize();
 
                             var o2 = n4 + new Vector3D(0.0, 0.0, vs2.Z * offsetLabels);
 
