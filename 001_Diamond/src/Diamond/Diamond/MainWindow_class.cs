@@ -192,7 +192,7 @@ namespace Diamond
                             invisible = true;
 
                     }
-                    else
+                    else if (list.Count == 0)
                     {
                         invisible = true;
                     }
