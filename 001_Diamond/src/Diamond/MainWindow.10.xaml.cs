@@ -33,7 +33,7 @@ namespace Diamond
                     {
                         SpyOnDispNodes(ref listOfNodesDispHit, pos, hit, 20, true);
                     }
-                    else if (BtInitialConf.IsChecked.HasValue && BtInitialConf.IsChecked.Value && listOfNodesDispHit.Count == 0)
+                    if (BtInitialConf.IsChecked.HasValue && BtInitialConf.IsChecked.Value && listOfNodesDispHit.Count == 0)
                     {
                         SpyOnInitNodes(ref listOfNodesHit, pos, hit, 20, true);
                     }
