@@ -285,7 +285,7 @@ namespace Diamond
                     List<Common.StepTemp> Local = new List<Common.StepTemp>();
                     if (NumberSections == Common.NumberSections.Multiple)
                     {
-                        Local = SecsTemp[0].StepTemps;
+                        if (SecsTemp.Count > 0) Local = SecsTemp[0].StepTemps;
 
                         if (Local.Count > 0)
                         {
