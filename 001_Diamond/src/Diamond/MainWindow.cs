@@ -74,7 +74,7 @@ namespace Diamond
 				someLabelActive = true;
 				if (NodeLoads.TryGetValue(j, out List<double> loads123456)) //charg nodale?
 				{
-					if (drawFx)
+					if (drawFx && Math.Abs(loads123456[0]) > double.Epsilon)
 					{
 						var pt2 = new Point3D(dispNodes[j].X - loads123456[0] * factor, dispNodes[j].Y, dispNodes[j].Z);
 						ptList.Add(pt2);
@@ -86,7 +86,7 @@ namespace Diamond
 							txtM.Add(new TextModel3D(Math.Abs(loads123456[0]).ToString("##0"), pt3));
 					}
 
-					if (drawFy)
+					if (drawFy && Math.Abs(loads123456[1]) > double.Epsilon)
 					{
 						var pt2 = new Point3D(dispNodes[j].X, dispNodes[j].Y - loads123456[1] * factor, dispNodes[j].Z);
 						ptList.Add(pt2);
@@ -98,7 +98,7 @@ namespace Diamond
 							txtM.Add(new TextModel3D(Math.Abs(loads123456[1]).ToString("##0"), pt3));
 					}
 
-					if (drawFz)
+					if (drawFz && Math.Abs(loads123456[2]) > double.Epsilon)
 					{
 						var pt2 = new Point3D(dispNodes[j].X, dispNodes[j].Y, dispNodes[j].Z - loads123456[2] * factor);
 						ptList.Add(pt2);
@@ -110,7 +110,7 @@ namespace Diamond
 							txtM.Add(new TextModel3D(Math.Abs(loads123456[02]).ToString("##0"), pt3));
 					}
 
-					if (drawMx)
+					if (drawMx && Math.Abs(loads123456[NDim == 2 ? 2 : 3]) > double.Epsilon)
 					{
 						double myLoads = 0;
 						if (NDim == 2) myLoads = loads123456[2];
@@ -133,7 +133,7 @@ namespace Diamond
 						}
 					}
 
-					if (drawMy)
+					if (drawMy && Math.Abs(loads123456[4]) > double.Epsilon)
 					{
 						var pt2 = new Point3D(dispNodes[j].X, dispNodes[j].Y - loads123456[4] * factor, dispNodes[j].Z);
 						var pt22 = new Point3D(dispNodes[j].X, dispNodes[j].Y - loads123456[4] * 0.6 * factor, dispNodes[j].Z);
@@ -148,7 +148,7 @@ namespace Diamond
 							txtMM.Add(new TextModel3D(Math.Abs(loads123456[4]).ToString("##0"), pt3));
 					}
 
-					if (drawMz)
+					if (drawMz && Math.Abs(loads123456[5]) > double.Epsilon)
 					{
 						var pt2 = new Point3D(dispNodes[j].X, dispNodes[j].Y, dispNodes[j].Z - loads123456[5] * factor);
 						var pt22 = new Point3D(dispNodes[j].X, dispNodes[j].Y, dispNodes[j].Z - loads123456[5] * 0.6 * factor);
