@@ -328,7 +328,7 @@ namespace Diamond
             var newAngle = Vector3D.AngleBetween(View, Front);
             if (newAxis == new Vector3D(0, 0, 0))
             {
-                Track.Rotation.Quaternion = new Quaternion();
+                Track.Rotation.Quaternion = newAngle > 90 ? new Quaternion(new Vector3D(0, 1, 0), 180) : new Quaternion();
             }
             else
             {
