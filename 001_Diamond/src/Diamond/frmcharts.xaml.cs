@@ -164,7 +164,8 @@ namespace Diamond
             //SortLists here
             SortLists();
 
-            refreshChart();
+            if (chart.Model != null)
+                refreshChart();
         }
         private void datas_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
