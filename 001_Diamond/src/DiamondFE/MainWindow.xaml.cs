@@ -685,11 +685,11 @@ namespace Diamond
                                     subreaderSHSTypes.ReadStartElement();
                                     for (int i1 = 0; i1 < NbShellSectionType; i1++)
                                     {
-                                        ShellSectionTypeNames.Add(myXmlReader.ReadElementContentAsString().Trim());
-                                        if (myXmlReader.Name == "THICKSHELL")
+                                        ShellSectionTypeNames.Add(subreaderSHSTypes.ReadElementContentAsString().Trim());
+                                        if (subreaderSHSTypes.Name == "THICKSHELL")
                                         {
-                                            var eps0 = myXmlReader.ReadElementContentAsDouble();
-                                            ShellSectionTypeZ0.Add(myXmlReader.ReadElementContentAsDouble());
+                                            var eps0 = subreaderSHSTypes.ReadElementContentAsDouble();
+                                            ShellSectionTypeZ0.Add(subreaderSHSTypes.ReadElementContentAsDouble());
                                         }
                                     }
                                     subreaderSHSTypes.Close();
@@ -1878,11 +1878,11 @@ namespace Diamond
                                                                             System.Globalization.CultureInfo.InvariantCulture));
                                                                     }
                                                                 }
-                                                                nGSSD.EpsXMean /= NIntegrationPointsShellThickness; nGSSD.EpsYMean /= NIntegrationPointsShellThickness;
-                                                                nGSSD.EpsXYMean /= NIntegrationPointsShellThickness; nGSSD.SigmaXMean /= NIntegrationPointsShellThickness;
-                                                                nGSSD.SigmaYMean /= NIntegrationPointsShellThickness; nGSSD.SigmaXYMean /= NIntegrationPointsShellThickness;
-                                                                nGSSD.TractDMean /= NIntegrationPointsShellThickness; nGSSD.CompDMean /= NIntegrationPointsShellThickness;
-                                                                nGSSD.APSMean /= NIntegrationPointsShellThickness;
+                                                                nGSSD.EpsXMean /= GaussWeights.Sum(); nGSSD.EpsYMean /= GaussWeights.Sum();
+                                                                nGSSD.EpsXYMean /= GaussWeights.Sum(); nGSSD.SigmaXMean /= GaussWeights.Sum();
+                                                                nGSSD.SigmaYMean /= GaussWeights.Sum(); nGSSD.SigmaXYMean /= GaussWeights.Sum();
+                                                                nGSSD.TractDMean /= GaussWeights.Sum(); nGSSD.CompDMean /= GaussWeights.Sum();
+                                                                nGSSD.APSMean /= GaussWeights.Sum();
                                                             }
                                                             else
                                                             {
@@ -2232,7 +2232,7 @@ namespace Diamond
                                                     {
                                                         insideInsideReader6.ReadToFollowing("S");
                                                         for (int i1 = 0; i1 < fiberCount; i1++)
-                                                            values.Add(insideReaderE.ReadElementContentAsDouble());
+                                                            values.Add(insideInsideReader6.ReadElementContentAsDouble());
                                                         insideInsideReader6.ReadEndElement();
                                                     }
                                                     catch (Exception) { }
