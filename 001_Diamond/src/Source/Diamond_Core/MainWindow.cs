@@ -512,7 +512,7 @@ namespace Diamond
 
             var pos = minVal <= 0;
             var pos2 = maxVal <= 0;
-            var pos3 = diffVal < 0;
+            var pos3 = diffVal <= 0;
 
             var p0 = NDim == 2 ? new Point3D(0, 0, 0) : ListNodes[p0Id];
 
