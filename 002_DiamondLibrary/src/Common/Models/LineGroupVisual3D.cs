@@ -183,6 +183,20 @@ namespace Diamond.Common.Models
             rotDelayedTimer.Start();
         }
 
+        protected override void OnVisualParentChanged(DependencyObject oldParent)
+        {
+            base.OnVisualParentChanged(oldParent);
+            scale.Changed -= Scale_Changed;
+            rotate.Changed -= Rotate_Changed;
+            transDelayedTimer.Stop();
+            rotDelayedTimer.Stop();
+            if (VisualTreeHelper.GetParent(this) == null) return;
+            scale.Changed += Scale_Changed;
+            rotate.Changed += Rotate_Changed;
+            transDelayedTimer.Start();
+            rotDelayedTimer.Start();
+        }
+
         #region Transformations
 
         private void Scale_Changed(object sender, EventArgs e)
