@@ -245,6 +245,18 @@ namespace Diamond.Common.Models
             transDelayedTimer.Start();
         }
 
+        protected override void OnVisualParentChanged(DependencyObject oldParent)
+        {
+            base.OnVisualParentChanged(oldParent);
+            scale.Changed -= Scale_Changed;
+            transDelayedTimer.Stop();
+            if (VisualTreeHelper.GetParent(this) != null)
+            {
+                scale.Changed += Scale_Changed;
+                transDelayedTimer.Start();
+            }
+        }
+
         private Vector3D FindPerpendicular(Vector3D v)
         {
             const double epsilon = double.Epsilon;
