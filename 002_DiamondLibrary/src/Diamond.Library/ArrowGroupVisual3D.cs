@@ -91,6 +91,7 @@ namespace Diamond.Common.Models
 
 		private void TransDelayedTimer_Tick(object sender, System.EventArgs e)
 		{
+			_transDelayedTimer.Stop();
 
 			if (_scale.ScaleX != _oldScale)
 			{
@@ -101,6 +102,16 @@ namespace Diamond.Common.Models
 
 		private void Scale_Changed(object sender, System.EventArgs e)
 		{
+			_transDelayedTimer.Start();
+		}
+
+		protected override void OnVisualParentChanged(DependencyObject oldParent)
+		{
+			base.OnVisualParentChanged(oldParent);
+			_scale.Changed -= Scale_Changed;
+			_transDelayedTimer.Stop();
+			if (VisualTreeHelper.GetParent(this) == null) return;
+			_scale.Changed += Scale_Changed;
 			_transDelayedTimer.Start();
 		}
 
