@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Media3D;
 using System.Windows.Threading;
@@ -79,8 +80,25 @@ namespace Diamond.Common.Models
 
         #region Methods
 
+        protected override void OnVisualParentChanged(DependencyObject oldParent)
+        {
+            base.OnVisualParentChanged(oldParent);
+            if (_scale == null)
+            {
+                return;
+            }
+            _scale.Changed -= Scale_Changed;
+            _transDelayedTimer.Stop();
+            if (VisualTreeHelper.GetParent(this) != null)
+            {
+                _scale.Changed += Scale_Changed;
+                _transDelayedTimer.Start();
+            }
+        }
+
         private void TransDelayedTimer_Tick(object sender, EventArgs e)
         {
+            _transDelayedTimer.Stop();
             if (_scale.ScaleX != _oldScale)
             {
                 _oldScale = _scale.ScaleX;
@@ -208,6 +226,10 @@ namespace Diamond.Common.Models
                 }
 
                 a = _linesPoints[i*4] - _linesPoints[i*4 + 1];
+                if (a.LengthSquared == 0)
+                {
+                    a = _linesPoints[i*4 + 2] - _linesPoints[i*4 + 3];
+                }
                 dl = a.Length;
                 a.Normalize();
                 size = _ratio*_scale.ScaleX;
