@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Media3D;
 using System.Windows.Threading;
@@ -248,8 +249,19 @@ namespace Diamond.Common.Models
             transDelayedTimer.Start();
         }
 
+        protected override void OnVisualParentChanged(DependencyObject oldParent)
+        {
+            base.OnVisualParentChanged(oldParent);
+            scale.Changed -= Scale_Changed;
+            transDelayedTimer.Stop();
+            if (VisualTreeHelper.GetParent(this) == null) return;
+            scale.Changed += Scale_Changed;
+            transDelayedTimer.Start();
+        }
+
         private void TransDelayedTimer_Tick(object sender, EventArgs e)
         {
+            transDelayedTimer.Stop();
             if (scale.ScaleX != oldScale)
             {
                 oldScale = scale.ScaleX;
