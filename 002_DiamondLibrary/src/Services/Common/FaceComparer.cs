@@ -56,7 +56,23 @@ namespace Diamond.Common
             }
 
             if (v1 < v2) return -1;
-            return (v1.Equals(v2) ? 0 : 1);
+            if (!v1.Equals(v2)) return 1;
+            return CompareNodes(new SortedSet<int>(f1.Node), s);
+        }
+
+        private static int CompareNodes(SortedSet<int> a, SortedSet<int> b)
+        {
+            using (var ea = a.GetEnumerator())
+            using (var eb = b.GetEnumerator())
+            {
+                while (true)
+                {
+                    bool ha = ea.MoveNext(), hb = eb.MoveNext();
+                    if (!ha || !hb) return ha.CompareTo(hb);
+                    int c = ea.Current.CompareTo(eb.Current);
+                    if (c != 0) return c;
+                }
+            }
         }
     }
 }
