@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Media3D;
 using System.Windows.Threading;
@@ -190,6 +191,23 @@ namespace Diamond.Common.Models
 
         private void Rotate_Changed(object sender, EventArgs e)
         {
+            rotDelayedTimer.Start();
+        }
+
+        protected override void OnVisualParentChanged(DependencyObject oldParent)
+        {
+            base.OnVisualParentChanged(oldParent);
+            scale.Changed -= Scale_Changed;
+            rotate.Changed -= Rotate_Changed;
+            if (VisualTreeHelper.GetParent(this) == null)
+            {
+                transDelayedTimer.Stop();
+                rotDelayedTimer.Stop();
+                return;
+            }
+            scale.Changed += Scale_Changed;
+            rotate.Changed += Rotate_Changed;
+            transDelayedTimer.Start();
             rotDelayedTimer.Start();
         }
 
