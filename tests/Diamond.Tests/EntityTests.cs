@@ -82,6 +82,7 @@ namespace Diamond.Tests
             sameOrientation = true;
             Assert.False(v.HasTheSameDirectionAs(new VectorCustom(0, 3, 0), ref sameOrientation));
             Assert.False(sameOrientation);
+            Assert.False(v.HasTheSameDirectionAs(new VectorCustom(1, 1, 0), ref sameOrientation));
         }
 
         #endregion

@@ -47,8 +47,11 @@ namespace Diamond.Library
         public bool HasTheSameDirectionAs(VectorCustom v, ref bool sameOrientation)
         {
             sameOrientation = false;
-            // Check if the dot product differs from zero; a positive one marks the same orientation
-            if (Math.Abs(this.x * v.x + this.y * v.y + this.z * v.z) > 0.000099)
+            // Check if the dot product differs from zero and the cross product is zero; a positive dot product marks the same orientation
+            if (Math.Abs(this.x * v.x + this.y * v.y + this.z * v.z) > 0.000099
+                && Math.Abs(this.y * v.z - this.z * v.y) <= 0.000099
+                && Math.Abs(this.z * v.x - this.x * v.z) <= 0.000099
+                && Math.Abs(this.x * v.y - this.y * v.x) <= 0.000099)
             {
                 if ((this.x * v.x + this.y * v.y + this.z * v.z) > -0.000099)
                 {
