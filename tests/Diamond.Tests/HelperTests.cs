@@ -14,6 +14,7 @@ namespace Diamond.Tests
         {
             Assert.Equal(new[] { "1", "2.5", "-3", "STEEL" }, Helper.SplitArg("  1\t2.5\n   -3  STEEL "));
             Assert.Equal(new[] { "NODE" }, Helper.SplitArg("NODE"));
+            Assert.Equal(new[] { "1", "2" }, Helper.SplitArg("1\r\n2\r\n"));
         }
 
         [Fact]

@@ -27,13 +27,14 @@ namespace Diamond.Library
                 {
                     int[] indexes = Regex.Matches(path, Regex.Escape("\\")).Cast<Match>().Select(m => m.Index).ToArray();
 
-                    if (indexes.Length != 1 && indexes[indexes.Length - 1] - indexes[0] > toRemove)
+                    if (indexes.Length > 1 && indexes[indexes.Length - 1] - indexes[0] > toRemove)
                     {
                         shortenedPath = path.Remove(indexes[indexes.Length - 1] - toRemove - 1, toRemove + 1).Insert(indexes[indexes.Length - 1] - toRemove - 1, "~");
                     }
                     else
                     {
-                        shortenedPath = path.Remove(indexes[0] + 1, toRemove + 1).Insert(indexes[0] + 1, "~");
+                        int start = indexes.Length > 0 ? indexes[0] + 1 : 0;
+                        shortenedPath = path.Remove(start, Math.Min(toRemove + 1, path.Length - start)).Insert(start, "~");
                     }
                 }
                 else
@@ -87,6 +88,7 @@ namespace Diamond.Library
         {
             txt = txt.Replace("\t", " ");
             txt = txt.Replace('\n', ' ');
+            txt = txt.Replace('\r', ' ');
             txt = txt.Trim();
             string[]  arg = null;
             int i = 0;
