@@ -54,6 +54,16 @@ namespace Diamond.Common.Models
             transformations_Changed(null, null);
         }
 
+        protected override void OnVisualParentChanged(DependencyObject oldParent)
+        {
+            base.OnVisualParentChanged(oldParent);
+            rotation.Changed -= transformations_Changed;
+            scale.Changed -= transformations_Changed;
+            if (VisualTreeHelper.GetParent(this) == null) return;
+            rotation.Changed += transformations_Changed;
+            scale.Changed += transformations_Changed;
+        }
+
         public void ClearTextModels()
         {
             TextModels.Clear();
