@@ -32,7 +32,7 @@ using System.Windows.Documents;
 namespace Diamond
 {
     /// <summary>
-    /// Logique d'interaction pour Mainwindow_Graphics.xaml
+    /// Logique d'interaction pour MainWindow.xaml
     /// </summary>
     public partial class MainWindow : Window
     {
