@@ -66,7 +66,7 @@ public partial class MainWindow : Window
         {
             StoreShellFMCol[idx] = null;
         }
-        UdpateShellStressesLegends();
+        UpdateShellStressesLegends();
         if (SwitchDisp.IsChecked == true)
         {
             SwitchNodes(isChecked: false);

@@ -113,7 +113,7 @@ namespace Diamond
             UpdateAll();
         }
 
-        private void chDixp_CheckedChanged(object sender, RoutedEventArgs e)
+        private void chDisp_CheckedChanged(object sender, RoutedEventArgs e)
         {
             if (!formActive || TypeScenario == Scenario.None) return;
             if (TypeScenario != Scenario.Mechanical) return;

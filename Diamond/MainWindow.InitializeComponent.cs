@@ -395,9 +395,9 @@ namespace Diamond
             LabelsPanel = new WrapPanel();
             AddChildren(LabelsPanel, AddValues, AddAllNodes, AllElems, RemoveAllValues);
 
-            chDispX = NewCheckBox("X", chDixp_CheckedChanged);
-            chDispY = NewCheckBox("Y", chDixp_CheckedChanged);
-            chDispZ = NewCheckBox("Z", chDixp_CheckedChanged);
+            chDispX = NewCheckBox("X", chDisp_CheckedChanged);
+            chDispY = NewCheckBox("Y", chDisp_CheckedChanged);
+            chDispZ = NewCheckBox("Z", chDisp_CheckedChanged);
             LabelsDisp = new StackPanel { Orientation = Orientation.Horizontal };
             AddChildren(LabelsDisp, chDispX, chDispY, chDispZ);
 

@@ -282,7 +282,7 @@ namespace Diamond
             if (!LegendResults.Children.Contains(_spForcesInBeams) && _spForcesInBeams.Children.Count > 0)
                 LegendResults.Children.Add(_spForcesInBeams);
         }
-        public void UdpateShellStressesLegends()
+        public void UpdateShellStressesLegends()
         {
             if (LegendResults.Children.Contains(_spStressesInShells))
                 LegendResults.Children.Remove(_spStressesInShells);
@@ -307,7 +307,7 @@ namespace Diamond
                 LegendResults.Children.Add(_spStressesInShells);
             }
         }
-        public void UdpateShellNGSSDLegends()
+        public void UpdateShellNGSSDLegends()
         {
             if (LegendResults.Children.Contains(_spNGSSDInShells))
                 LegendResults.Children.Remove(_spNGSSDInShells);

@@ -562,7 +562,7 @@ namespace Diamond
                 else
                     StoreShellNGSSDCol[idx] = null;
 
-                UdpateShellNGSSDLegends();
+                UpdateShellNGSSDLegends();
 
                 if (SwitchDisp.IsChecked != null && SwitchDisp.IsChecked.Value)
                     SwitchNodes(false);
