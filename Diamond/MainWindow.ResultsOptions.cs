@@ -131,6 +131,7 @@ namespace Diamond
             {
                 string path = @"Configs";
                 DirectoryInfo TempDirInfo = Directory.CreateDirectory(path);
+                if (ThermOptions.nbColors.Value == null) return;
                 using (StreamWriter outputFile = new StreamWriter(System.IO.Path.Combine(TempDirInfo.FullName, "temp.safircfg")))
                 {
                     outputFile.WriteLine(ThermOptions.user.IsChecked.Value);
@@ -150,6 +151,7 @@ namespace Diamond
             {
                 string path = @"Configs";
                 DirectoryInfo TempDirInfo = Directory.CreateDirectory(path);
+                if (FiberStressesOptions.nbColors.Value == null) return;
                 using (StreamWriter outputFile = new StreamWriter(System.IO.Path.Combine(TempDirInfo.FullName, "fiberStresses.safircfg")))
                 {
                     outputFile.WriteLine(FiberStressesOptions.user.IsChecked.Value);
@@ -170,6 +172,7 @@ namespace Diamond
             {
                 string path = @"Configs";
                 DirectoryInfo TempDirInfo = Directory.CreateDirectory(path);
+                if (FiberStrainsOptions.nbColors.Value == null) return;
                 using (StreamWriter outputFile = new StreamWriter(System.IO.Path.Combine(TempDirInfo.FullName, "fiberStrains.safircfg")))
                 {
                     outputFile.WriteLine(FiberStrainsOptions.user.IsChecked.Value);
@@ -189,6 +192,7 @@ namespace Diamond
             {
                 string path = @"Configs";
                 DirectoryInfo TempDirInfo = Directory.CreateDirectory(path);
+                if (FiberModulusOptions.nbColors.Value == null) return;
                 using (StreamWriter outputFile = new StreamWriter(System.IO.Path.Combine(TempDirInfo.FullName, "fiberMod.safircfg")))
                 {
                     outputFile.WriteLine(FiberModulusOptions.user.IsChecked.Value);
@@ -208,6 +212,7 @@ namespace Diamond
             {
                 string path = @"Configs";
                 DirectoryInfo TempDirInfo = Directory.CreateDirectory(path);
+                if (WarpingOptions.nbColors.Value == null) return;
                 using (StreamWriter outputFile = new StreamWriter(System.IO.Path.Combine(TempDirInfo.FullName, "warp.safircfg")))
                 {
                     outputFile.WriteLine(WarpingOptions.user.IsChecked.Value);
@@ -227,6 +232,7 @@ namespace Diamond
             {
                 string path = @"Configs";
                 DirectoryInfo TempDirInfo = Directory.CreateDirectory(path);
+                if (DispOptions.nbColors.Value == null) return;
                 using (StreamWriter outputFile = new StreamWriter(System.IO.Path.Combine(TempDirInfo.FullName, "disp.safircfg")))
                 {
                     outputFile.WriteLine(DispOptions.user.IsChecked.Value);
@@ -247,6 +253,7 @@ namespace Diamond
             {
                 string path = @"Configs";
                 DirectoryInfo TempDirInfo = Directory.CreateDirectory(path);
+                if (StressOptions.nbColors.Value == null) return;
                 using (StreamWriter outputFile = new StreamWriter(System.IO.Path.Combine(TempDirInfo.FullName, "stresses.safircfg")))
                 {
                     outputFile.WriteLine(StressOptions.user.IsChecked.Value);

@@ -38,10 +38,10 @@ namespace Diamond
             try {
                 string specificFolder = Directory.CreateDirectory("Configs").FullName;
                 string objectsFileName = Path.Combine(specificFolder, "forces.safircfg");
+                if (ForcesOptions.PonctLoads_N.Value == null || ForcesOptions.LinDistLoads_Nm.Value == null || ForcesOptions.SurfDistLoad_Nmsquare.Value == null || ForcesOptions.React_N.Value == null || ForcesOptions.ForceDiag_N.Value == null || ForcesOptions.StiffDiag_N.Value == null || ForcesOptions.BendMomDiag_Nm.Value == null || ForcesOptions.StiffMomDiag_Nm2.Value == null || ForcesOptions.SpringForce_kN.Value == null|| ForcesOptions.SpringPress_Nmsquare.Value == null || ForcesOptions.MembForc_kNm.Value == null || ForcesOptions.BendForc_kNmm.Value == null) {
+                    return;
+                }
                 using(StreamWriter writer = new StreamWriter(objectsFileName)) {
-                    if (ForcesOptions.PonctLoads_N.Value == null || ForcesOptions.LinDistLoads_Nm.Value == null || ForcesOptions.SurfDistLoad_Nmsquare.Value == null || ForcesOptions.React_N.Value == null || ForcesOptions.ForceDiag_N.Value == null || ForcesOptions.StiffDiag_N.Value == null || ForcesOptions.BendMomDiag_Nm.Value == null || ForcesOptions.StiffMomDiag_Nm2.Value == null || ForcesOptions.SpringForce_kN.Value == null|| ForcesOptions.SpringPress_Nmsquare.Value == null || ForcesOptions.MembForc_kNm.Value == null || ForcesOptions.BendForc_kNmm.Value == null) {
-                        return;
-                    }
                     // Ponctual Loads:
                     writer.WriteLine(ForcesOptions.PonctLoads_N.Text);
                     // Line Distributed Forces:
